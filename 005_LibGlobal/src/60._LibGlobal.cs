@@ -1763,7 +1763,7 @@ namespace LibGlobal
         /// <summary>
         /// Maps version numbers to the names getOSName switches on. The WMI Version is tried first
         /// because Environment.OSVersion can report 6.2 on later Windows to applications without a
-        /// compatibility manifest. Platform still comes from Environment.OSVersion. Major 6 gives
+        /// compatibility manifest. Platform comes from Environment.OSVersion unless WMI gave the version. Major 6 gives
         /// "Windows VS" for minor 0, "Windows 7" for 1, "Windows 8" for 2 and "Windows 8.1" for 3
         /// and above, and major 10 gives "Windows 10". Any other NT major yields "".
         /// </summary>
@@ -1811,7 +1811,8 @@ namespace LibGlobal
                 os_major = _ver.Major;
                 os_minor = _ver.Minor;
 
-                switch ((short)_osInfo.Platform)
+                // Win32_OperatingSystem answers only on the Windows NT family: its version is read as one.
+                switch ((short)(str_result.Trim() != "" ? PlatformID.Win32NT : _osInfo.Platform))
                 {
                     case (short) PlatformID.Win32S:
                     {
@@ -2076,7 +2077,7 @@ namespace LibGlobal
                                     }
                                 }
                             }
-                            else if (System.Windows.SystemParameters.IsTabletPC)
+                            else if (IsTabletPC())
                             {
                                 strCOMPUTER_TYPE = "T";
                             }
@@ -2095,7 +2096,7 @@ namespace LibGlobal
                     {
                         if (isNotebook())
                         {
-                            if (System.Windows.SystemParameters.IsTabletPC)
+                            if (IsTabletPC())
                             {
                                 strCOMPUTER_TYPE = "T";
                             }
@@ -2936,6 +2937,22 @@ namespace LibGlobal
 
             return false;
 
+        }
+
+        /// <summary>
+        /// WPF's tablet flag. Where WPF is missing (Mono) the reading fails and gives false, like
+        /// the WMI failures around its callers.
+        /// </summary>
+        private static bool IsTabletPC()
+        {
+            try { return SystemParametersIsTabletPC(); }
+            catch { return false; }
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private static bool SystemParametersIsTabletPC()
+        {
+            return System.Windows.SystemParameters.IsTabletPC;
         }
 
         /// <summary>

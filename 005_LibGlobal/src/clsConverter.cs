@@ -227,7 +227,9 @@ namespace LibGlobal
                     return clsEnum.Setup.LowVersion;
                 case "2":
                     return clsEnum.Setup.SameVersion;
-                // Any code other than "0" to "2", such as "3", "" or null, reads as HighVersion.
+                case "4":
+                    return clsEnum.Setup.INSTALL_STARTED;
+                // Any other code, such as "3", "" or null, reads as HighVersion.
                 default:
                     return clsEnum.Setup.HighVersion;
             }
@@ -242,6 +244,8 @@ namespace LibGlobal
                     return "1";
                 case clsEnum.Setup.SameVersion:
                     return "2";
+                case clsEnum.Setup.INSTALL_STARTED:
+                    return "4";
                 default:
                     return "3";
             }

@@ -23,7 +23,9 @@ namespace LibGlobal
             /// <summary>
             /// 설치 됨 -> 다운로드 클릭후
             /// </summary>
-            Downloaded = 1
+            Downloaded = 1,
+            DOWNLOADED = Downloaded,
+            NOT_DOWNLOAD = NotDownloaded
         };
 
         /// <summary>
@@ -55,7 +57,12 @@ namespace LibGlobal
             /// NULL sits at 0x20, skipping 0x10, so it never overlaps a combination of the four
             /// real sources.
             /// </summary>
-            NULL               = 0x20
+            NULL               = 0x20,
+            SOURCE = NULL,
+            CD = CD_DVD,
+            NETSOURCE = HDDinSetup,
+            DATA = DownloadPath,
+            SERVER = Network
         };
 
 		/// <summary>
@@ -72,7 +79,9 @@ namespace LibGlobal
             /// <summary>
             /// 숨김
             /// </summary>
-            Hide = 1
+            Hide = 1,
+            SHOW = NotHide,
+            HIDE = Hide
         }
 
         /// <summary>
@@ -117,7 +126,10 @@ namespace LibGlobal
             /// <summary>
             /// 자동
             /// </summary>
-            Automatic = 0x02
+            Automatic = 0x02,
+            ALL = General,
+            AUTO = Automatic,
+            BeforeConCheck = 0x04
         }
 
         /// <summary>
@@ -135,7 +147,16 @@ namespace LibGlobal
             InstallationList = 3,//설치 완료 item 리스트
             TakeOverRequiredUpdateList = 4,//자동 인계 필수 업데이트 item 리스트
             TakeOverInstallationNecessaryList = 5,//자동 인계 설치 필요 item 리스트
-            Notice = 6
+            Notice = 6,
+            Select = InstallationNecessaryList,
+            Setup = RequiredUpdateList,
+            Download = 7,
+            Tray = InstallationList,
+            TrayCountDown = RequiredAlarmList,
+            Update = 8,
+            PNP = 9,
+            Required = Setup,
+            All = Update
         }
 
         /// <summary>
@@ -152,7 +173,13 @@ namespace LibGlobal
             WARNING,
             INFO,
             DEBUG,
-            ALL
+            ALL,
+            ERROR = CRITICAL,
+            Error = CRITICAL,
+            EXCEPTION = CRITICAL,
+            WARN = WARNING,
+            TRACE = ALL,
+            Trace = ALL
         }
 
 		/// <summary>
@@ -213,7 +240,18 @@ namespace LibGlobal
             DriverPool = 0,//driver pool
             SoftwarePool = 1,//apps pool
             UpdatePool = 2,//update pool
-            NoticePool = 3//notice pool
+            NoticePool = 3,//notice pool
+            DRIVER = DriverPool,
+            Driver = DriverPool,
+            HardWare = DriverPool,
+            SOFTWARE = SoftwarePool,
+            Soft = SoftwarePool,
+            UPDATE = UpdatePool,
+            Windows = UpdatePool,
+            NOTICE = NoticePool,
+            Notice = NoticePool,
+            Manual = 4,
+            None = 5
         }
 
         /// <summary>
@@ -230,7 +268,9 @@ namespace LibGlobal
             /// <summary>
             /// 1 일 경우 설치 상태
             /// </summary>
-            Runed = 1
+            Runed = 1,
+            NONE = NotRun,
+            RUN = Runed
         };
 
         /// <summary>
@@ -287,7 +327,24 @@ namespace LibGlobal
             /// <summary>
             /// 높은 버전 (신버전 설치됨)
             /// </summary>
-            HighVersion = 3
+            HighVersion = 3,
+            INSTALL_STARTED = 4,
+            NOTHING = NotInstalled,
+            NOT_INSTALL = NotInstalled,
+            NOT_SETUP = NotInstalled,
+            CHECKING = NotInstalled,
+            New = NotInstalled,
+            UPGRADE_PASS = LowVersion,
+            UPDATED = LowVersion,
+            VERSION_CHECKED = LowVersion,
+            Ignore = LowVersion,
+            PASS = SameVersion,
+            ALREADY_INSTALL = SameVersion,
+            ALREADY_NOWVERSION = SameVersion,
+            INSTALLED = SameVersion,
+            Pass = SameVersion,
+            DOWNGRADE = HighVersion,
+            Done = HighVersion
         };
 
         /// <summary>
@@ -304,7 +361,9 @@ namespace LibGlobal
             /// <summary>
             /// 선택
             /// </summary>
-            Select = 1
+            Select = 1,
+            NOT_SELECT = NotSelect,
+            SELECT_CHECK = Select
         }
 
 		/// <summary>
@@ -336,7 +395,9 @@ namespace LibGlobal
 		public enum UPDevlang
 		{
             UserLanguage = 0,
-            SystemLanguage = 1
+            SystemLanguage = 1,
+            DATA = UserLanguage,
+            WSETUP = SystemLanguage
         }
 
 		/// <summary>
@@ -359,7 +420,8 @@ namespace LibGlobal
 			/// <summary>
 			/// Version 을 같은 경우 Patch Update
 			/// </summary>
-			SameVersionPatchUpdate = 2
+			SameVersionPatchUpdate = 2,
+			DATA = HighVersionFullUpdate
 		}
 
         /// <summary>
@@ -372,7 +434,15 @@ namespace LibGlobal
             General = 0,
             Recommended = 2,
             Critical = 4,
-            Automatic = 8
+            Automatic = 8,
+            A = Critical,
+            B = Recommended,
+            M = Automatic,
+            AutoSetup = Automatic,
+            BasicSetup = General,
+            Optional = Critical,
+            Recommend = Recommended,
+            Suggend = General
         }
 
         /// <summary>
@@ -389,7 +459,9 @@ namespace LibGlobal
 			/// <summary>
 			/// 재부팅
 			/// </summary>
-			Reboot = 1
+			Reboot = 1,
+            ON = Reboot,
+            INCLUDEREBOOT_EX = Reboot
         }
 
 		/// <summary>
@@ -436,7 +508,18 @@ namespace LibGlobal
             /// <summary>
             /// 공지
             /// </summary>
-            Notice = 0x08
+            Notice = 0x08,
+            DRIVER = Driver,
+            SOFTWARE = Software,
+            Soft = Software,
+            PATCH = WindowsPath,
+            Hotfix = WindowsPath,
+            Firmware = WindowsPath,
+            Application = Notice,
+            明示的ドライバ = Driver,
+            暗黙的ドライバ = Software,
+            OSパッチ = WindowsPath,
+            アップデートアドバイス = Notice
         }
 
         /// <summary>

@@ -1,13 +1,26 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Reflection;
+using LibGlobal;
 
 namespace UpdateCenter.Tests
 {
-    // The tests' own install folder (the test output folder, as clsGlobal.PATH_INSTALL sees it) and helpers.
+    // The tests' own install folder (the test output folder: clsGlobal.PATH_INSTALL), registry, machine
+    // description and helpers.
     static class Env
     {
         public static readonly string Bin = Path.GetDirectoryName(typeof(Env).Assembly.Location);
+        public static readonly string Machine = Path.Combine(Bin, "machine.ini");
+
+        static Env()
+        {
+            Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(NewFolder(), "registry"));
+            Environment.SetEnvironmentVariable("UPDATECENTER_MACHINE", Machine);
+            Describe("15N5A-K.AB", "2");
+        }
+
+        public static void Init() { }
 
         public static string NewFolder()
         {
@@ -21,6 +34,18 @@ namespace UpdateCenter.Tests
         {
             File.WriteAllText(path, "#!/bin/sh\n" + body + "\n");
             Process.Start("chmod", "+x \"" + path + "\"").WaitForExit();
+        }
+
+        // Describes the PC (stubs/machine.ini's format) and forgets what clsGlobal cached of the last one.
+        public static void Describe(string model, string pcSystemType, string extra = "")
+        {
+            File.WriteAllText(Machine, "[Win32_ComputerSystem]\nModel=" + model + "\nManufacturer=SELSALIO\nPCSystemType=" + pcSystemType +
+                "\n[Win32_OperatingSystem]\nCaption=Microsoft Windows 10 Pro\nVersion=10.0.19045\nOperatingSystemSKU=48\n" +
+                "[Win32_QuickFixEngineering]\nHotfixID=KB5005565\n" + extra);
+            foreach (FieldInfo f in typeof(clsGlobal).GetFields(BindingFlags.Static | BindingFlags.NonPublic))
+                if (f.FieldType == typeof(string) && f.Name.StartsWith("str")) f.SetValue(null, string.Empty);
+            // The test host runs from the SDK's folder: the install folder is the test output folder.
+            typeof(clsGlobal).GetField("strPATH_INSTALL", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, Bin);
         }
     }
 }
