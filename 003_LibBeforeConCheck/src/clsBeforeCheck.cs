@@ -942,7 +942,7 @@ namespace LibBeforeConCheck
             catch (Exception e)
             {
                 clsFileLogger.Instance.Log(clsEnum.LogLevel.WARN, "GetFileSize : " + e);
-                filesize = 0;
+                filesize = -1;
             }
 
             return filesize;

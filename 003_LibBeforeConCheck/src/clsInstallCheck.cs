@@ -576,7 +576,7 @@ namespace LibBeforeConCheck
         /// Tokens match only in upper case. An unknown token gives "", which leaves the file item
         /// as a path relative to the current directory.
         /// </summary>
-        private string GetDefaultPath(string path, string regPath)
+        internal string GetDefaultPath(string path, string regPath)
         {
             var drPath = "";
             switch (path)

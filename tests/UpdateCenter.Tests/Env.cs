@@ -36,6 +36,25 @@ namespace UpdateCenter.Tests
             Process.Start("chmod", "+x \"" + path + "\"").WaitForExit();
         }
 
+        public static string Device(string type, string detect, string version)
+        {
+            return "<" + type + "><VER>" + version + "</VER><DRIVERVERSION>" + version + "</DRIVERVERSION><DRIVERDATE>2024-01-01</DRIVERDATE>" +
+                "<STATUS>0</STATUS><NAME>" + type + " device</NAME><PROVIDER>SELSALIO</PROVIDER><DETECTS><DETECT>" + System.Security.SecurityElement.Escape(detect) + "</DETECT></DETECTS></" + type + ">";
+        }
+
+        // Driver.xml, as PnpDetect.PnpStart writes it, holding the devices given.
+        public static void WriteDriverXml(params string[] devices) { WriteDriverXml(devices, true); }
+
+        public static void WriteDriverXml(string first, string second, bool refresh) { WriteDriverXml(new[] { first, second }, refresh); }
+
+        static void WriteDriverXml(string[] devices, bool refresh)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(clsGlobal.FILE_DRIVER));
+            File.WriteAllText(clsGlobal.FILE_DRIVER, "<DRIVER_LIST><OS>W10-PRO-64-SP0</OS><LANG>ENG</LANG><HWTYPE>N</HWTYPE><MODEL>15N5A-K.AB</MODEL>" +
+                string.Concat(devices) + "</DRIVER_LIST>");
+            if (refresh) LibBeforeConCheck.clsDriverXml.Instance.Refresh();
+        }
+
         // Describes the PC (stubs/machine.ini's format) and forgets what clsGlobal cached of the last one.
         public static void Describe(string model, string pcSystemType, string extra = "")
         {
