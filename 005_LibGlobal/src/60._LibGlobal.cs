@@ -1761,6 +1761,46 @@ namespace LibGlobal
         }
 
         /// <summary>
+        /// The Version of Win32_OperatingSystem, or "" when WMI gives none.
+        /// </summary>
+        private static string getWmiOSVersion()
+        {
+            string str_result = "";
+
+            try
+            {
+                System.Management.ManagementObjectSearcher mosOSInfo = new System.Management.ManagementObjectSearcher("SELECT * FROM Win32_OperatingSystem");
+
+                foreach (System.Management.ManagementObject moOSInfo in mosOSInfo.Get())
+                {
+                    str_result = moOSInfo["Version"].ToString();
+
+                    break;
+                }
+            }
+            catch (Exception)
+            {
+            }
+
+            return str_result;
+        }
+
+        /// <summary>
+        /// The Windows version that getOSPlatform reads: WMI's, else Environment.OSVersion's.
+        /// </summary>
+        public static Version getOSVersion()
+        {
+            try
+            {
+                return new Version(getWmiOSVersion());
+            }
+            catch (Exception)
+            {
+                return Environment.OSVersion.Version;
+            }
+        }
+
+        /// <summary>
         /// Maps version numbers to the names getOSName switches on. The WMI Version is tried first
         /// because Environment.OSVersion can report 6.2 on later Windows to applications without a
         /// compatibility manifest. Platform comes from Environment.OSVersion unless WMI gave the version. Major 6 gives
@@ -1783,14 +1823,7 @@ namespace LibGlobal
 
             try
             {
-                System.Management.ManagementObjectSearcher mosOSInfo = new System.Management.ManagementObjectSearcher("SELECT * FROM Win32_OperatingSystem");
-
-                foreach (System.Management.ManagementObject moOSInfo in mosOSInfo.Get())
-                {
-                    str_result = moOSInfo["Version"].ToString();
-
-                    break;
-                }
+                str_result = getWmiOSVersion();
 
                 if (str_result.Trim() != "")
                 {

@@ -187,34 +187,34 @@ void *SetupDiGetClassDevs(void *guid, const char *enumerator, void *hwnd, unsign
     }
     free_lines(&t);
     loaded = l;
-    return l;
+    return (void *)1; /* a small handle: the code reads it with IntPtr.ToInt32() */
 }
 
 int SetupDiDestroyDeviceInfoList(void *h)
 {
-    devlist_t *l = h;
-    if (loaded == l) loaded = NULL;
-    free(l->dev);
-    free(l);
+    (void)h;
+    if (loaded) { free(loaded->dev); free(loaded); loaded = NULL; }
     return 1;
 }
 
 int SetupDiEnumDeviceInfo(void *h, int index, SP_DEVINFO_DATA *data)
 {
-    devlist_t *l = h;
-    if (index < 0 || index >= l->n) return 0;
+    devlist_t *l = loaded;
+    (void)h;
+    if (!l || index < 0 || index >= l->n) return 0;
     data->devInst = index + 1;
     return 1;
 }
 
-/* Strings as REG_SZ (1); the hardware ids as REG_MULTI_SZ (7). FALSE for a property the device lacks. */
+/* Strings as REG_SZ (1); the hardware ids as REG_MULTI_SZ (7). */
 int SetupDiGetDeviceRegistryProperty(void *h, SP_DEVINFO_DATA *data, unsigned prop, unsigned *type, char *buf, unsigned size, unsigned *required)
 {
-    devlist_t *l = h;
+    devlist_t *l = loaded;
     device_t *d;
     const char *v = NULL;
     unsigned n;
-    if (data->devInst < 1 || data->devInst > l->n) return 0;
+    (void)h;
+    if (!l || data->devInst < 1 || data->devInst > l->n) return 0;
     d = &l->dev[data->devInst - 1];
     switch (prop) {
     case 0x00: v = d->desc; break;
@@ -224,7 +224,8 @@ int SetupDiGetDeviceRegistryProperty(void *h, SP_DEVINFO_DATA *data, unsigned pr
     case 0x0C: v = d->friendly; break;
     case 0x0D: v = d->location; break;
     }
-    if (!v || !*v) return 0;
+    /* A property the device lacks: FALSE, with an empty string in the buffer, which the code reads anyway. */
+    if (!v || !*v) { if (size >= 2) buf[0] = buf[1] = 0; return 0; }
     n = strlen(v) + 2;
     *type = prop == 0x01 ? 7 : 1;
     *required = n;
