@@ -105,7 +105,8 @@ namespace LibDownInstall
         {
             Download,           // 다운로드
             InstallTry,         // 설치시작
-            Installed           // 설치완료
+            Installed,          // 설치완료
+            INSTALL = Installed // 목록의 설치 완료 항목
         }
 
         // 설치 집계 정보를 Counting.xml 파일에 기록한다.

@@ -225,6 +225,12 @@ namespace LibDownInstall
                     InstallStarted(item);
                 }
 
+                // 자동 설치 항목은 실행 정보를 남김 (clsRunAutomaticItem이 다시 실행할지 판단)
+                if (InstallType == clsEnum.InstallType.BeforeConCheck)
+                {
+                    SaveRunInfo(item.ID, "1", "0", 1);
+                }
+
                 string InstallSETUP;
 
                 string InstallDIR;
@@ -744,6 +750,11 @@ namespace LibDownInstall
                         }
                         catch (Exception)
                         { }
+                    }
+
+                    if (InstallType == clsEnum.InstallType.BeforeConCheck)
+                    {
+                        SaveRunInfo(item.ID, "1", "1", 0);
                     }
 
                     step = stepSize * iCnt;

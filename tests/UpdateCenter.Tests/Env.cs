@@ -55,16 +55,58 @@ namespace UpdateCenter.Tests
             if (refresh) LibBeforeConCheck.clsDriverXml.Instance.Refresh();
         }
 
+        public static readonly string Repo = Path.GetFullPath(Path.Combine(Bin, "..", "..", ".."));
+
+        public static string Run(string file, string arguments)
+        {
+            var start = new ProcessStartInfo(file, arguments) { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
+            using (Process p = Process.Start(start))
+            {
+                string output = p.StandardOutput.ReadToEnd() + p.StandardError.ReadToEnd();
+                p.WaitForExit();
+                return output;
+            }
+        }
+
+        // The update-server stand-in serving folder on a free port; INFO\server_new.dat points at it.
+        public sealed class Server : IDisposable
+        {
+            public readonly int Port;
+
+            public Server(string folder)
+            {
+                var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+                listener.Start();
+                Port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+                listener.Stop();
+                Run("sh", Path.Combine(Repo, "stubs", "server", "serve.sh") + " start \"" + folder + "\" " + Port);
+                Directory.CreateDirectory(Path.Combine(Bin, "INFO"));
+                File.WriteAllText(Path.Combine(Bin, "INFO", "server_new.dat"),
+                    new LibCommonFnc.clsEncrypt().EncryptString(clsGlobal.ENCRYPT_KEY, "http://127.0.0.1:" + Port));
+                Forget();
+            }
+
+            public void Stop() { Run("sh", Path.Combine(Repo, "stubs", "server", "serve.sh") + " stop " + Port); }
+
+            public void Dispose() { Stop(); }
+        }
+
+        // Forgets what clsGlobal cached, but the install folder.
+        public static void Forget()
+        {
+            foreach (FieldInfo f in typeof(clsGlobal).GetFields(BindingFlags.Static | BindingFlags.NonPublic))
+                if (f.FieldType == typeof(string) && f.Name.StartsWith("str")) f.SetValue(null, string.Empty);
+            // The test host runs from the SDK's folder: the install folder is the test output folder.
+            typeof(clsGlobal).GetField("strPATH_INSTALL", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, Bin);
+        }
+
         // Describes the PC (stubs/machine.ini's format) and forgets what clsGlobal cached of the last one.
         public static void Describe(string model, string pcSystemType, string extra = "")
         {
             File.WriteAllText(Machine, "[Win32_ComputerSystem]\nModel=" + model + "\nManufacturer=SELSALIO\nPCSystemType=" + pcSystemType +
                 "\n[Win32_OperatingSystem]\nCaption=Microsoft Windows 10 Pro\nVersion=10.0.19045\nOperatingSystemSKU=48\n" +
                 "[Win32_QuickFixEngineering]\nHotfixID=KB5005565\n" + extra);
-            foreach (FieldInfo f in typeof(clsGlobal).GetFields(BindingFlags.Static | BindingFlags.NonPublic))
-                if (f.FieldType == typeof(string) && f.Name.StartsWith("str")) f.SetValue(null, string.Empty);
-            // The test host runs from the SDK's folder: the install folder is the test output folder.
-            typeof(clsGlobal).GetField("strPATH_INSTALL", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, Bin);
+            Forget();
         }
     }
 }
