@@ -12,9 +12,8 @@ namespace LibUpdateList
     {
         public static long GetFileSize(string url)
         {
-            // Zero means the size could not be obtained; callers cannot tell this apart from an
-            // empty file.
-            long result = 0;
+            // -1 means the size could not be obtained: the server is unreachable.
+            long result = -1;
             try
             {
                 // Host prefixes are shortened to tokens in the log only; the request uses the full
@@ -25,7 +24,7 @@ namespace LibUpdateList
                 // HEAD returns headers only, so Content-Length is read without fetching the file.
                 req.Method = "HEAD";
                 HttpWebResponse resp = (HttpWebResponse)req.GetResponse();
-                // A missing header makes long.Parse throw, which yields zero.
+                // A missing header makes long.Parse throw, which yields -1.
                 result = long.Parse(resp.Headers.Get("Content-Length"));
                 clsFileLogger.Instance.Log(clsEnum.LogLevel.INFO, "GetFileSize : " + result);
                 req.Abort();
@@ -34,7 +33,7 @@ namespace LibUpdateList
             catch (Exception e)
             {
                 clsFileLogger.Instance.Log(clsEnum.LogLevel.ERROR, "GetFileSize : " + e);
-                result = 0;
+                result = -1;
             }
             return result;
         }

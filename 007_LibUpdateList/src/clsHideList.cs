@@ -109,7 +109,8 @@ namespace LibUpdateList
                     }
                     else if (ss.Value.Length < hwid.Length)
                     {
-                        st = hwid.Substring(0, ss.Value.Length);
+                        // The entry is a prefix of hwid: the match stands for hwid.
+                        st = hwid.Substring(0, ss.Value.Length) == ss.Value ? hwid : "";
                     }
                     else
                     {

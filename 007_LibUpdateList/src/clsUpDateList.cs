@@ -320,10 +320,7 @@ namespace LibUpdateList
             NetworkListManager networkMgr;
             // Network List Manager COM object. Both IsConnected and IsConnectedToInternet must be
             // true before any server size request is made.
-            networkMgr =
-               (NetworkListManager)Activator.CreateInstance(
-               Type.GetTypeFromCLSID(
-                  new Guid("DCB00C01-570F-4A9B-8D69-199FDBA5723B")));
+            networkMgr = new NetworkListManager();
 
             bool isInternet = false;
 
