@@ -98,10 +98,7 @@ namespace BrateZa
             try
             {
 
-                //Marshal.GetTypeFromCLSID 를 통해 NetworkListManager와 IID 가져오구
-                Type networkType = Marshal.GetTypeFromCLSID(new Guid("{DCB00C01-570F-4A9B-8D69-199FDBA5723B}"));
-                //Activator.CreateInstance를 통해 인터페이스 생성
-                NETWORKLIST.NetworkListManager networkListManager = (NETWORKLIST.NetworkListManager)Activator.CreateInstance(networkType);
+                NETWORKLIST.NetworkListManager networkListManager = new NETWORKLIST.NetworkListManager();
 
 
                 //인터넷 환경이 아닐때
@@ -1369,10 +1366,7 @@ namespace BrateZa
                             }
 
                             System.Threading.Thread.Sleep(1000);
-                            //Marshal.GetTypeFromCLSID 를 통해 NetworkListManager와 IID 가져오구
-                            Type networkType = Marshal.GetTypeFromCLSID(new Guid("{DCB00C01-570F-4A9B-8D69-199FDBA5723B}"));
-                            //Activator.CreateInstance를 통해 인터페이스 생성
-                            NETWORKLIST.NetworkListManager networkListManager = (NETWORKLIST.NetworkListManager)Activator.CreateInstance(networkType);
+                            NETWORKLIST.NetworkListManager networkListManager = new NETWORKLIST.NetworkListManager();
 
                             if (networkListManager.IsConnected == true)
                             {

@@ -1585,8 +1585,8 @@ namespace BrateZa
                         {
                             strValue = System.IO.File.ReadAllText(strPath).Trim();
 
-                            csEncrypt csStr = new csEncrypt();
-                            strSite = ((csEncrypt)csStr).DecryptString(ENCRYPT_KEY, strValue);
+                            LibCommonFnc.clsEncrypt csStr = new LibCommonFnc.clsEncrypt();
+                            strSite = ((LibCommonFnc.clsEncrypt)csStr).DecryptString(ENCRYPT_KEY, strValue);
                         }
                         catch (Exception e)
                         {

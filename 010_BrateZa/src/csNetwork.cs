@@ -32,7 +32,7 @@ namespace BrateZa
                 Network myNetwork = new Network();
                 if (myNetwork.IsAvailable)
                 {
-                    INetworkListManager _Manager = (INetworkListManager)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("DCB00C01-570F-4A9B-8D69-199FDBA5723B")));
+                    INetworkListManager _Manager = new NetworkListManager();
                     if (_Manager.IsConnectedToInternet == true)
                     {
                         #region access url setup
@@ -68,7 +68,7 @@ namespace BrateZa
             return (bChkConnect);
         }
 
-        public static bool download(string sURL, string sTarget, PictureBox picProgress, PictureBox picTotalProgress)
+        public static bool download(string sURL, string sTarget, PictureBox picProgress = null, PictureBox picTotalProgress = null)
         {
             HttpWebRequest req;
             HttpWebResponse rep = null;
@@ -81,7 +81,7 @@ namespace BrateZa
 
             try
             {
-                INetworkListManager _Manager = (INetworkListManager)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("DCB00C01-570F-4A9B-8D69-199FDBA5723B")));
+                INetworkListManager _Manager = new NetworkListManager();
                 if (_Manager.IsConnectedToInternet == true) 
                 {
                     byte[] bBuffer = new byte[7168];
@@ -174,7 +174,7 @@ namespace BrateZa
                                     bStopped = true;
                                 }
                             }
-                            if (!bStopped)
+                            if (!bStopped && dwSelect > 0)
                             {
                                 bResult = true;
                             }
