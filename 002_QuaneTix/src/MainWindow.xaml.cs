@@ -315,6 +315,8 @@ namespace QuaneTix
         private void Window_Loaded_1(object sender, RoutedEventArgs e)
         {
             IsMainWindowLoaded = true;
+            // Volumes that come and go reach WndProc.
+            System.Windows.Interop.HwndSource.FromHwnd(new System.Windows.Interop.WindowInteropHelper(this).Handle).AddHook(WndProc);
 
             Process[] tProcess = Process.GetProcessesByName("QuaneTix");
             foreach (Process proc in tProcess)

@@ -2,6 +2,7 @@ using LibGlobal;
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Xml.Linq;
 
 namespace LibUpdateList
@@ -141,5 +142,21 @@ namespace LibUpdateList
 
 
 
+
+        /// <summary>
+        /// Writes hwid's entry in Hidelist.xml under the list of its type (D/S/W/N).
+        /// </summary>
+        public void SetItemHide(clsEnum.UPType type, string hwid, clsEnum.Hide hide)
+        {
+            string _type = type == clsEnum.UPType.Driver ? "driver" : type == clsEnum.UPType.Software ? "software" : type == clsEnum.UPType.WindowsPath ? "update" : "notice";
+            XDocument doc = File.Exists(clsGlobal.FILE_HIDELIST) ? XDocument.Load(clsGlobal.FILE_HIDELIST) : new XDocument(new XElement("root"));
+            XElement list = doc.Root.Element(_type);
+            if (list == null) doc.Root.Add(list = new XElement(_type));
+            XElement item = list.Elements("item").FirstOrDefault(e => e.Value == hwid);
+            if (item == null) list.Add(item = new XElement("item", hwid));
+            item.SetAttributeValue("hide", clsConverter.HideConverter(hide));
+            doc.Save(clsGlobal.FILE_HIDELIST);
+            hideListXML = doc;
+        }
     }
 }
