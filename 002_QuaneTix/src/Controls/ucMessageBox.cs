@@ -4,19 +4,13 @@ using System.Windows.Controls;
 namespace QuaneTix.Controls
 {
     /// <summary>
-    /// The message area the main window places; hidden until a page shows a message in it.
+    /// The message area the main window places; hidden, as nothing shows a message in it yet.
     /// </summary>
     public class ucMessageBox : UserControl
     {
         public ucMessageBox()
         {
             Visibility = Visibility.Collapsed;
-        }
-
-        public void Show(string message)
-        {
-            Content = new TextBlock { Text = message };
-            Visibility = Visibility.Visible;
         }
     }
 }
