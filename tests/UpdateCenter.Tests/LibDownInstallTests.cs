@@ -47,6 +47,8 @@ namespace UpdateCenter.Tests
             download.RunWorkerCompleted += (s, e, cancel, downLoadError) => { error = e.Error != null || cancel || downLoadError; done.Set(); };
             download.DowonloadStart(items);
             Assert.True(done.WaitOne(60000));
+            // Without a dispatcher the worker's posts reach the thread pool in any order: the last progress may follow the end.
+            SpinWait.SpinUntil(() => Volatile.Read(ref count) > 0, 5000);
             progress = count;
             return !error;
         }
