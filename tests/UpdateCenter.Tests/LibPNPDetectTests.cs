@@ -16,7 +16,7 @@ namespace UpdateCenter.Tests
             "[Device]\nHardwareID=HDAUDIO\\FUNC_01&VEN_10EC&DEV_0256&SUBSYS_144DC1A0&REV_1000\nClass=MEDIA\n" +
             "Description=High Definition Audio Device\nDriver={4d36e96c-e325-11ce-bfc1-08002be10318}\\0002\nLocation=Internal High Definition Audio Bus\n";
 
-        public static void DriverKeys(string wlanVersion, string soundVersion)
+        internal static void DriverKeys(string wlanVersion, string soundVersion)
         {
             foreach (var d in new[] { new[] { @"{4d36e972-e325-11ce-bfc1-08002be10318}\0001", wlanVersion, "Intel" },
                                       new[] { @"{4d36e96c-e325-11ce-bfc1-08002be10318}\0002", soundVersion, "Realtek" } })
