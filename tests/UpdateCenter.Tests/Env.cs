@@ -18,6 +18,8 @@ namespace UpdateCenter.Tests
             Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(NewFolder(), "registry"));
             Environment.SetEnvironmentVariable("UPDATECENTER_MACHINE", Machine);
             Describe("15N5A-K.AB", "2");
+            // An installed program has its Users folder (clsGlobal.PATH_DATA_USER makes it on the first read), whatever test runs first.
+            Directory.CreateDirectory(Path.Combine(Bin, "Users"));
         }
 
         public static void Init() { }
