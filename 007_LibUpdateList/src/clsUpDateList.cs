@@ -1628,9 +1628,6 @@ namespace LibUpdateList
                 }
 
                 item.runsetup = clsEnum.RunSetup.NONE;
-                // The hide value computed at the top is overwritten, so server items are always
-                // saved hidden.
-                item.hide = clsEnum.Hide.HIDE;
 
                 if (item.seq == "" || item.seq == null)
                 {

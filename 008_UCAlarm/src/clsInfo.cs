@@ -34,9 +34,11 @@ namespace UCAlarm
             List<clsEnum.UpListItem> waiting = clsUpListXml.Instace.GetItems()
                 .Where(item => (item.setup == clsEnum.Setup.New || item.setup == clsEnum.Setup.Ignore) && item.setupsrc == "1").ToList();
 
-            // An automatic item whose automatic runs never ended waits for the user instead.
+            // An automatic item whose automatic runs never ended waits for the user instead; one that Hidelist.xml
+            // hides is left out, since clsUpItem.GetUpdateList gives nothing to install for it.
             InstallAutomaticItemList = waiting.Where(item => item.User_UpDate.up_priority == clsEnum.UPPriority.Automatic
-                && item.User_UpDate.up_type != clsEnum.UPType.Notice && !clsRunAutomaticItem.IsHideAutoUpdateItem(item.id)).ToList();
+                && item.User_UpDate.up_type != clsEnum.UPType.Notice && item.hide == clsEnum.Hide.SHOW
+                && !clsRunAutomaticItem.IsHideAutoUpdateItem(item.id)).ToList();
             NoticeList = clsUpListXml.Instace.GetItems().Where(item => item.User_UpDate.up_type == clsEnum.UPType.Notice
                 && item.hide == clsEnum.Hide.SHOW && clsRegistry.GetNotice(item.id) != "1").ToList();
             List<clsEnum.UpListItem> updates = waiting.Where(item => item.User_UpDate.up_type != clsEnum.UPType.Notice).ToList();

@@ -72,6 +72,7 @@ namespace UpdateCenter.Tests
             Assert.Null(Listed("UC_LEGACY"));                                    // for another OS
             Assert.Equal("2", (string)Listed("KB5005565").Attribute("setup"));  // the hotfix WMI lists
             Assert.Equal("NETWORK", (string)Listed("UC_TOOL").Attribute("filesrc"));
+            Assert.Equal("0", (string)Listed("UC_TOOL").Attribute("hide"));      // a server item is shown unless Hidelist.xml hides it
             Assert.Null(Listed("UC_BADSIZE"));                                   // the server's file has another size
             Assert.Null(Listed("UC_AUTO"));                                      // automatic, and not yet run
         }

@@ -27,7 +27,9 @@ namespace UpdateCenter.Tests
         [Fact]
         public void ClsInfoCountsWhatWaitsInTheList()
         {
-            foreach (var item in new[] {
+            var hidden = QuaneTixTests.Item("HIDDEN", clsEnum.UPType.Driver, clsEnum.UPPriority.Automatic, clsEnum.Setup.NOTHING);
+            hidden.hide = clsEnum.Hide.HIDE;    // Hidelist.xml hides it: not installed automatically
+            foreach (var item in new[] { hidden,
                 QuaneTixTests.Item("AUTO", clsEnum.UPType.Driver, clsEnum.UPPriority.Automatic, clsEnum.Setup.NOTHING),
                 QuaneTixTests.Item("CRIT", clsEnum.UPType.Software, clsEnum.UPPriority.Critical, clsEnum.Setup.UPGRADE_PASS),
                 QuaneTixTests.Item("REC", clsEnum.UPType.Software, clsEnum.UPPriority.Recommended, clsEnum.Setup.NOTHING),
