@@ -9,7 +9,7 @@ namespace QuaneTix.Page
 {
     /// <summary>
     /// The popup in which the selected items are downloaded (clsDownload) and installed (clsInstall), as UCAlarm
-    /// drives them; then the list is refreshed.
+    /// drives them; then the list is refreshed. With nothing to download the install starts at once.
     /// </summary>
     public class ucSetupMessageBox : UserControl
     {
@@ -21,7 +21,7 @@ namespace QuaneTix.Page
             List<clsStruct.UP_ITEM> list = selected.Select(clsUpItem.GetUpdateList).Where(i => i.ID != "").ToList();
             clsDownload download = new clsDownload();
             download.DownloadCountChanged += (s, index, count) => Dispatcher.BeginInvoke(new System.Action(() => state.Text = "Download " + index + " / " + count));
-            download.RunWorkerCompleted += (s, e, cancel, error) =>
+            System.Action installStart = () =>
             {
                 clsInstall install = new clsInstall();
                 install.InstallCountChanged += (s2, item, index, count) => Dispatcher.BeginInvoke(new System.Action(() => state.Text = "Install " + item.Title + " " + index + " / " + count));
@@ -32,7 +32,12 @@ namespace QuaneTix.Page
                 }));
                 install.InstallStart(list, true, clsEnum.InstallType.ALL);
             };
-            download.DowonloadStart(list.Where(i => i.FileSrc == "NETWORK").ToList());
+            download.RunWorkerCompleted += (s, e, cancel, error) => installStart();
+            List<clsStruct.UP_ITEM> downloads = list.Where(i => i.FileSrc == "NETWORK").ToList();
+            if (downloads.Count == 0)
+                installStart();
+            else
+                download.DowonloadStart(downloads);
         }
     }
 }
