@@ -22,7 +22,8 @@ namespace BrateZa
             csInfo.LogPath = csGlobal.PATH_INSTALL + "\\Log\\BrateZa\\BrateZa_" + DateTime.Now.ToString("yyyyMMdd_HHmmss") + ".xml";
             new Log().Create_LogFile(csGlobal.OS, csGlobal.LANGUAGE_USER_CODE, csGlobal.COMPUTER_MODEL);
 
-            App app = new App();
+            // The application ends only through Shutdown, after AppExit: closing a dialog does not end the update.
+            App app = new App { ShutdownMode = ShutdownMode.OnExplicitShutdown };
             app.Startup += (sender, e) =>
             {
                 if (!csNetwork.CHKSiteConnect())
