@@ -75,6 +75,10 @@ namespace UpdateCenter.Tests
             Assert.Equal("0", (string)Listed("UC_TOOL").Attribute("hide"));      // a server item is shown unless Hidelist.xml hides it
             Assert.Null(Listed("UC_BADSIZE"));                                   // the server's file has another size
             Assert.Null(Listed("UC_AUTO"));                                      // automatic, and not yet run
+
+            using (new Env.Server(ServerTree()))
+                new clsMakeUpList().makeUpList(true);                            // as UCAlarm's start makes it
+            Assert.Equal("0", (string)Listed("UC_AUTO").Attribute("setup"));
         }
 
         [Fact]
