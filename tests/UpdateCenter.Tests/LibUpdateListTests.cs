@@ -62,23 +62,23 @@ namespace UpdateCenter.Tests
         public void MakeUpListListsWhatThisPcNeeds()
         {
             using (new Env.Server(ServerTree()))
+            {
                 new clsMakeUpList().makeUpList(false);
+                Assert.Equal("1", (string)Listed("WLAN").Attribute("setup"));       // an older driver is installed
+                Assert.Equal("2", (string)Listed("SOUND").Attribute("setup"));      // the same version is installed
+                Assert.Equal("1", (string)Listed("SOUND").Attribute("hide"));       // Hidelist.xml hides it
+                Assert.Null(Listed("CARDREADER"));                                   // no such device
+                Assert.Equal("0", (string)Listed("UC_HELPER").Attribute("setup"));  // not installed
+                Assert.Null(Listed("UC_LEGACY"));                                    // for another OS
+                Assert.Equal("2", (string)Listed("KB5005565").Attribute("setup"));  // the hotfix WMI lists
+                Assert.Equal("NETWORK", (string)Listed("UC_TOOL").Attribute("filesrc"));
+                Assert.Equal("0", (string)Listed("UC_TOOL").Attribute("hide"));      // a server item is shown unless Hidelist.xml hides it
+                Assert.Null(Listed("UC_BADSIZE"));                                   // the server's file has another size
+                Assert.Null(Listed("UC_AUTO"));                                      // automatic, and not yet run
 
-            Assert.Equal("1", (string)Listed("WLAN").Attribute("setup"));       // an older driver is installed
-            Assert.Equal("2", (string)Listed("SOUND").Attribute("setup"));      // the same version is installed
-            Assert.Equal("1", (string)Listed("SOUND").Attribute("hide"));       // Hidelist.xml hides it
-            Assert.Null(Listed("CARDREADER"));                                   // no such device
-            Assert.Equal("0", (string)Listed("UC_HELPER").Attribute("setup"));  // not installed
-            Assert.Null(Listed("UC_LEGACY"));                                    // for another OS
-            Assert.Equal("2", (string)Listed("KB5005565").Attribute("setup"));  // the hotfix WMI lists
-            Assert.Equal("NETWORK", (string)Listed("UC_TOOL").Attribute("filesrc"));
-            Assert.Equal("0", (string)Listed("UC_TOOL").Attribute("hide"));      // a server item is shown unless Hidelist.xml hides it
-            Assert.Null(Listed("UC_BADSIZE"));                                   // the server's file has another size
-            Assert.Null(Listed("UC_AUTO"));                                      // automatic, and not yet run
-
-            using (new Env.Server(ServerTree()))
-                new clsMakeUpList().makeUpList(true);                            // as UCAlarm's start makes it
-            Assert.Equal("0", (string)Listed("UC_AUTO").Attribute("setup"));
+                new clsMakeUpList().makeUpList(true);                                // as UCAlarm's start makes it
+                Assert.Equal("0", (string)Listed("UC_AUTO").Attribute("setup"));
+            }
         }
 
         [Fact]
