@@ -68,7 +68,7 @@ namespace LibCommonFnc
             }
 
             ICryptoTransform ct = SAlgorithm.CreateEncryptor(bytKey , IV);
-            System.IO.FileStream ofs = System.IO.File.OpenWrite(strDestFileName);
+            System.IO.FileStream ofs = System.IO.File.Create(strDestFileName);
             CryptoStream cs = new CryptoStream(ofs, ct, CryptoStreamMode.Write);
 
             byte[] bytBuffer = System.IO.File.ReadAllBytes(strSourceFileName);
@@ -79,6 +79,7 @@ namespace LibCommonFnc
                 byte[] tmp= Encoding.UTF8.GetBytes(Environment.NewLine);
                 cs.Write(tmp, 0, tmp.Length);
             }
+            cs.FlushFinalBlock();
             ofs.Close();
 
             //一時ファイルの場合は属性を変更して削除し、リネームする
@@ -115,7 +116,7 @@ namespace LibCommonFnc
 
             byte[] bytBuffer = new byte[1];
             int intRead = cs.Read(bytBuffer, 0, bytBuffer.Length);
-            System.IO.Stream f = System.IO.File.OpenWrite(strDestFileName);
+            System.IO.Stream f = System.IO.File.Create(strDestFileName);
 
             while (intRead > 0)
             {
@@ -126,7 +127,10 @@ namespace LibCommonFnc
                 }
                 catch (Exception)
                 {
-                    break;
+                    ifs.Close();
+                    f.Close();
+                    System.IO.File.Delete(strDestFileName);
+                    throw;
                 }
             }
 

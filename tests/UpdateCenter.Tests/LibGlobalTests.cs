@@ -22,6 +22,24 @@ namespace UpdateCenter.Tests
             Assert.Equal("W10-PRO-64-SP0", clsGlobal.OS);
         }
 
+        [Fact]
+        public void EncryptFileRoundTripsOverLongerFilesAndAWrongKeyFails()
+        {
+            var enc = new LibCommonFnc.clsEncrypt();
+            string dir = Env.NewFolder(), plain = Path.Combine(dir, "a.xml"), cipher = Path.Combine(dir, "a.enc"), back = Path.Combine(dir, "b.xml");
+            File.WriteAllText(plain, "<LIST/>");
+            File.WriteAllText(cipher, new string('x', 4096));
+            File.WriteAllText(back, new string('y', 4096));
+            enc.EncryptFile("key", plain, cipher);
+            enc.DecryptFile("key", cipher, back);
+            Assert.Equal("<LIST/>" + string.Concat(Enumerable.Repeat(Environment.NewLine, 30)), File.ReadAllText(back));
+
+            // A wrong key throws, leaves no partial output and keeps the source.
+            Assert.ThrowsAny<Exception>(() => enc.DecryptFile("other", cipher, cipher));
+            Assert.True(File.Exists(cipher));
+            Assert.False(File.Exists(Path.Combine(dir, "Temp.xml")));
+        }
+
         [Theory]
         [InlineData("15N5A-K.AB", "2", "NB15", "liu")]    // a notebook Model.xml lists
         [InlineData("77Q1Z", "2", "ETC_NOTE", "liu")]      // a notebook it does not
