@@ -122,8 +122,8 @@ namespace LibBeforeConCheck
                         }
                         else
                         {
-                            result = CheckConditionDetailed(before_con, before_str, before_value, type, hwidList);
                             end = 999;
+                            result = CheckConditionDetailed(before_con, before_str, before_value, type, hwidList);
                         }
                     }
                     catch
@@ -198,12 +198,12 @@ namespace LibBeforeConCheck
                                 before_value = (ind != 0) ? before_value.Substring(ind + 1, before_value.Length - (ind + 1)) : "";
 
                                 ind = Strings.InStr(1, orgValue.ToUpperInvariant().Trim(), "&&", Microsoft.VisualBasic.CompareMethod.Text);
-                                tmpConditionsVersion = (ind != 0) ? orgValue.Substring(0, ind - 1) : "";
+                                tmpConditionsVersion = (ind != 0) ? orgValue.Substring(0, ind - 1) : orgValue;
 
-                                if (orgValue.Length > 0)
+                                if (ind != 0)
                                     orgValue = orgValue.Substring(ind + 1, orgValue.Length - (ind + 1));
 
-                                result = CheckConditionDetailed(tmpBeforeConditionStr, tmpBeforeRegistryKeyStr, tmpBeforeRegistryValueStr, orgValue);
+                                result = CheckConditionDetailed(tmpBeforeConditionStr, tmpBeforeRegistryKeyStr, tmpBeforeRegistryValueStr, tmpConditionsVersion);
                                 tmpNextOpCondition = "&&";
                             }
                             else
@@ -221,12 +221,12 @@ namespace LibBeforeConCheck
                                 before_value = (ind != 0) ? before_value.Substring(ind + 1, before_value.Length - (ind + 1)) : "";
 
                                 ind = Strings.InStr(1, orgValue.ToUpperInvariant().Trim(), "||", Microsoft.VisualBasic.CompareMethod.Text);
-                                tmpConditionsVersion = (ind != 0) ? orgValue.Substring(0, ind - 1) : "";
+                                tmpConditionsVersion = (ind != 0) ? orgValue.Substring(0, ind - 1) : orgValue;
 
-                                if (orgValue.Length > 0)
+                                if (ind != 0)
                                     orgValue = orgValue.Substring(ind + 1, orgValue.Length - (ind + 1));
 
-                                result = CheckConditionDetailed(tmpBeforeConditionStr, tmpBeforeRegistryKeyStr, tmpBeforeRegistryValueStr, orgValue);
+                                result = CheckConditionDetailed(tmpBeforeConditionStr, tmpBeforeRegistryKeyStr, tmpBeforeRegistryValueStr, tmpConditionsVersion);
                                 tmpNextOpCondition = "||";
 
                             }
@@ -246,12 +246,12 @@ namespace LibBeforeConCheck
                             before_value = (ind != 0) ? before_value.Substring(ind + 1, before_value.Length - (ind + 1)) : "";
 
                             ind = Strings.InStr(1, orgValue.ToUpperInvariant().Trim(), "&&", Microsoft.VisualBasic.CompareMethod.Text);
-                            tmpConditionsVersion = (ind != 0) ? orgValue.Substring(0, ind - 1) : "";
+                            tmpConditionsVersion = (ind != 0) ? orgValue.Substring(0, ind - 1) : orgValue;
 
-                            if (orgValue.Length > 0)
+                            if (ind != 0)
                                 orgValue = orgValue.Substring(ind + 1, orgValue.Length - (ind + 1));
 
-                            result = CheckConditionDetailed(tmpBeforeConditionStr, tmpBeforeRegistryKeyStr, tmpBeforeRegistryValueStr, orgValue);
+                            result = CheckConditionDetailed(tmpBeforeConditionStr, tmpBeforeRegistryKeyStr, tmpBeforeRegistryValueStr, tmpConditionsVersion);
                             tmpNextOpCondition = "&&";
 
                         }
@@ -270,19 +270,19 @@ namespace LibBeforeConCheck
                             before_value = (ind != 0) ? before_value.Substring(ind + 1, before_value.Length - (ind + 1)) : "";
 
                             ind = Strings.InStr(1, orgValue.ToUpperInvariant().Trim(), "||", Microsoft.VisualBasic.CompareMethod.Text);
-                            tmpConditionsVersion = (ind != 0) ? orgValue.Substring(0, ind - 1) : "";
+                            tmpConditionsVersion = (ind != 0) ? orgValue.Substring(0, ind - 1) : orgValue;
 
-                            if (orgValue.Length > 0)
+                            if (ind != 0)
                                 orgValue = orgValue.Substring(ind + 1, orgValue.Length - (ind + 1));
 
-                            result = CheckConditionDetailed(tmpBeforeConditionStr, tmpBeforeRegistryKeyStr, tmpBeforeRegistryValueStr, orgValue);
+                            result = CheckConditionDetailed(tmpBeforeConditionStr, tmpBeforeRegistryKeyStr, tmpBeforeRegistryValueStr, tmpConditionsVersion);
                             tmpNextOpCondition = "||";
 
                         }
                         else
                         {
-                            result = CheckConditionDetailed(before_con, before_str, before_value, orgValue);
                             end = 999;
+                            result = CheckConditionDetailed(before_con, before_str, before_value, orgValue);
                         }
                     }
                     catch
@@ -766,7 +766,7 @@ namespace LibBeforeConCheck
 
             if (File.Exists(strPath + ((strValue.Length == 3) ? strValue[1] : "")))
             {
-                fileDate = System.IO.File.GetLastAccessTime(strPath + ((strValue.Length == 2) ? strValue[1] : "")).ToString("yyyyMMddhhmm");
+                fileDate = System.IO.File.GetLastAccessTime(strPath + ((strValue.Length == 3) ? strValue[1] : "")).ToString("yyyyMMddHHmm");
             }
 
             if (strValue[0].Equals("%REG%"))

@@ -81,11 +81,13 @@ namespace LibBeforeConCheck
                 string costr, strstr, valuestr, orgstr;
                 var j = 0;
                 var operater = "";
+                var joinedBy = "";
 
                 // All "&&" segments are split off before any "||" is looked for. Each segment is
                 // checked on its own. The loop ends after the last segment, or after 1000 rounds.
                 do
                 {
+                    joinedBy = operater;
                     try
                     {
                         // 변수 값을 가져오고 조건문 하나씩 잘라냄
@@ -130,13 +132,13 @@ namespace LibBeforeConCheck
                             if (i != 0)
                                 orgstr = orgValue.Substring(0, i - 1);
                             else
-                                orgstr = "";
-                            if (orgValue.Length != 0)
+                                orgstr = orgValue;
+                            if (i != 0)
                             {
                                 orgValue = orgValue.Substring(i + 1, orgValue.Length - (i + 1));
                             }
 
-                            curvalue = CheckConditionDetailed(costr, strstr, valuestr, orgValue, install_check);
+                            curvalue = CheckConditionDetailed(costr, strstr, valuestr, orgstr, install_check);
                             operater = "&&";
                         }
                         else if (Strings.InStr(1, install_con.ToUpperInvariant().Trim(), "||") > 0)
@@ -172,22 +174,22 @@ namespace LibBeforeConCheck
                             if (i != 0)
                                 orgstr = orgValue.Substring(0, i - 1);
                             else
-                                orgstr = "";
-                            if (orgValue.Length != 0)
+                                orgstr = orgValue;
+                            if (i != 0)
                             {
                                 orgValue = orgValue.Substring(i + 1, orgValue.Length - (i + 1));
                             }
 
-                            curvalue = CheckConditionDetailed(costr, strstr, valuestr, orgValue, install_check);
+                            curvalue = CheckConditionDetailed(costr, strstr, valuestr, orgstr, install_check);
                             operater = "||";
                         }
                         else
                         {
                             // 조건이 없으면 단건으로 리턴
-                            curvalue = CheckConditionDetailed(install_con, install_str, install_value, orgValue, install_check);
                             // 999 lets the increment below end the loop once this last segment has
-                            // been merged.
+                            // been merged, even when its check throws.
                             j = 999;
+                            curvalue = CheckConditionDetailed(install_con, install_str, install_value, orgValue, install_check);
                         }
                     }
                     catch
@@ -197,12 +199,17 @@ namespace LibBeforeConCheck
                         curvalue = clsEnum.Setup.NOTHING;
                     }
 
-                    // The first segment's result is taken as it is. Each later segment makes the
-                    // running result PASS when either that segment or the running result is not
-                    // NOTHING; otherwise the running result stays unchanged.
+                    // The first segment's result is taken as it is. A later segment joined by "&&"
+                    // makes the running result PASS when both it and the running result are not
+                    // NOTHING, and NOTHING otherwise; one joined by "||" makes it PASS when either
+                    // is not NOTHING, and leaves it unchanged otherwise.
                     if (j == 0)
                     {
                         retvalue = curvalue;
+                    }
+                    else if (joinedBy.Equals("&&"))
+                    {
+                        retvalue = (curvalue != clsEnum.Setup.NOTHING && retvalue != clsEnum.Setup.NOTHING) ? clsEnum.Setup.PASS : clsEnum.Setup.NOTHING;
                     }
                     else
                     {
@@ -501,7 +508,7 @@ namespace LibBeforeConCheck
             {
                 // The stamp has no dots, so VerString_Check compares it with the expected value as
                 // one number.
-                strValue = System.IO.File.GetLastAccessTime(path + (op.Length == 2 ? op[1] : "")).ToString("yyyyMMddhhmm");
+                strValue = System.IO.File.GetLastAccessTime(path + (op.Length == 3 ? op[1] : "")).ToString("yyyyMMddHHmm");
             }
             else if (op[0].Equals("%REG%"))
                 strValue = path;

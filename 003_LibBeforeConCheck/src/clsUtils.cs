@@ -197,10 +197,10 @@ namespace LibBeforeConCheck
                                 if (rk == null)
                                 {
                                     rk = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64);
-                                    // The 64-bit key is opened with write access. A missing key
+                                    // The 64-bit key is opened for reading. A missing key
                                     // returns "" at once. A missing value makes ToString throw,
                                     // and the outer catch turns that into "".
-                                    rk = rk.OpenSubKey(midPath, true);
+                                    rk = rk.OpenSubKey(midPath);
                                     if (rk == null) return "";
                                 }
                                 // When the first read succeeded, this repeats it on the same key.
@@ -222,7 +222,7 @@ namespace LibBeforeConCheck
                                 if (rk == null)
                                 {
                                     rk = RegistryKey.OpenBaseKey(RegistryHive.ClassesRoot, RegistryView.Registry64);
-                                    rk = rk.OpenSubKey(midPath, true);
+                                    rk = rk.OpenSubKey(midPath);
                                     if (rk == null) return "";
                                 }
                                 ret = rk.GetValue(qVal).ToString();
@@ -243,7 +243,7 @@ namespace LibBeforeConCheck
                                 if (rk == null)
                                 {
                                     rk = RegistryKey.OpenBaseKey(RegistryHive.CurrentUser, RegistryView.Registry64);
-                                    rk = rk.OpenSubKey(midPath, true);
+                                    rk = rk.OpenSubKey(midPath);
                                     if (rk == null) return "";
                                 }
                                 ret = rk.GetValue(qVal).ToString();
@@ -264,7 +264,7 @@ namespace LibBeforeConCheck
                                 if (rk == null)
                                 {
                                     rk = RegistryKey.OpenBaseKey(RegistryHive.Users, RegistryView.Registry64);
-                                    rk = rk.OpenSubKey(midPath, true);
+                                    rk = rk.OpenSubKey(midPath);
                                     if (rk == null) return "";
                                 }
                                 ret = rk.GetValue(qVal).ToString();
@@ -285,7 +285,7 @@ namespace LibBeforeConCheck
                                 if (rk == null)
                                 {
                                     rk = RegistryKey.OpenBaseKey(RegistryHive.CurrentConfig, RegistryView.Registry64);
-                                    rk = rk.OpenSubKey(midPath, true);
+                                    rk = rk.OpenSubKey(midPath);
                                     if (rk == null) return "";
                                 }
                                 ret = rk.GetValue(qVal).ToString();
@@ -306,7 +306,7 @@ namespace LibBeforeConCheck
                                 if (rk == null)
                                 {
                                     rk = RegistryKey.OpenBaseKey(RegistryHive.PerformanceData, RegistryView.Registry64);
-                                    rk = rk.OpenSubKey(midPath, true);
+                                    rk = rk.OpenSubKey(midPath);
                                     if (rk == null) return "";
                                 }
                                 ret = rk.GetValue(qVal).ToString();
@@ -380,11 +380,10 @@ namespace LibBeforeConCheck
 
                                 if (rk == null)
                                 {
-                                    // This is the second attempt, through the 64-bit view. Write
-                                    // access is requested, so a key that exists but cannot be
-                                    // opened for writing throws and the outer catch returns false.
+                                    // This is the second attempt, through the 64-bit view, opened
+                                    // for reading.
                                     rk = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64);
-                                    rk = rk.OpenSubKey(cutFront, true);
+                                    rk = rk.OpenSubKey(cutFront);
                                     if (rk != null) return true;
                                     else return false;
                                 }
@@ -402,7 +401,7 @@ namespace LibBeforeConCheck
                                 if (rk == null)
                                 {
                                     rk = RegistryKey.OpenBaseKey(RegistryHive.ClassesRoot, RegistryView.Registry64);
-                                    rk = rk.OpenSubKey(cutFront, true);
+                                    rk = rk.OpenSubKey(cutFront);
                                     if (rk != null) return true;
                                     else return false;
                                 }
@@ -420,7 +419,7 @@ namespace LibBeforeConCheck
                                 if (rk == null)
                                 {
                                     rk = RegistryKey.OpenBaseKey(RegistryHive.CurrentUser, RegistryView.Registry64);
-                                    rk = rk.OpenSubKey(cutFront, true);
+                                    rk = rk.OpenSubKey(cutFront);
                                     if (rk != null) return true;
                                     else return false;
                                 }
@@ -438,7 +437,7 @@ namespace LibBeforeConCheck
                                 if (rk == null)
                                 {
                                     rk = RegistryKey.OpenBaseKey(RegistryHive.Users, RegistryView.Registry64);
-                                    rk = rk.OpenSubKey(cutFront, true);
+                                    rk = rk.OpenSubKey(cutFront);
                                     if (rk != null) return true;
                                     else return false;
                                 }
@@ -456,7 +455,7 @@ namespace LibBeforeConCheck
                                 if (rk == null)
                                 {
                                     rk = RegistryKey.OpenBaseKey(RegistryHive.CurrentConfig, RegistryView.Registry64);
-                                    rk = rk.OpenSubKey(cutFront, true);
+                                    rk = rk.OpenSubKey(cutFront);
                                     if (rk != null) return true;
                                     else return false;
                                 }
@@ -474,7 +473,7 @@ namespace LibBeforeConCheck
                                 if (rk == null)
                                 {
                                     rk = RegistryKey.OpenBaseKey(RegistryHive.PerformanceData, RegistryView.Registry64);
-                                    rk = rk.OpenSubKey(cutFront, true);
+                                    rk = rk.OpenSubKey(cutFront);
                                     if (rk != null) return true;
                                     else return false;
                                 }
@@ -515,8 +514,14 @@ namespace LibBeforeConCheck
                 // while loading.
                 textReader.XmlResolver = null;
                 // Malformed XML throws out of this method instead of returning false.
-                par_xml.Load(textReader);
-                textReader.Close();
+                try
+                {
+                    par_xml.Load(textReader);
+                }
+                finally
+                {
+                    textReader.Close();
+                }
                 ret = true;
             }
             else

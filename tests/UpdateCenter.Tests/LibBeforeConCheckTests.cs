@@ -28,6 +28,9 @@ namespace UpdateCenter.Tests
             Assert.True(check.CheckBefore("REG", @"NOT^!^HKEY_LOCAL_MACHINE\SOFTWARE\NOSUCHAPP", "", ""));
             Assert.False(check.CheckBefore("REG&&REG", Version + ",2.0.0&&" + Version + ",3.0.0", "&&", "&&"));
             Assert.True(check.CheckBefore("REG||REG", Version + ",3.0.0||" + Version + ",2.0.0", "||", "||"));
+            // Each part meets its own installed value; a single value serves every part.
+            Assert.True(check.CheckBefore("VERFIELD||VERFIELD", "=,1.0||=,9.9", "||", "1.0||2.0"));
+            Assert.True(check.CheckBefore("VERFIELD&&VERFIELD", "=,2.0&&*,2", "&&", "2.0"));
         }
 
         [Fact]
@@ -52,6 +55,15 @@ namespace UpdateCenter.Tests
         }
 
         [Fact]
+        public void CheckInstallJoinsPartsByTheirOperatorAndOwnInstalledValue()
+        {
+            var check = clsInstallCheck.Instance;
+            Assert.Equal(clsEnum.Setup.NOTHING, check.CheckInstall("REG&&REG", @"HKEY_LOCAL_MACHINE\SOFTWARE\NOSUCHAPP\VERSION,1.0&&" + Version + ",2.0.0", "&&", "", ""));
+            Assert.Equal(clsEnum.Setup.PASS, check.CheckInstall("VERFIELD||VERFIELD", "=,1.0||=,9.9", "||", "1.0||2.0", ""));
+            Assert.Equal(clsEnum.Setup.PASS, check.CheckInstall("VERFIELD&&VERFIELD", "=,2.0&&*,2", "&&", "2.0", ""));
+        }
+
+        [Fact]
         public void CheckInstallFindsAFileUnderAPathToken()
         {
             string appData = Env.NewFolder();
@@ -60,6 +72,13 @@ namespace UpdateCenter.Tests
             File.WriteAllText(Path.Combine(appData, "TOOL", "APP.EXE"), "");
             Assert.Equal(clsEnum.Setup.PASS, clsInstallCheck.Instance.CheckInstall("FILE", "FIND", @"%APPDATA%,\TOOL\APP.EXE", "", ""));
             Assert.Equal(clsEnum.Setup.NOTHING, clsInstallCheck.Instance.CheckInstall("FILE", "FIND", @"%APPDATA%,\TOOL\GONE.EXE", "", ""));
+
+            // DATE compares the file's own last access time, on a 24-hour clock.
+            string file = Path.Combine(appData, "TOOL", "APP.EXE");
+            File.SetLastWriteTime(file, new DateTime(2023, 1, 1));
+            File.SetLastAccessTime(file, new DateTime(2024, 1, 1, 15, 30, 0));
+            Assert.Equal(clsEnum.Setup.PASS, clsInstallCheck.Instance.CheckInstall("FILE", "DATE", @"%APPDATA%,\TOOL\APP.EXE,202401011530", "", ""));
+            Assert.True(new clsBeforeCheck().CheckBefore("FILE", "DATE", @"%APPDATA%,\TOOL\APP.EXE,202401011530", ""));
         }
 
         [Fact]
