@@ -213,7 +213,7 @@ namespace BrateZa
 
 
                                         filesize = csINI.get_infoSizeini("sizeinfo", updateini[0], csGlobal.PATH_INSTALL + "\\Users\\filedate.ini");
-                                        dTotalSize = dTotalSize + Convert.ToDouble(filesize);
+                                        dTotalSize = dTotalSize + (filesize == "" ? 0 : Convert.ToDouble(filesize));
                                     }
                                 }
                             }
@@ -225,6 +225,7 @@ namespace BrateZa
                     }
                     catch
                     {
+                        file.Close();
                     }
 
                     BGWUpdate.ReportProgress(20, 3);
@@ -572,7 +573,7 @@ namespace BrateZa
                 {
                     if (file_update_check_list[i].file_copy_check == "false")
                     {
-                        return;
+                        break;
                     }
 
                     string ss2;
@@ -630,32 +631,31 @@ namespace BrateZa
                     }
 
                     Log.WritingMessage("임시 파일 복사", "End");
+                }
 
-                    /*업데이트 하는 파일을 삭제 시킨다.*/
+                /*업데이트 하는 파일을 삭제 시킨다.*/
 
-                    Log.WritingMessage("임시 폴더 삭제", "Delete");
-
-
+                Log.WritingMessage("임시 폴더 삭제", "Delete");
 
 
-                    try
+
+
+                try
+                {
+                    //폴더가 존재 하는지 우선확인
+
+                    if (Directory.Exists(csGlobal.PATH_DATA + "\\Module"))
                     {
-                        //폴더가 존재 하는지 우선확인
-
-                        if (Directory.Exists(csGlobal.PATH_DATA + "\\Module"))
-                        {
-                            Directory.Delete(csGlobal.PATH_DATA + "\\Module", true);
-                        }
-
+                        Directory.Delete(csGlobal.PATH_DATA + "\\Module", true);
                     }
-                    catch (Exception)
-                    {
-
-                    }
-
-
 
                 }
+                catch (Exception)
+                {
+
+                }
+
+
 
             }
             catch (Exception)
@@ -742,8 +742,8 @@ namespace BrateZa
                 down_File_Path = main_Path;
 
 
-                if ((par2_Path == "0") || (par2_Path == "")) main_Path = User_Down_Path + "\\backup\\" + par1_Path;
-                else main_Path = User_Down_Path + "\\backup\\" + par1_Path + "\\" + par2_Path;
+                if ((par2_Path == "0") || (par2_Path == "")) main_Path = User_Down_Path + "\\Backup\\" + par1_Path;
+                else main_Path = User_Down_Path + "\\Backup\\" + par1_Path + "\\" + par2_Path;
 
 
 
@@ -889,7 +889,7 @@ namespace BrateZa
             }
             catch
             {
-
+                throw;
             }
 
         }
@@ -1216,7 +1216,7 @@ namespace BrateZa
                         else
                         {
                             FileInfo fi = new FileInfo(sTarget);
-                            if ((totalLength != 0) && (totalLength < fi.Length))
+                            if ((totalLength > 0) && (totalLength < fi.Length))
                             {
                                 File.SetAttributes(sTarget, FileAttributes.Normal);
                                 File.Delete(sTarget);
@@ -1447,7 +1447,7 @@ namespace BrateZa
             catch (Exception)
             {
 
-                size = 0;
+                size = -1;
             }
 
             return size;

@@ -1957,6 +1957,7 @@ namespace BrateZa
 
 
             xmlDoc = XElement.Load(fs);
+            fs.Close();
 
             if (strTYPE.ToUpperInvariant() == "N" || strTYPE.ToUpperInvariant() == "T")
             {
@@ -2244,6 +2245,7 @@ namespace BrateZa
 
             XElement xmlDoc;
             xmlDoc = XElement.Load(fs);
+            fs.Close();
 
             var list = from item in xmlDoc.Descendants("NT").Descendants("LIST")
                        where item.Attribute("SSID").Value.Contains("ALL")
@@ -2472,6 +2474,7 @@ namespace BrateZa
 
             XElement xmlDoc;
             xmlDoc = XElement.Load(fs);
+            fs.Close();
             if (strSSID != string.Empty)  //not ALL model
             {
                 var list1 = from item in xmlDoc.Descendants("NT").Descendants("LIST")
@@ -2594,6 +2597,7 @@ namespace BrateZa
 
             XElement xmlDoc;
             xmlDoc = XElement.Load(fs);
+            fs.Close();
             //Load Model   Model.xml
 
             //모델 정보 분석

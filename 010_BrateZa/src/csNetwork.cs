@@ -75,7 +75,8 @@ namespace BrateZa
             Stream st      = Stream.Null;
             double dwSize  = 0;
             double dwDown = 0, dwSelect=0;
-            FileStream fs;
+            User_Download_ErrStr = "";
+            FileStream fs = null;
             bool bResult = false;
             bool bStopped = false;
 
@@ -190,12 +191,16 @@ namespace BrateZa
 
             st.Close();
 
+            if (fs != null)
+            {
+                fs.Close();
+            }
+
             if (rep != null)
             {
                 rep.Close();
             }
 
-            User_Download_ErrStr = "";
             return (bResult);
         }
 

@@ -44,9 +44,9 @@ namespace BrateZa
                             Application.DoEvents();
                         }
                     }
-                }
 
-                bResult = true;
+                    bResult = true;
+                }
             }
             catch (Exception ex)
             {
@@ -78,7 +78,7 @@ namespace BrateZa
         {
             bool bFindInstance = false;
             {
-                if (Process.GetProcessesByName(sPName).Length > 1)
+                if (Process.GetProcessesByName(sPName).Length > 0)
                 {
                     bFindInstance = true;
                 }
@@ -140,7 +140,7 @@ namespace BrateZa
                     {
                         if (oProc.SessionId == System.Diagnostics.Process.GetCurrentProcess().SessionId)
                         {
-                            oProc.Close();
+                            oProc.Kill();
                         }
                     }
                 }

@@ -37,7 +37,7 @@ namespace UpdateCenter.Tests
             File.WriteAllText(Path.Combine(update, "data", "BrateZa.new"), "new updater");
             File.WriteAllText(Path.Combine(update, "filedate.ini"),
                 "[dateinfo]\nHelper.dll=20261201\nlib\\Plugin.dll=20261201\nSame.dll=20240101\nBrateZa.new=20261201\n" +
-                "[sizeinfo]\nHelper.dll=10\nlib\\Plugin.dll=10\nSame.dll=11\nBrateZa.new=11\n[version]\nVersion=2.1.0\n");
+                "[sizeinfo]\nlib\\Plugin.dll=10\nSame.dll=11\nBrateZa.new=11\n[version]\nVersion=2.1.0\n");   // Helper.dll's size is missing
         }
 
         static clsUpdate Update(int port)
@@ -80,6 +80,29 @@ namespace UpdateCenter.Tests
                 File.WriteAllText(Path.Combine(install, "Helper.dll"), "changed here");
                 Assert.True(Update(s.Port).isSuccessUpdate);
                 Assert.Equal("changed here", File.ReadAllText(Path.Combine(install, "Helper.dll")));
+            }
+        }
+
+        [Fact]
+        public void AFailedDownloadOrCopyLeavesEveryFileAndTheVersion()
+        {
+            Registry.SetValue(@"HKEY_USERS\.DEFAULT\Software\GALRALIO\SELSALIO Update Center\Parameters", "Version", "2.0.0");
+            using (var s = new Env.Server(server))
+            {
+                // A listed file that the server does not have.
+                string helper = Path.Combine(server, "QuaneTix", "Update", "data", "Helper.dll");
+                File.Move(helper, helper + ".gone");
+                Assert.False(Update(s.Port).isSuccessUpdate);
+                Assert.Equal("old helper", File.ReadAllText(Path.Combine(install, "Helper.dll")));
+                File.Move(helper + ".gone", helper);
+
+                // The last file cannot be copied (a folder stands where it goes): the two files already replaced are rolled back.
+                Directory.CreateDirectory(Path.Combine(install, "BrateZa.new", "BrateZa.new"));
+                Assert.False(Update(s.Port).isSuccessUpdate);
+                Assert.Equal("old helper", File.ReadAllText(Path.Combine(install, "Helper.dll")));
+                Assert.Equal("old plugin", File.ReadAllText(Path.Combine(install, "lib", "Plugin.dll")));
+                Assert.Equal("2.0.0", Version());
+                Assert.False(Directory.Exists(Path.Combine(data, "Module")));
             }
         }
 

@@ -45,6 +45,7 @@ namespace BrateZa.Common
                                 if (System.IO.File.Exists(csGlobal.PATH_INSTALL + "\\Users\\HDVer.ini")) {
                                     System.IO.File.SetAttributes(csGlobal.PATH_INSTALL + "\\Users\\HDVer.ini", System.IO.FileAttributes.Normal);
                                     System.IO.File.Delete(csGlobal.PATH_INSTALL + "\\Users\\HDVer.ini");
+                                }
 
 
                                     if (!string.IsNullOrWhiteSpace(ReadValue("HOMEDRIVE", "url", csGlobal.PATH_INSTALL + "\\INFO\\HomeDrive.ini")))
@@ -119,7 +120,6 @@ namespace BrateZa.Common
                                             }
                                         }
                                     }
-                                }
                                 break;
 							}
                         }
