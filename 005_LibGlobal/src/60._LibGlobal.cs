@@ -1355,7 +1355,7 @@ namespace LibGlobal
 
                     if (_osSP != "" && _osSP != "0")
                     {
-                        _osName += "-SP" + _osSP;
+                        _osName += "-SP" + (_osSP.Split(' ').Length > 2 ? _osSP.Split(' ')[2] : _osSP);
                     }
                     else
                     {
@@ -1396,7 +1396,7 @@ namespace LibGlobal
 
                     if (_osSP != "" && _osSP != "0")
                     {
-                        _osName += "-SP" + _osSP;
+                        _osName += "-SP" + (_osSP.Split(' ').Length > 2 ? _osSP.Split(' ')[2] : _osSP);
                     }
                     else
                     {
@@ -2477,6 +2477,7 @@ namespace LibGlobal
 
             fs = System.IO.File.OpenRead(FILE_MODEL);
             xml = System.Xml.Linq.XElement.Load(fs);
+            fs.Close();
             
 
             if (type.ToUpperInvariant() == "N" || type.ToUpperInvariant() == "T")
@@ -2834,6 +2835,7 @@ namespace LibGlobal
         {
             System.IO.FileStream fs = System.IO.File.OpenRead(FILE_MODEL);
             System.Xml.Linq.XElement xml = System.Xml.Linq.XElement.Load(fs);
+            fs.Close();
 
             System.Collections.Generic.IEnumerable<System.Xml.Linq.XElement> items = from list in xml.Descendants("NT").Descendants("LIST")
                                                                                      where list.Attribute("SSID").Value.Contains("ALL")
@@ -3104,6 +3106,7 @@ namespace LibGlobal
 
             fs = System.IO.File.OpenRead(FILE_MODEL);
             xml = System.Xml.Linq.XElement.Load(fs);
+            fs.Close();
 
             if (subsys_no != string.Empty)
             {
@@ -3243,6 +3246,7 @@ namespace LibGlobal
 
             fs = System.IO.File.OpenRead(FILE_MODEL);
             xml = System.Xml.Linq.XElement.Load(fs);
+            fs.Close();
 
 
             if (subsys_no != string.Empty)
