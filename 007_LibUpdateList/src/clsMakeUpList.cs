@@ -225,7 +225,7 @@ namespace LibUpdateList
                 XmlElement root = xmlDoc.DocumentElement;
 
                 elemList = xmlDoc.SelectNodes("//user_update");
-                foreach (XmlNode elem in elemList)
+                foreach (XmlNode elem in elemList.Cast<XmlNode>().ToList())
                 {
                     if (elem.Attributes.GetNamedItem("up_devlang").Value == "1")
                     {

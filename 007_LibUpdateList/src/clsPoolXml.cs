@@ -26,16 +26,16 @@ namespace LibUpdateList
         private List<clsEnum.PoolData> updateItems;
 
         /// <summary>
-        /// All three catalogs are loaded in order; if one fails the later ones are not loaded and
-        /// stay null, and the error is only logged.
+        /// All three catalogs are loaded in order; a missing one stays null and the others are
+        /// still loaded. Any other load error is only logged.
         /// </summary>
         private clsPoolXml()
         {
             try
             {
-                this.DriverPoolXml = XDocument.Load(clsGlobal.FILE_POOL_DRIVER);
-                this.SoftwarePoolXml = XDocument.Load(clsGlobal.FILE_POOL_SOFTWARE);
-                this.UpdatePoolXml = XDocument.Load(clsGlobal.FILE_POOL_UPDATE);
+                this.DriverPoolXml = this.IsFileExists(clsGlobal.FILE_POOL_DRIVER) ? XDocument.Load(clsGlobal.FILE_POOL_DRIVER) : null;
+                this.SoftwarePoolXml = this.IsFileExists(clsGlobal.FILE_POOL_SOFTWARE) ? XDocument.Load(clsGlobal.FILE_POOL_SOFTWARE) : null;
+                this.UpdatePoolXml = this.IsFileExists(clsGlobal.FILE_POOL_UPDATE) ? XDocument.Load(clsGlobal.FILE_POOL_UPDATE) : null;
             }
             catch (Exception exception)
             {
@@ -76,12 +76,12 @@ namespace LibUpdateList
                 else if (subHwid.Trim().Length < strHwid.Length)
                 {
                     string str2 = strHwid.Trim().Substring(0, subHwid.Trim().Length);
-                    if (subHwid == str2)
+                    if (subHwid.Trim() == str2)
                     {
                         return true;
                     }
                 }
-                else if (strHwid == subHwid)
+                else if (strHwid == subHwid.Trim())
                 {
                     return true;
                 }
@@ -115,9 +115,9 @@ namespace LibUpdateList
             if (clsEnum.PoolType.DRIVER == type)
             {
                 this.driverItems = new List<clsEnum.PoolData>();
-                // GetPoolList returns null when the catalog file is missing, and the LINQ query
-                // then throws ArgumentNullException out of this method.
-                IEnumerable<XElement> enumerable = from element in this.GetPoolList(clsEnum.PoolType.DRIVER)
+                // GetPoolList returns null when the catalog file is missing, which gives an empty
+                // list.
+                IEnumerable<XElement> enumerable = from element in this.GetPoolList(clsEnum.PoolType.DRIVER) ?? Enumerable.Empty<XElement>()
                     select element;
                 foreach (XElement element2 in enumerable)
                 {
@@ -140,7 +140,7 @@ namespace LibUpdateList
             if (clsEnum.PoolType.SOFTWARE == type)
             {
                 this.softwareItems = new List<clsEnum.PoolData>();
-                IEnumerable<XElement> enumerable2 = from element in this.GetPoolList(clsEnum.PoolType.SOFTWARE)
+                IEnumerable<XElement> enumerable2 = from element in this.GetPoolList(clsEnum.PoolType.SOFTWARE) ?? Enumerable.Empty<XElement>()
                     select element;
                 foreach (XElement element5 in enumerable2)
                 {
@@ -161,7 +161,7 @@ namespace LibUpdateList
             if (clsEnum.PoolType.UPDATE == type)
             {
                 this.updateItems = new List<clsEnum.PoolData>();
-                IEnumerable<XElement> enumerable3 = from element in this.GetPoolList(clsEnum.PoolType.UPDATE)
+                IEnumerable<XElement> enumerable3 = from element in this.GetPoolList(clsEnum.PoolType.UPDATE) ?? Enumerable.Empty<XElement>()
                     select element;
                 foreach (XElement element10 in enumerable3)
                 {
@@ -364,16 +364,16 @@ namespace LibUpdateList
 
         /// <summary>
         /// Builds the full item list for a type fresh from the loaded catalog and returns it; the
-        /// path argument is not read, and the matching cache is replaced with an empty list, so the
-        /// next lookup sees a non-null list and, for drivers and updates, does not rebuild it.
+        /// path argument is not read, and the matching cache is dropped, so the next lookup
+        /// rebuilds it.
         /// </summary>
         public List<clsEnum.PoolData> GetPoolXmlData(clsEnum.PoolType type, string path)
         {
             List<clsEnum.PoolData> source = new List<clsEnum.PoolData>();
             if (clsEnum.PoolType.DRIVER == type)
             {
-                this.driverItems = new List<clsEnum.PoolData>();
-                IEnumerable<XElement> enumerable = from element in this.GetPoolList(clsEnum.PoolType.DRIVER)
+                this.driverItems = null;
+                IEnumerable<XElement> enumerable = from element in this.GetPoolList(clsEnum.PoolType.DRIVER) ?? Enumerable.Empty<XElement>()
                     select element;
                 foreach (XElement element2 in enumerable)
                 {
@@ -394,8 +394,8 @@ namespace LibUpdateList
             }
             if (clsEnum.PoolType.SOFTWARE == type)
             {
-                this.softwareItems = new List<clsEnum.PoolData>();
-                IEnumerable<XElement> enumerable3 = from element in this.GetPoolList(clsEnum.PoolType.SOFTWARE)
+                this.softwareItems = null;
+                IEnumerable<XElement> enumerable3 = from element in this.GetPoolList(clsEnum.PoolType.SOFTWARE) ?? Enumerable.Empty<XElement>()
                     select element;
                 foreach (XElement element6 in enumerable3)
                 {
@@ -416,8 +416,8 @@ namespace LibUpdateList
             }
             if (clsEnum.PoolType.UPDATE == type)
             {
-                this.updateItems = new List<clsEnum.PoolData>();
-                IEnumerable<XElement> enumerable5 = from element in this.GetPoolList(clsEnum.PoolType.UPDATE)
+                this.updateItems = null;
+                IEnumerable<XElement> enumerable5 = from element in this.GetPoolList(clsEnum.PoolType.UPDATE) ?? Enumerable.Empty<XElement>()
                     select element;
                 foreach (XElement element10 in enumerable5)
                 {
@@ -514,7 +514,8 @@ namespace LibUpdateList
             else if (poolType == clsEnum.PoolType.SOFTWARE)
             {
                 // Software is rebuilt when its cached list is empty as well as when null; drivers
-                // and updates are built only once and an empty result stays cached.
+                // and updates are built once until the cache is dropped, and an empty result stays
+                // cached.
                 if ((this.softwareItems == null) || (this.softwareItems.Count == 0))
                 {
                     this.CreatePoolList(clsEnum.PoolType.SOFTWARE);
@@ -569,11 +570,12 @@ namespace LibUpdateList
                     try
                     {
                         foreach (string str2 in from hw in item.HwIdList
-                            where this.CheckHWKEY(typevds, hw)
+                            where typevds.Split(new char[] { ',' }).Any(id => this.CheckHWKEY(hw, id))
                             select hw)
                         {
-                            clsFileLogger.Instance.Log(clsEnum.LogLevel.ERROR, "GetSelectedItem testetsetststst : " + item.Type);
+                            clsFileLogger.Instance.Log(clsEnum.LogLevel.DEBUG, "GetSelectedItem testetsetststst : " + item.Type);
                             list2.Add(item);
+                            break;
                         }
                     }
                     catch (Exception exception)
@@ -779,21 +781,23 @@ namespace LibUpdateList
         }
 
         /// <summary>
-        /// Reloads the documents with the same stop-at-first-failure order as the constructor;
-        /// cached item lists and versions are kept.
+        /// Reloads the documents as the constructor does and drops the element sequences and item
+        /// lists built from the old ones; cached versions are kept.
         /// </summary>
         public void Refresh()
         {
             try
             {
-                this.DriverPoolXml = XDocument.Load(clsGlobal.FILE_POOL_DRIVER);
-                this.SoftwarePoolXml = XDocument.Load(clsGlobal.FILE_POOL_SOFTWARE);
-                this.UpdatePoolXml = XDocument.Load(clsGlobal.FILE_POOL_UPDATE);
+                this.DriverPoolXml = this.IsFileExists(clsGlobal.FILE_POOL_DRIVER) ? XDocument.Load(clsGlobal.FILE_POOL_DRIVER) : null;
+                this.SoftwarePoolXml = this.IsFileExists(clsGlobal.FILE_POOL_SOFTWARE) ? XDocument.Load(clsGlobal.FILE_POOL_SOFTWARE) : null;
+                this.UpdatePoolXml = this.IsFileExists(clsGlobal.FILE_POOL_UPDATE) ? XDocument.Load(clsGlobal.FILE_POOL_UPDATE) : null;
             }
             catch (Exception exception)
             {
                 clsFileLogger.Instance.Log(clsEnum.LogLevel.ERROR, "clsPoolXml Refresh Exception : " + exception.ToString());
             }
+            this.DriverPoolList = this.SoftwarePoolList = this.UpdatePoolList = null;
+            this.driverItems = this.softwareItems = this.updateItems = null;
         }
 
         /// <summary>

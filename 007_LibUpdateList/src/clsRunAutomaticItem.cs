@@ -22,7 +22,7 @@ namespace LibUpdateList
                 XDocument autoDoc = XDocument.Load(clsGlobal.FILE_AUTOUPDATE);
 
                 var xmlItem = from item in autoDoc.Descendants("item")
-                              where item.Attribute("id").Value.Contains(id)
+                              where item.Attribute("id").Value == id
                               select item;
 
 

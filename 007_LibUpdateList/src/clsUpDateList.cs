@@ -2037,12 +2037,16 @@ namespace LibUpdateList
 
                     //변경된 비교 조건으로 
                     bool result = true;
-                    // A driver item whose type is no longer present keeps result false and skips
-                    // the before-check. That item is not removed here.
+                    // A driver item whose type is no longer present keeps result false, skips the
+                    // before-check and is removed.
                     if (ConverterType(cloneItem.User_UpDate.up_type) == clsEnum.PoolType.Driver)
                     {
 
-                        if (!clsDriverXml.Instance.IsDriverType(cloneItem.User_UpDate.up_typemodel)) result = false;
+                        if (!clsDriverXml.Instance.IsDriverType(cloneItem.User_UpDate.up_typemodel))
+                        {
+                            result = false;
+                            clsUpListXml.Instace.RemoveItem(cloneItem);
+                        }
 
                     }
                     if (result)
@@ -2128,9 +2132,9 @@ namespace LibUpdateList
             // If FilePath has no backslash, inPath is -1 and Substring throws.
             int inPath = pool.FilePath.LastIndexOf("\\");
 
-            // The file name is appended right after the directory part, with no separator.
-            // Example: "DRV\LAN\x.exe" gives "<windows>\DRV\LANSIUVER.XML".
-            string strPath = (clsGlobal.SYS_PATH_WINDOWS + "\\" + pool.FilePath.Substring(0, inPath) + "SIUVER.XML").Replace("\\\\", "\\");
+            // The file name follows the directory part and its separator.
+            // Example: "DRV\LAN\x.exe" gives "<windows>\DRV\LAN\SIUVER.XML".
+            string strPath = (clsGlobal.SYS_PATH_WINDOWS + "\\" + pool.FilePath.Substring(0, inPath + 1) + "SIUVER.XML").Replace("\\\\", "\\");
 
             if (File.Exists(strPath))
             {

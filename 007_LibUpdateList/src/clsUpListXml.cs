@@ -347,299 +347,301 @@ namespace LibUpdateList
         /// <returns></returns>
         public void AddItem(clsEnum.UpListItem orgItem)
         {
-            // Replaces null text fields with "" before the attributes are built. The item is
-            // passed by ref, so the replaced values also reach the caller's variable. Fields not
-            // listed there are written as they arrive.
-            CheckedNullData(ref orgItem);
-
-            System.Xml.XmlElement item;
-            System.Xml.XmlElement pool;
-            System.Xml.XmlElement db;
-            System.Xml.XmlElement user_up;
-            System.Xml.XmlAttribute newAttribute;
-            System.Xml.XmlNode root;
-
-            XmlDocument xmlDoc = new XmlDocument();
-            // Assumes the file exists and has a "root" element. The constructor and CreateXmlFile
-            // make sure of this for a file this class created. No id check is made, so adding the
-            // same id twice stores two items. The change methods then update both of them, and
-            // RemoveItem removes only the first.
-            xmlDoc.Load(clsGlobal.FILE_UPLIST);
-
-            root = xmlDoc.SelectSingleNode("root");
-
-            item = xmlDoc.CreateElement("item");
-            
-            #region Node Attribute
-
-            // The item attributes written here are exactly the ones the change methods later index
-            // by name. Leaving one out would make those methods throw for this item.
-            newAttribute = xmlDoc.CreateAttribute("id");
-            newAttribute.Value = orgItem.id;
-            item.SetAttributeNode(newAttribute);
-
-            newAttribute = xmlDoc.CreateAttribute("setupselect");
-            newAttribute.Value = clsConverter.SetupSelectConverter(orgItem.setupselect);
-            item.SetAttributeNode(newAttribute);
-
-            newAttribute = xmlDoc.CreateAttribute("download");
-            newAttribute.Value = clsConverter.DownloadedConverter(orgItem.download);
-            item.SetAttributeNode(newAttribute);
-
-            newAttribute = xmlDoc.CreateAttribute("runsetup");
-            newAttribute.Value = clsConverter.RunSetupConverter(orgItem.runsetup);
-            item.SetAttributeNode(newAttribute);
-
-            newAttribute = xmlDoc.CreateAttribute("setup");
-            newAttribute.Value = clsConverter.SetupConverter(orgItem.setup);
-            item.SetAttributeNode(newAttribute);
-
-            //설치 진행 / 설치 완료 시에 카운팅 하기위해서 XML 생성
-            if (orgItem.setup == clsEnum.Setup.INSTALLED ||
-                orgItem.setup == clsEnum.Setup.INSTALL_STARTED)
+            lock (clsGlobal.FILE_UPLIST)
             {
-                LibDownInstall.clsCountiing cn = new LibDownInstall.clsCountiing();
+                // Replaces null text fields with "" before the attributes are built. The item is
+                // passed by ref, so the replaced values also reach the caller's variable. Fields not
+                // listed there are written as they arrive.
+                CheckedNullData(ref orgItem);
 
-                clsStruct.UP_ITEM item2 = new clsStruct.UP_ITEM();
-                item2.Title = orgItem.User_UpDate.up_reasontitle;
-                item2.ClassID = orgItem.User_UpDate.up_class;
-                item2.InstallVersion = orgItem.User_UpDate.up_typever;
-                item2.Type = clsConverter.UPTypeConverter(orgItem.User_UpDate.up_type);
-                item2.Priority = clsConverter.UPPriorityConverter(orgItem.User_UpDate.up_priority);
-                cn.AddInstallCountingXML(LibDownInstall.clsCountiing.CNT_TYPE.INSTALL, item2);
+                System.Xml.XmlElement item;
+                System.Xml.XmlElement pool;
+                System.Xml.XmlElement db;
+                System.Xml.XmlElement user_up;
+                System.Xml.XmlAttribute newAttribute;
+                System.Xml.XmlNode root;
+
+                XmlDocument xmlDoc = new XmlDocument();
+                // Assumes the file exists and has a "root" element. The constructor and CreateXmlFile
+                // make sure of this for a file this class created. No id check is made, so adding the
+                // same id twice stores two items. The change methods then update both of them, and
+                // RemoveItem removes only the first.
+                xmlDoc.Load(clsGlobal.FILE_UPLIST);
+
+                root = xmlDoc.SelectSingleNode("root");
+
+                item = xmlDoc.CreateElement("item");
+            
+                #region Node Attribute
+
+                // The item attributes written here are exactly the ones the change methods later index
+                // by name. Leaving one out would make those methods throw for this item.
+                newAttribute = xmlDoc.CreateAttribute("id");
+                newAttribute.Value = orgItem.id;
+                item.SetAttributeNode(newAttribute);
+
+                newAttribute = xmlDoc.CreateAttribute("setupselect");
+                newAttribute.Value = clsConverter.SetupSelectConverter(orgItem.setupselect);
+                item.SetAttributeNode(newAttribute);
+
+                newAttribute = xmlDoc.CreateAttribute("download");
+                newAttribute.Value = clsConverter.DownloadedConverter(orgItem.download);
+                item.SetAttributeNode(newAttribute);
+
+                newAttribute = xmlDoc.CreateAttribute("runsetup");
+                newAttribute.Value = clsConverter.RunSetupConverter(orgItem.runsetup);
+                item.SetAttributeNode(newAttribute);
+
+                newAttribute = xmlDoc.CreateAttribute("setup");
+                newAttribute.Value = clsConverter.SetupConverter(orgItem.setup);
+                item.SetAttributeNode(newAttribute);
+
+                //설치 진행 / 설치 완료 시에 카운팅 하기위해서 XML 생성
+                if (orgItem.setup == clsEnum.Setup.INSTALLED ||
+                    orgItem.setup == clsEnum.Setup.INSTALL_STARTED)
+                {
+                    LibDownInstall.clsCountiing cn = new LibDownInstall.clsCountiing();
+
+                    clsStruct.UP_ITEM item2 = new clsStruct.UP_ITEM();
+                    item2.Title = orgItem.User_UpDate.up_reasontitle;
+                    item2.ClassID = orgItem.User_UpDate.up_class;
+                    item2.InstallVersion = orgItem.User_UpDate.up_typever;
+                    item2.Type = clsConverter.UPTypeConverter(orgItem.User_UpDate.up_type);
+                    item2.Priority = clsConverter.UPPriorityConverter(orgItem.User_UpDate.up_priority);
+                    cn.AddInstallCountingXML(LibDownInstall.clsCountiing.CNT_TYPE.INSTALL, item2);
+                }
+
+                newAttribute = xmlDoc.CreateAttribute("hide");
+                newAttribute.Value = clsConverter.HideConverter(orgItem.hide);
+                item.SetAttributeNode(newAttribute);
+
+                // seq is stored as text. GetItems(type) orders items only by exact matches of "0" to
+                // "99". A value such as "05" or "100" is placed after all matched items.
+                newAttribute = xmlDoc.CreateAttribute("seq");
+                newAttribute.Value = orgItem.seq;
+                item.SetAttributeNode(newAttribute);
+
+                newAttribute = xmlDoc.CreateAttribute("setupsrc");
+                newAttribute.Value = orgItem.setupsrc;
+                item.SetAttributeNode(newAttribute);
+
+                newAttribute = xmlDoc.CreateAttribute("filesrc");
+                newAttribute.Value = clsConverter.FileSrcConverter(orgItem.filesrc);
+                item.SetAttributeNode(newAttribute);
+
+                #endregion
+
+                // An empty "pool" element is appended first, then "db". The readers only navigate
+                // "db/user_update".
+                pool = xmlDoc.CreateElement("pool");
+                item.AppendChild(pool);
+
+                // The readers reach these values through item.Element("db").Element("user_update"). An
+                // item without "db" makes that navigation throw a NullReferenceException while the
+                // list is read.
+                db = xmlDoc.CreateElement("db");
+
+                user_up = xmlDoc.CreateElement("user_update");
+
+                // 사용시에는 Type Converter 사용..
+                #region USER_UPDATE ATTRIBUTE
+                newAttribute = xmlDoc.CreateAttribute("up_sn");
+                newAttribute.Value = orgItem.User_UpDate.up_sn;
+                user_up.SetAttributeNode(newAttribute);
+
+                newAttribute = xmlDoc.CreateAttribute("up_date");
+                newAttribute.Value = orgItem.User_UpDate.up_date;
+                user_up.SetAttributeNode(newAttribute);
+
+                newAttribute = xmlDoc.CreateAttribute("up_listid");
+                newAttribute.Value = orgItem.User_UpDate.up_listid;
+                user_up.SetAttributeNode(newAttribute);
+
+                newAttribute = xmlDoc.CreateAttribute("up_model");
+                newAttribute.Value = orgItem.User_UpDate.up_model;
+                user_up.SetAttributeNode(newAttribute);
+
+                newAttribute = xmlDoc.CreateAttribute("up_model_sysid");
+                newAttribute.Value = orgItem.User_UpDate.up_model_sysid;
+                user_up.SetAttributeNode(newAttribute);
+
+                newAttribute = xmlDoc.CreateAttribute("up_modelver");
+                newAttribute.Value = orgItem.User_UpDate.up_modelver;
+                user_up.SetAttributeNode(newAttribute);
+
+                newAttribute = xmlDoc.CreateAttribute("up_type");
+                newAttribute.Value = clsConverter.UPTypeConverter(orgItem.User_UpDate.up_type);
+                user_up.SetAttributeNode(newAttribute);
+
+                newAttribute = xmlDoc.CreateAttribute("up_typemodel");
+                newAttribute.Value = orgItem.User_UpDate.up_typemodel;
+                user_up.SetAttributeNode(newAttribute);
+
+                newAttribute = xmlDoc.CreateAttribute("up_typedesc");
+                newAttribute.Value = orgItem.User_UpDate.up_typedesc;
+                user_up.SetAttributeNode(newAttribute);
+
+                newAttribute = xmlDoc.CreateAttribute("up_class");
+                newAttribute.Value = orgItem.User_UpDate.up_class;
+                user_up.SetAttributeNode(newAttribute);
+
+                newAttribute = xmlDoc.CreateAttribute("up_typever");
+                newAttribute.Value = orgItem.User_UpDate.up_typever;
+                user_up.SetAttributeNode(newAttribute);
+
+                newAttribute = xmlDoc.CreateAttribute("up_realhwid");
+                newAttribute.Value = orgItem.User_UpDate.up_realHwid;
+                user_up.SetAttributeNode(newAttribute);
+
+
+                newAttribute = xmlDoc.CreateAttribute("up_typever_field");
+                newAttribute.Value = orgItem.User_UpDate.up_typever_field;
+                user_up.SetAttributeNode(newAttribute);
+
+                newAttribute = xmlDoc.CreateAttribute("up_typevds");
+                newAttribute.Value = orgItem.User_UpDate.up_typevds;
+                user_up.SetAttributeNode(newAttribute);
+
+                newAttribute = xmlDoc.CreateAttribute("up_priority");
+                newAttribute.Value =clsConverter.UPPriorityConverter(orgItem.User_UpDate.up_priority);
+                user_up.SetAttributeNode(newAttribute);
+
+                newAttribute = xmlDoc.CreateAttribute("up_condition");
+                newAttribute.Value = orgItem.User_UpDate.up_condition;
+                user_up.SetAttributeNode(newAttribute);
+
+                newAttribute = xmlDoc.CreateAttribute("up_lang");
+                newAttribute.Value = orgItem.User_UpDate.up_lang;
+                user_up.SetAttributeNode(newAttribute);
+
+                newAttribute = xmlDoc.CreateAttribute("up_comtype");
+                newAttribute.Value = orgItem.User_UpDate.up_comtype;
+                user_up.SetAttributeNode(newAttribute);
+
+                newAttribute = xmlDoc.CreateAttribute("up_setuptype");
+                newAttribute.Value = clsConverter.UPSetuptypeConverter(orgItem.User_UpDate.up_setuptype);
+                user_up.SetAttributeNode(newAttribute);
+
+                newAttribute = xmlDoc.CreateAttribute("up_setupinf");
+                newAttribute.Value = orgItem.User_UpDate.up_setupinf;
+                user_up.SetAttributeNode(newAttribute);
+
+                newAttribute = xmlDoc.CreateAttribute("up_silent");
+                newAttribute.Value = clsConverter.UPSilenttypeConverter(orgItem.User_UpDate.up_silent);
+                user_up.SetAttributeNode(newAttribute);
+
+                newAttribute = xmlDoc.CreateAttribute("up_silent_par");
+                newAttribute.Value = orgItem.User_UpDate.up_silent_par;
+                user_up.SetAttributeNode(newAttribute);
+
+                newAttribute = xmlDoc.CreateAttribute("up_silent_uppar");
+                newAttribute.Value = orgItem.User_UpDate.up_silent_uppar;
+                user_up.SetAttributeNode(newAttribute);
+
+                newAttribute = xmlDoc.CreateAttribute("up_exename");
+                newAttribute.Value = orgItem.User_UpDate.up_exename;
+                user_up.SetAttributeNode(newAttribute);
+
+                newAttribute = xmlDoc.CreateAttribute("up_os");
+                newAttribute.Value = orgItem.User_UpDate.up_os;
+                user_up.SetAttributeNode(newAttribute);
+
+                newAttribute = xmlDoc.CreateAttribute("up_filename");
+                newAttribute.Value = orgItem.User_UpDate.up_filename;
+                user_up.SetAttributeNode(newAttribute);
+            
+                newAttribute = xmlDoc.CreateAttribute("up_filepath");
+                newAttribute.Value = orgItem.User_UpDate.up_filepath;
+                user_up.SetAttributeNode(newAttribute);
+
+                newAttribute = xmlDoc.CreateAttribute("up_filesize");
+                newAttribute.Value = orgItem.User_UpDate.up_filesize;
+                user_up.SetAttributeNode(newAttribute);
+
+                newAttribute = xmlDoc.CreateAttribute("up_reasontitle");
+                newAttribute.Value = orgItem.User_UpDate.up_reasontitle;
+                user_up.SetAttributeNode(newAttribute);
+
+                newAttribute = xmlDoc.CreateAttribute("up_reasondesc");
+                newAttribute.Value = orgItem.User_UpDate.up_reasondesc;
+                user_up.SetAttributeNode(newAttribute);
+
+                newAttribute = xmlDoc.CreateAttribute("up_reasondesc_up");
+                newAttribute.Value = orgItem.User_UpDate.up_reasondesc_up;
+                user_up.SetAttributeNode(newAttribute);
+
+                newAttribute = xmlDoc.CreateAttribute("up_reboot");
+                newAttribute.Value = clsConverter.UPRebootConverter(orgItem.User_UpDate.up_reboot);
+                user_up.SetAttributeNode(newAttribute);
+
+                newAttribute = xmlDoc.CreateAttribute("up_before_con");
+                newAttribute.Value = orgItem.User_UpDate.up_before_con;
+                user_up.SetAttributeNode(newAttribute);
+
+                newAttribute = xmlDoc.CreateAttribute("up_before_str");
+                newAttribute.Value = orgItem.User_UpDate.up_before_str;
+                user_up.SetAttributeNode(newAttribute);
+
+                newAttribute = xmlDoc.CreateAttribute("up_before_value");
+                newAttribute.Value = orgItem.User_UpDate.up_before_value;
+                user_up.SetAttributeNode(newAttribute);
+
+                newAttribute = xmlDoc.CreateAttribute("up_install_con");
+                newAttribute.Value = orgItem.User_UpDate.up_install_con;
+                user_up.SetAttributeNode(newAttribute);
+
+                newAttribute = xmlDoc.CreateAttribute("up_install_str");
+                newAttribute.Value = orgItem.User_UpDate.up_install_str;
+                user_up.SetAttributeNode(newAttribute);
+
+                newAttribute = xmlDoc.CreateAttribute("up_install_value");
+                newAttribute.Value = orgItem.User_UpDate.up_install_value;
+                user_up.SetAttributeNode(newAttribute);
+
+                newAttribute = xmlDoc.CreateAttribute("up_uninstall_con");
+                newAttribute.Value = orgItem.User_UpDate.up_uninstall_con;
+                user_up.SetAttributeNode(newAttribute);
+
+                newAttribute = xmlDoc.CreateAttribute("up_uninstall_str");
+                newAttribute.Value = orgItem.User_UpDate.up_uninstall_str;
+                user_up.SetAttributeNode(newAttribute);
+
+                newAttribute = xmlDoc.CreateAttribute("up_excep");
+                newAttribute.Value = orgItem.User_UpDate.up_excep;
+                user_up.SetAttributeNode(newAttribute);
+
+                newAttribute = xmlDoc.CreateAttribute("up_patch");
+                newAttribute.Value = clsConverter.UPPatchConverter(orgItem.User_UpDate.up_patch);
+                user_up.SetAttributeNode(newAttribute);
+
+                newAttribute = xmlDoc.CreateAttribute("up_devlang");
+                newAttribute.Value = clsConverter.UPDevlangConverter(orgItem.User_UpDate.up_devlang);
+                user_up.SetAttributeNode(newAttribute);
+            
+
+                newAttribute = xmlDoc.CreateAttribute("up_par");
+                newAttribute.Value = orgItem.User_UpDate.up_par;
+                user_up.SetAttributeNode(newAttribute);
+
+                newAttribute = xmlDoc.CreateAttribute("up_install_check");
+                newAttribute.Value = orgItem.User_UpDate.up_install_check;
+                user_up.SetAttributeNode(newAttribute);
+
+                newAttribute = xmlDoc.CreateAttribute("up_model_name");
+                newAttribute.Value = orgItem.User_UpDate.up_model_name;
+                user_up.SetAttributeNode(newAttribute);
+
+                #endregion
+
+                db.AppendChild(user_up);
+
+                item.AppendChild(db);
+                // The new item goes at the end of "root". GetItems() keeps file order within each
+                // update type, so later additions come after earlier ones of the same type.
+                root.AppendChild(item);
+
+                xmlDoc.Save(clsGlobal.FILE_UPLIST);
             }
-
-            newAttribute = xmlDoc.CreateAttribute("hide");
-            newAttribute.Value = clsConverter.HideConverter(orgItem.hide);
-            item.SetAttributeNode(newAttribute);
-
-            // seq is stored as text. GetItems(type) orders items only by exact matches of "0" to
-            // "99". A value such as "05" or "100" is placed after all matched items.
-            newAttribute = xmlDoc.CreateAttribute("seq");
-            newAttribute.Value = orgItem.seq;
-            item.SetAttributeNode(newAttribute);
-
-            newAttribute = xmlDoc.CreateAttribute("setupsrc");
-            newAttribute.Value = orgItem.setupsrc;
-            item.SetAttributeNode(newAttribute);
-
-            newAttribute = xmlDoc.CreateAttribute("filesrc");
-            newAttribute.Value = clsConverter.FileSrcConverter(orgItem.filesrc);
-            item.SetAttributeNode(newAttribute);
-
-            #endregion
-
-            // An empty "pool" element is appended first, then "db". The readers only navigate
-            // "db/user_update".
-            pool = xmlDoc.CreateElement("pool");
-            item.AppendChild(pool);
-
-            // The readers reach these values through item.Element("db").Element("user_update"). An
-            // item without "db" makes that navigation throw a NullReferenceException while the
-            // list is read.
-            db = xmlDoc.CreateElement("db");
-
-            user_up = xmlDoc.CreateElement("user_update");
-
-            // 사용시에는 Type Converter 사용..
-            #region USER_UPDATE ATTRIBUTE
-            newAttribute = xmlDoc.CreateAttribute("up_sn");
-            newAttribute.Value = orgItem.User_UpDate.up_sn;
-            user_up.SetAttributeNode(newAttribute);
-
-            newAttribute = xmlDoc.CreateAttribute("up_date");
-            newAttribute.Value = orgItem.User_UpDate.up_date;
-            user_up.SetAttributeNode(newAttribute);
-
-            newAttribute = xmlDoc.CreateAttribute("up_listid");
-            newAttribute.Value = orgItem.User_UpDate.up_listid;
-            user_up.SetAttributeNode(newAttribute);
-
-            newAttribute = xmlDoc.CreateAttribute("up_model");
-            newAttribute.Value = orgItem.User_UpDate.up_model;
-            user_up.SetAttributeNode(newAttribute);
-
-            newAttribute = xmlDoc.CreateAttribute("up_model_sysid");
-            newAttribute.Value = orgItem.User_UpDate.up_model_sysid;
-            user_up.SetAttributeNode(newAttribute);
-
-            newAttribute = xmlDoc.CreateAttribute("up_modelver");
-            newAttribute.Value = orgItem.User_UpDate.up_modelver;
-            user_up.SetAttributeNode(newAttribute);
-
-            newAttribute = xmlDoc.CreateAttribute("up_type");
-            newAttribute.Value = clsConverter.UPTypeConverter(orgItem.User_UpDate.up_type);
-            user_up.SetAttributeNode(newAttribute);
-
-            newAttribute = xmlDoc.CreateAttribute("up_typemodel");
-            newAttribute.Value = orgItem.User_UpDate.up_typemodel;
-            user_up.SetAttributeNode(newAttribute);
-
-            newAttribute = xmlDoc.CreateAttribute("up_typedesc");
-            newAttribute.Value = orgItem.User_UpDate.up_typedesc;
-            user_up.SetAttributeNode(newAttribute);
-
-            newAttribute = xmlDoc.CreateAttribute("up_class");
-            newAttribute.Value = orgItem.User_UpDate.up_class;
-            user_up.SetAttributeNode(newAttribute);
-
-            newAttribute = xmlDoc.CreateAttribute("up_typever");
-            newAttribute.Value = orgItem.User_UpDate.up_typever;
-            user_up.SetAttributeNode(newAttribute);
-
-            newAttribute = xmlDoc.CreateAttribute("up_realhwid");
-            newAttribute.Value = orgItem.User_UpDate.up_realHwid;
-            user_up.SetAttributeNode(newAttribute);
-
-
-            newAttribute = xmlDoc.CreateAttribute("up_typever_field");
-            newAttribute.Value = orgItem.User_UpDate.up_typever_field;
-            user_up.SetAttributeNode(newAttribute);
-
-            newAttribute = xmlDoc.CreateAttribute("up_typevds");
-            newAttribute.Value = orgItem.User_UpDate.up_typevds;
-            user_up.SetAttributeNode(newAttribute);
-
-            newAttribute = xmlDoc.CreateAttribute("up_priority");
-            newAttribute.Value =clsConverter.UPPriorityConverter(orgItem.User_UpDate.up_priority);
-            user_up.SetAttributeNode(newAttribute);
-
-            newAttribute = xmlDoc.CreateAttribute("up_condition");
-            newAttribute.Value = orgItem.User_UpDate.up_condition;
-            user_up.SetAttributeNode(newAttribute);
-
-            newAttribute = xmlDoc.CreateAttribute("up_lang");
-            newAttribute.Value = orgItem.User_UpDate.up_lang;
-            user_up.SetAttributeNode(newAttribute);
-
-            newAttribute = xmlDoc.CreateAttribute("up_comtype");
-            newAttribute.Value = orgItem.User_UpDate.up_comtype;
-            user_up.SetAttributeNode(newAttribute);
-
-            newAttribute = xmlDoc.CreateAttribute("up_setuptype");
-            newAttribute.Value = clsConverter.UPSetuptypeConverter(orgItem.User_UpDate.up_setuptype);
-            user_up.SetAttributeNode(newAttribute);
-
-            newAttribute = xmlDoc.CreateAttribute("up_setupinf");
-            newAttribute.Value = orgItem.User_UpDate.up_setupinf;
-            user_up.SetAttributeNode(newAttribute);
-
-            newAttribute = xmlDoc.CreateAttribute("up_silent");
-            newAttribute.Value = clsConverter.UPSilenttypeConverter(orgItem.User_UpDate.up_silent);
-            user_up.SetAttributeNode(newAttribute);
-
-            newAttribute = xmlDoc.CreateAttribute("up_silent_par");
-            newAttribute.Value = orgItem.User_UpDate.up_silent_par;
-            user_up.SetAttributeNode(newAttribute);
-
-            newAttribute = xmlDoc.CreateAttribute("up_silent_uppar");
-            newAttribute.Value = orgItem.User_UpDate.up_silent_uppar;
-            user_up.SetAttributeNode(newAttribute);
-
-            newAttribute = xmlDoc.CreateAttribute("up_exename");
-            newAttribute.Value = orgItem.User_UpDate.up_exename;
-            user_up.SetAttributeNode(newAttribute);
-
-            newAttribute = xmlDoc.CreateAttribute("up_os");
-            newAttribute.Value = orgItem.User_UpDate.up_os;
-            user_up.SetAttributeNode(newAttribute);
-
-            newAttribute = xmlDoc.CreateAttribute("up_filename");
-            newAttribute.Value = orgItem.User_UpDate.up_filename;
-            user_up.SetAttributeNode(newAttribute);
-            
-            newAttribute = xmlDoc.CreateAttribute("up_filepath");
-            newAttribute.Value = orgItem.User_UpDate.up_filepath;
-            user_up.SetAttributeNode(newAttribute);
-
-            newAttribute = xmlDoc.CreateAttribute("up_filesize");
-            newAttribute.Value = orgItem.User_UpDate.up_filesize;
-            user_up.SetAttributeNode(newAttribute);
-
-            newAttribute = xmlDoc.CreateAttribute("up_reasontitle");
-            newAttribute.Value = orgItem.User_UpDate.up_reasontitle;
-            user_up.SetAttributeNode(newAttribute);
-
-            newAttribute = xmlDoc.CreateAttribute("up_reasondesc");
-            newAttribute.Value = orgItem.User_UpDate.up_reasondesc;
-            user_up.SetAttributeNode(newAttribute);
-
-            // The up_reasondesc_up attribute is written from up_reasondesc.
-            newAttribute = xmlDoc.CreateAttribute("up_reasondesc_up");
-            newAttribute.Value = orgItem.User_UpDate.up_reasondesc;
-            user_up.SetAttributeNode(newAttribute);
-
-            newAttribute = xmlDoc.CreateAttribute("up_reboot");
-            newAttribute.Value = clsConverter.UPRebootConverter(orgItem.User_UpDate.up_reboot);
-            user_up.SetAttributeNode(newAttribute);
-
-            newAttribute = xmlDoc.CreateAttribute("up_before_con");
-            newAttribute.Value = orgItem.User_UpDate.up_before_con;
-            user_up.SetAttributeNode(newAttribute);
-
-            newAttribute = xmlDoc.CreateAttribute("up_before_str");
-            newAttribute.Value = orgItem.User_UpDate.up_before_str;
-            user_up.SetAttributeNode(newAttribute);
-
-            newAttribute = xmlDoc.CreateAttribute("up_before_value");
-            newAttribute.Value = orgItem.User_UpDate.up_before_value;
-            user_up.SetAttributeNode(newAttribute);
-
-            newAttribute = xmlDoc.CreateAttribute("up_install_con");
-            newAttribute.Value = orgItem.User_UpDate.up_install_con;
-            user_up.SetAttributeNode(newAttribute);
-
-            newAttribute = xmlDoc.CreateAttribute("up_install_str");
-            newAttribute.Value = orgItem.User_UpDate.up_install_str;
-            user_up.SetAttributeNode(newAttribute);
-
-            newAttribute = xmlDoc.CreateAttribute("up_install_value");
-            newAttribute.Value = orgItem.User_UpDate.up_install_value;
-            user_up.SetAttributeNode(newAttribute);
-
-            newAttribute = xmlDoc.CreateAttribute("up_uninstall_con");
-            newAttribute.Value = orgItem.User_UpDate.up_uninstall_con;
-            user_up.SetAttributeNode(newAttribute);
-
-            newAttribute = xmlDoc.CreateAttribute("up_uninstall_str");
-            newAttribute.Value = orgItem.User_UpDate.up_uninstall_str;
-            user_up.SetAttributeNode(newAttribute);
-
-            newAttribute = xmlDoc.CreateAttribute("up_excep");
-            newAttribute.Value = orgItem.User_UpDate.up_excep;
-            user_up.SetAttributeNode(newAttribute);
-
-            newAttribute = xmlDoc.CreateAttribute("up_patch");
-            newAttribute.Value = clsConverter.UPPatchConverter(orgItem.User_UpDate.up_patch);
-            user_up.SetAttributeNode(newAttribute);
-
-            newAttribute = xmlDoc.CreateAttribute("up_devlang");
-            newAttribute.Value = clsConverter.UPDevlangConverter(orgItem.User_UpDate.up_devlang);
-            user_up.SetAttributeNode(newAttribute);
-            
-
-            newAttribute = xmlDoc.CreateAttribute("up_par");
-            newAttribute.Value = orgItem.User_UpDate.up_par;
-            user_up.SetAttributeNode(newAttribute);
-
-            newAttribute = xmlDoc.CreateAttribute("up_install_check");
-            newAttribute.Value = orgItem.User_UpDate.up_install_check;
-            user_up.SetAttributeNode(newAttribute);
-
-            newAttribute = xmlDoc.CreateAttribute("up_model_name");
-            newAttribute.Value = orgItem.User_UpDate.up_model_name;
-            user_up.SetAttributeNode(newAttribute);
-
-            #endregion
-
-            db.AppendChild(user_up);
-
-            item.AppendChild(db);
-            // The new item goes at the end of "root". GetItems() keeps file order within each
-            // update type, so later additions come after earlier ones of the same type.
-            root.AppendChild(item);
-
-            xmlDoc.Save(clsGlobal.FILE_UPLIST);
         }
 
         /// <summary>
@@ -962,6 +964,7 @@ namespace LibUpdateList
             // Every item must have a "db" element, or evaluating this filter throws.
             var q = from item in doc.Descendants("item")
                     where GetAttributeValue(item.Element("db").Element("user_update"), "up_typemodel") == name
+                        && GetAttributeValue(item.Element("db").Element("user_update"), "up_typevds").Split(',').Contains(hwid)
                     select item;
 
             clsEnum.UpListItem value = new clsEnum.UpListItem();
@@ -1140,38 +1143,41 @@ namespace LibUpdateList
         }
 
         /// <summary>
-        /// Removes the first item whose trimmed id equals item.id, or whose up_typemodel, trimmed
-        /// and in upper case, equals item.User_UpDate.up_typemodel. Because the stored value is
-        /// upper-cased, a caller's up_typemodel can only match if it is also upper case. Any later
-        /// items that would also match stay in the file.
+        /// Removes the first item whose trimmed id equals item.id, or, for an item without an id,
+        /// whose up_typemodel, trimmed and in upper case, equals item.User_UpDate.up_typemodel.
+        /// Because the stored value is upper-cased, a caller's up_typemodel can only match if it
+        /// is also upper case. Any later items that would also match stay in the file.
         /// </summary>
         public void RemoveItem(clsEnum.UpListItem item)
         {
-            XmlDocument xmlDoc = new XmlDocument();
-            xmlDoc.Load(clsGlobal.FILE_UPLIST);
-            XmlNode rootNode = xmlDoc.SelectSingleNode("root");
-
-            XmlNode delNode;
-            foreach (XmlNode xNode in rootNode.ChildNodes)
+            lock (clsGlobal.FILE_UPLIST)
             {
-                if (xNode.Name == "item")
+                XmlDocument xmlDoc = new XmlDocument();
+                xmlDoc.Load(clsGlobal.FILE_UPLIST);
+                XmlNode rootNode = xmlDoc.SelectSingleNode("root");
+
+                XmlNode delNode;
+                foreach (XmlNode xNode in rootNode.ChildNodes)
                 {
-                    // Each item must have an "id" attribute and "db/user_update" with
-                    // "up_typemodel", or this check throws. Because of the OR, an item can be
-                    // removed by its type model even when its id differs.
-                    if (xNode.Attributes["id"].Value.Trim() == item.id || xNode.SelectSingleNode("db/user_update").Attributes["up_typemodel"].Value.ToUpperInvariant().Trim() == item.User_UpDate.up_typemodel)
+                    if (xNode.Name == "item")
                     {
-                        delNode = xNode.ParentNode;
-                        delNode.RemoveChild(xNode);
-                        // Leaving the loop right after RemoveChild keeps the foreach from running
-                        // on over the ChildNodes collection it has just changed.
-                        break;
+                        // Each item must have an "id" attribute and "db/user_update" with
+                        // "up_typemodel", or this check throws. The type model decides only when the
+                        // caller's item has no id.
+                        if (xNode.Attributes["id"].Value.Trim() == item.id || (string.IsNullOrEmpty(item.id) && xNode.SelectSingleNode("db/user_update").Attributes["up_typemodel"].Value.ToUpperInvariant().Trim() == item.User_UpDate.up_typemodel))
+                        {
+                            delNode = xNode.ParentNode;
+                            delNode.RemoveChild(xNode);
+                            // Leaving the loop right after RemoveChild keeps the foreach from running
+                            // on over the ChildNodes collection it has just changed.
+                            break;
+                        }
                     }
                 }
-            }
 
-            // The file is saved even when no item was removed.
-            xmlDoc.Save(clsGlobal.FILE_UPLIST);
+                // The file is saved even when no item was removed.
+                xmlDoc.Save(clsGlobal.FILE_UPLIST);
+            }
         }
         #endregion
     }

@@ -99,6 +99,64 @@ namespace UpdateCenter.Tests
             using (new Env.Server(ServerTree()))
                 new clsMakeUpList().makeUpList(false);
             Assert.NotNull(Listed("UC_AUTO"));
+            Assert.False(clsRunAutomaticItem.IsHideAutoUpdateItem("A"));   // only its own id counts
+        }
+
+        [Fact]
+        public void PoolLookupsFollowTheCatalogFiles()
+        {
+            const string Wlan = @"PCI\VEN_8086&DEV_2723&SUBSYS_00848086";
+            string file = clsGlobal.FILE_POOL_DRIVER, saved = File.ReadAllText(file);
+            clsPoolXml pool = clsPoolXml.Instance;
+            try
+            {
+                pool.GetPoolXmlData(clsEnum.PoolType.Driver, "");
+                Assert.Equal("22.20.0.6", pool.GetTypeVersion(clsEnum.PoolType.Driver, "NB15", "WLAN", Wlan));
+                Assert.Single(pool.GetPoolDataItemList(clsEnum.PoolType.Driver, "NB15", "WLAN", @"PCI\VEN_1234," + Wlan));
+
+                // A catalog changed on disk is read after Refresh; a driver two of whose ids fit is listed once.
+                File.WriteAllText(file, saved.Replace("22.20.0.6", "23.0.0.1").Replace(@"<DETECT>PCI\VEN_8086&amp;DEV_2723</DETECT>",
+                    @"<DETECT>PCI\VEN_8086&amp;DEV_2723</DETECT><DETECT>PCI\VEN_8086</DETECT>"));
+                pool.Refresh();
+                Assert.Equal("23.0.0.1", pool.GetTypeVersion(clsEnum.PoolType.Driver, "NB15", "WLAN", Wlan));
+                Assert.Single(pool.GetPoolDataItemList(clsEnum.PoolType.Driver, "NB15", "WLAN", Wlan));
+
+                // Without the driver catalog, drivers are not found and software still is.
+                File.Delete(file);
+                pool.Reset();
+                Assert.Empty(clsPoolXml.Instance.GetPoolDataItemList(clsEnum.PoolType.Driver, "NB15", "WLAN", Wlan));
+                Assert.True(clsPoolXml.Instance.CheckAddType(clsEnum.PoolType.Soft, "NB15", "UC_HELPER"));
+            }
+            finally
+            {
+                File.WriteAllText(file, saved);
+                clsPoolXml.Instance.Reset();
+            }
+        }
+
+        static clsEnum.UpListItem Item(string id, string typevds)
+        {
+            var item = new clsEnum.UpListItem { id = id };
+            item.User_UpDate.up_type = clsEnum.UPType.Driver;
+            item.User_UpDate.up_typemodel = "X";
+            item.User_UpDate.up_typevds = typevds;
+            return item;
+        }
+
+        [Fact]
+        public void UpListItemsAreStoredFoundAndRemovedAsThemselves()
+        {
+            File.Delete(clsGlobal.FILE_UPLIST);
+            clsUpListXml.Instace.CreateXmlFile();
+            clsEnum.UpListItem first = Item("1", @"PCI\VEN_1"), second = Item("2", @"PCI\VEN_2");
+            second.User_UpDate.up_reasondesc = "before";
+            second.User_UpDate.up_reasondesc_up = "after";
+            clsUpListXml.Instace.AddItem(first);
+            clsUpListXml.Instace.AddItem(second);
+            Assert.Equal("2", clsUpListXml.Instace.GetItem("X", @"PCI\VEN_2").id);
+            Assert.Equal("after", clsUpListXml.Instace.GetItems().Single(i => i.id == "2").User_UpDate.up_reasondesc_up);
+            clsUpListXml.Instace.RemoveItem(second);
+            Assert.Equal(new[] { "1" }, clsUpListXml.Instace.GetItems().Select(i => i.id));
         }
 
         [Fact]
@@ -116,6 +174,12 @@ namespace UpdateCenter.Tests
             Assert.Equal(clsEnum.UPType.Driver, wlan.User_UpDate.up_type);
             Assert.Equal("22.20.0.6", wlan.User_UpDate.up_typever);
             Assert.Equal(clsEnum.Setup.NOTHING, items.Single(i => i.User_UpDate.up_typemodel == "UC_HELPER").setup);
+
+            // A driver whose device is gone leaves the list.
+            Env.Describe("15N5A-K.AB", "2", LibPNPDetectTests.Devices.Substring(LibPNPDetectTests.Devices.LastIndexOf("[Device]")));
+            new clsUpDateList().UpdateState();
+            Assert.Null(Listed("WLAN"));
+            Assert.NotNull(Listed("SOUND"));
         }
     }
 }
