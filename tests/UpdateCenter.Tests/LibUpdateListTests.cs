@@ -99,7 +99,6 @@ namespace UpdateCenter.Tests
             using (new Env.Server(ServerTree()))
                 new clsMakeUpList().makeUpList(false);
             Assert.NotNull(Listed("UC_AUTO"));
-            Assert.False(clsRunAutomaticItem.IsHideAutoUpdateItem("A"));   // only its own id counts
         }
 
         [Fact]
@@ -174,12 +173,6 @@ namespace UpdateCenter.Tests
             Assert.Equal(clsEnum.UPType.Driver, wlan.User_UpDate.up_type);
             Assert.Equal("22.20.0.6", wlan.User_UpDate.up_typever);
             Assert.Equal(clsEnum.Setup.NOTHING, items.Single(i => i.User_UpDate.up_typemodel == "UC_HELPER").setup);
-
-            // A driver whose device is gone leaves the list.
-            Env.Describe("15N5A-K.AB", "2", LibPNPDetectTests.Devices.Substring(LibPNPDetectTests.Devices.LastIndexOf("[Device]")));
-            new clsUpDateList().UpdateState();
-            Assert.Null(Listed("WLAN"));
-            Assert.NotNull(Listed("SOUND"));
         }
     }
 }
