@@ -228,7 +228,7 @@ namespace LibDownInstall
                         // When no item matches on classid, an Installed event is looked up again
                         // by an empty classid plus version and name. This lets an item stored
                         // without a classid still be marked installed.
-                        node = xml.SelectSingleNode("root/install/item[@projectname='" + LibGlobal.clsGlobal.COMPUTER_PROJECTNAME + "' and @classid='' and @version='"+itemInfo.InstallVersion+"' and @name='"+itemInfo.Title+"']");                        
+                        node = xml.SelectNodes("root/install/item[@projectname='" + LibGlobal.clsGlobal.COMPUTER_PROJECTNAME + "' and @classid='' and @version='"+itemInfo.InstallVersion+"']").Cast<XmlNode>().FirstOrDefault(n => n.Attributes.GetNamedItem("name").Value == itemInfo.Title);                        
 
                         if (node != null)
                         {

@@ -175,6 +175,8 @@ namespace LibDownInstall
                 clsFileLogger.Instance.Log(clsEnum.LogLevel.Trace, "File Download START=== " + DownloadList[i].ID);
                 stopcnt = 0;
 
+            STARTDOWNLOAD:
+
                 //파일크기 가져오기
                 nFilesize = Get_URL_Size(item.DownloadServerURL);
 
@@ -183,10 +185,11 @@ namespace LibDownInstall
                     DownloadCountChanged(this, i + 1, DownloadList.Count);
                 }
 
-            STARTDOWNLOAD:
-
                 try
                 {
+                    if (nFilesize < 0)
+                        throw new WebException("No size for " + item.DownloadServerURL);
+
                     downLocalFileSize = 0;
 
                     if (File.Exists(item.DownloadFileLocalPath))
@@ -337,6 +340,18 @@ namespace LibDownInstall
                                     break;
                                 }
                             }
+                            else
+                            {
+                                if (gFS != null)
+                                {
+                                    gFS.Close();
+                                    gFS.Dispose();
+                                }
+
+                                myResp.Close();
+
+                                return;
+                            }
 
                             try
                             {
@@ -356,7 +371,7 @@ namespace LibDownInstall
                                 {
                                     if (CancellationPending == true)
                                     {
-                                        CancellationPending = false;
+                                        CancellationPending = true;
                                         try
                                         {
                                             if (gFS != null)
@@ -447,6 +462,8 @@ namespace LibDownInstall
                             {
 
                                 myReq = null;
+                                if (myResp != null)
+                                    myResp.Close();
                                 myResp = null;
                                 respStream = System.IO.Stream.Null;
 
@@ -484,7 +501,7 @@ namespace LibDownInstall
             }
             catch (Exception e)
             {
-                sizelong = 0;
+                sizelong = -1;
             }
             return sizelong;
 

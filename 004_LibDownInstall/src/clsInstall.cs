@@ -138,6 +138,7 @@ namespace LibDownInstall
         /// </summary>
         public void InstallClose()
         {
+            this.CancellationPending = true;
             BGWInstall.CancelAsync();
         }
 
@@ -192,6 +193,9 @@ namespace LibDownInstall
 
             foreach (clsStruct.UP_ITEM item in FileList)
             {
+                if (this.CancellationPending)
+                    break;
+
                 bool IsInfInstall = false;
 
                 iCnt++;
@@ -566,7 +570,7 @@ namespace LibDownInstall
                                         try
                                         {
                                             string safeProcessName = InstallFindProcess.Replace("\\", "\\\\").Replace("'", "\\'");
-                                            ManagementObjectSearcher moSearch = new ManagementObjectSearcher("root\\CIMV2", "SELECT * FROM Win32_Process WHERE Name = '" + safeProcessName + "'");
+                                            using (ManagementObjectSearcher moSearch = new ManagementObjectSearcher("root\\CIMV2", "SELECT * FROM Win32_Process WHERE Name = '" + safeProcessName + "'"))
 
                                             foreach (ManagementObject wmiProcess in moSearch.Get())
                                             {
@@ -604,7 +608,7 @@ namespace LibDownInstall
                                         try
                                         {
 
-                                            ManagementObjectSearcher searcher = new ManagementObjectSearcher("root\\CIMV2", "SELECT * FROM Win32_Process");
+                                            using (ManagementObjectSearcher searcher = new ManagementObjectSearcher("root\\CIMV2", "SELECT * FROM Win32_Process"))
 
                                             foreach (ManagementObject process in searcher.Get())
                                             {
@@ -780,9 +784,11 @@ namespace LibDownInstall
                     }
 
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
-
+                    isInstallError = true;
+                    if (InstallError != null)
+                        InstallError(ex);
                 }
                 
             }

@@ -2,6 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
 using System.Threading;
 using System.Xml.Linq;
 using LibDownInstall;
@@ -97,14 +100,90 @@ namespace UpdateCenter.Tests
             }
         }
 
-        static void Install(List<clsStruct.UP_ITEM> items, clsEnum.InstallType type, List<string> started)
+        [Fact]
+        public void AFileTheServerLacksFailsTheDownload()
+        {
+            string root = Env.NewFolder();
+            using (new Env.Server(root))
+            {
+                var item = Item("G1", "CLS-G");
+                item.DownloadServerURL = clsGlobal.SERVER_URL + "/D9/gone.bin";
+                item.DownloadFileLocalPath = Path.Combine(Env.NewFolder(), "gone.bin");
+                item.DownloadFileLength = 1000;
+                int progress;
+                Assert.False(Download(new List<clsStruct.UP_ITEM> { item }, out progress));
+            }
+        }
+
+        // A server that answers HEAD with the length, and GET with its headers, then with the body once told to.
+        static int HeldServer(int length, ManualResetEvent asked, ManualResetEvent send)
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            new Thread(() =>
+            {
+                for (int i = 0; i < 2; i++)
+                    using (TcpClient client = listener.AcceptTcpClient())
+                    {
+                        NetworkStream stream = client.GetStream();
+                        bool head = new StreamReader(stream).ReadLine().StartsWith("HEAD");
+                        byte[] header = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: " + length + "\r\nConnection: close\r\n\r\n");
+                        stream.Write(header, 0, header.Length);
+                        if (head) continue;
+                        asked.Set();
+                        send.WaitOne();
+                        stream.Write(new byte[length], 0, length);
+                    }
+                listener.Stop();
+            }) { IsBackground = true }.Start();
+            return ((IPEndPoint)listener.LocalEndpoint).Port;
+        }
+
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void AClosedDownloadEndsAsCancelled(bool paused)
+        {
+            ManualResetEvent asked = new ManualResetEvent(false), send = new ManualResetEvent(false), done = new ManualResetEvent(false);
+            var item = Item("P1", "CLS-P");
+            item.DownloadServerURL = "http://127.0.0.1:" + HeldServer(300000, asked, send) + "/p.bin";
+            item.DownloadFileLocalPath = Path.Combine(Env.NewFolder(), "p.bin");
+            item.DownloadFileLength = 300000;
+            bool cancelled = false;
+            var download = new clsDownload();
+            download.RunWorkerCompleted += (s, e, cancel, error) => { cancelled = cancel; done.Set(); };
+            try
+            {
+                download.DowonloadStart(new List<clsStruct.UP_ITEM> { item });
+                Assert.True(asked.WaitOne(30000));
+                Thread.Sleep(500);                  // the download waits for the body
+                clsGlobal.isStopDown = paused;
+                if (!paused) download.DowonloadClose();
+                send.Set();
+                if (paused)
+                {
+                    Thread.Sleep(1000);             // the download stops on the pause
+                    download.DowonloadClose();
+                }
+                Assert.True(done.WaitOne(30000));
+                Assert.True(cancelled);
+            }
+            finally
+            {
+                clsGlobal.isStopDown = false;
+            }
+        }
+
+        static bool[] Install(List<clsStruct.UP_ITEM> items, clsEnum.InstallType type, List<string> started, bool closeOnStart = false)
         {
             var done = new ManualResetEvent(false);
+            var result = new bool[2];
             var install = new clsInstall();
-            install.InstallStarted += item => started.Add(item.ID);
-            install.RunWorkerCompleted += (s, e, cancel, error) => done.Set();
+            install.InstallStarted += item => { started.Add(item.ID); if (closeOnStart) install.InstallClose(); };
+            install.RunWorkerCompleted += (s, e, cancel, error) => { result[0] = cancel; result[1] = error; done.Set(); };
             install.InstallStart(items, true, type);
             Assert.True(done.WaitOne(120000));
+            return result;
         }
 
         [Fact]
@@ -156,6 +235,25 @@ namespace UpdateCenter.Tests
             Assert.Equal("1", (string)run.Attribute("setupstart"));
             Assert.Equal("1", (string)run.Attribute("setupend"));
             Assert.Equal("1", (string)run.Attribute("count"));
+        }
+
+        [Fact]
+        public void AFailedOrClosedInstallIsReported()
+        {
+            string dir = Env.NewFolder();
+            File.WriteAllText(Path.Combine(dir, "broken.exe"), "no program");
+            Env.Script(Path.Combine(dir, "setup.exe"), "exit 0");
+            var broken = Item("X1", "CLS-X");
+            broken.FileSrc = "HDD1";
+            broken.InstallEXEName = Path.Combine(dir, "broken.exe");
+            Assert.Equal(new[] { false, true }, Install(new List<clsStruct.UP_ITEM> { broken }, clsEnum.InstallType.ALL, new List<string>()));
+
+            clsStruct.UP_ITEM first = Item("C1", "CLS-C1"), second = Item("C2", "CLS-C2");
+            first.FileSrc = second.FileSrc = "HDD1";
+            first.InstallEXEName = second.InstallEXEName = Path.Combine(dir, "setup.exe");
+            var started = new List<string>();
+            Assert.Equal(new[] { true, false }, Install(new List<clsStruct.UP_ITEM> { first, second }, clsEnum.InstallType.AUTO, started, closeOnStart: true));
+            Assert.Equal(new[] { "C1" }, started);
         }
 
         [Fact]
