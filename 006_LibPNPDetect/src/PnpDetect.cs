@@ -876,9 +876,9 @@ namespace LibPNPDetect
                     UInt32 BufferSize = 1024;
                     IntPtr pDevName;
                     pDevName = Marshal.AllocHGlobal((Int32)BufferSize);
-                    // Each property gets a fresh 1024-byte buffer that is freed right after it is
-                    // read. A property the device lacks leaves whatever text the buffer happens to
-                    // contain.
+                    Marshal.WriteInt32(pDevName, 0);
+                    // Each property gets a fresh 1024-byte buffer, cleared to an empty string, that
+                    // is freed right after it is read. A property the device lacks reads as "".
                     bool bResult = SetupDiGetDeviceRegistryProperty(hDevInfo, ref devInfo, (uint)SetupDiGetDeviceRegistryPropertyEnum.SPDRP_DRIVER, out PropertyRegDataType, pDevName, BufferSize, out RequiredSize);
                     string DriverKey = Marshal.PtrToStringAuto(pDevName);
                     Marshal.FreeHGlobal(pDevName);
@@ -886,12 +886,14 @@ namespace LibPNPDetect
                     // デバイスの情報
                     IntPtr pDevName2;
                     pDevName2 = Marshal.AllocHGlobal((Int32)BufferSize);
+                    Marshal.WriteInt32(pDevName2, 0);
                     SetupDiGetDeviceRegistryProperty(hDevInfo, ref devInfo, (uint)SetupDiGetDeviceRegistryPropertyEnum.SPDRP_CLASS, out PropertyRegDataType, pDevName2, BufferSize, out RequiredSize);
                     string DeviceClass = Marshal.PtrToStringAuto(pDevName2);
                     Marshal.FreeHGlobal(pDevName2);
 
                     IntPtr pDevName3;
                     pDevName3 = Marshal.AllocHGlobal((Int32)BufferSize);
+                    Marshal.WriteInt32(pDevName3, 0);
                     // デバイスの情報
                     SetupDiGetDeviceRegistryProperty(hDevInfo, ref devInfo, (uint)SetupDiGetDeviceRegistryPropertyEnum.SPDRP_DEVICEDESC, out PropertyRegDataType, pDevName3, BufferSize, out RequiredSize);
                     string DeviceDesc = Marshal.PtrToStringAuto(pDevName3);
@@ -899,6 +901,7 @@ namespace LibPNPDetect
 
                     IntPtr pDevName4;
                     pDevName4 = Marshal.AllocHGlobal((Int32)BufferSize);
+                    Marshal.WriteInt32(pDevName4, 0);
                     // デバイスの情報
                     SetupDiGetDeviceRegistryProperty(hDevInfo, ref devInfo, (uint)SetupDiGetDeviceRegistryPropertyEnum.SPDRP_HARDWAREID, out PropertyRegDataType, pDevName4, BufferSize, out RequiredSize);
                     string HardwareId = Marshal.PtrToStringAuto(pDevName4);
@@ -906,6 +909,7 @@ namespace LibPNPDetect
 
                     IntPtr pDevName5;
                     pDevName5 = Marshal.AllocHGlobal((Int32)BufferSize);
+                    Marshal.WriteInt32(pDevName5, 0);
                     // デバイスの情報
                     bool bBROKENDEVICE = SetupDiGetDeviceRegistryProperty(hDevInfo, ref devInfo, (uint)SetupDiGetDeviceRegistryPropertyEnum.SPDRP_FRIENDLYNAME, out PropertyRegDataType, pDevName5, BufferSize, out RequiredSize);
                     string DeviceDesc2 = Marshal.PtrToStringAuto(pDevName5);
@@ -913,6 +917,7 @@ namespace LibPNPDetect
 
                     IntPtr pDevName6;
                     pDevName6 = Marshal.AllocHGlobal((Int32)BufferSize);
+                    Marshal.WriteInt32(pDevName6, 0);
                     // デバイスの情報
                     SetupDiGetDeviceRegistryProperty(hDevInfo, ref devInfo, (uint)SetupDiGetDeviceRegistryPropertyEnum.SPDRP_LOCATION_INFORMATION, out PropertyRegDataType, pDevName6, BufferSize, out RequiredSize);
                     string locinfo = Marshal.PtrToStringAuto(pDevName6);
