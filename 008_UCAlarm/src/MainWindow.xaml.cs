@@ -81,6 +81,7 @@ namespace UCAlarm
 
             SystemEvents.DisplaySettingsChanged += SystemEvents_DisplaySettingsChanged;
             SystemEvents.DisplaySettingsChanging += SystemEvents_DisplaySettingsChanging;
+            Closed += (s, args) => { SystemEvents.DisplaySettingsChanged -= SystemEvents_DisplaySettingsChanged; SystemEvents.DisplaySettingsChanging -= SystemEvents_DisplaySettingsChanging; };
 
             if (clsInfo.NoticeList != null)
             {
@@ -162,9 +163,13 @@ namespace UCAlarm
                             double dVal = 13;
                             string[] strTemp = strDesc.Split(new string[] { "^!^" }, StringSplitOptions.None);
 
-                            if (double.TryParse(strTemp[0], out dVal))
+                            if (double.TryParse(strTemp[0], out dVal) && dVal > 0)
                             {
                                 tb_Desc_2.FontSize = dVal;
+                            }
+                            else
+                            {
+                                dVal = 13;
                             }
 
                             if (strTemp.Length > 2)
@@ -394,7 +399,7 @@ namespace UCAlarm
             Environment.Exit(0);
         }
 
-        private void WaitingBTN_Click(object sender, RoutedEventArgs e)
+        private async void WaitingBTN_Click(object sender, RoutedEventArgs e)
         {
             Visibility = Visibility.Hidden;
 
@@ -416,7 +421,7 @@ namespace UCAlarm
                     iWait = 10;
                     break;
             }
-            System.Threading.Thread.Sleep(iWait * 60 * 1000);
+            await System.Threading.Tasks.Task.Delay(iWait * 60 * 1000);
 
             SelectWaitTime.SelectedIndex = 0;
             Visibility = Visibility.Visible;
