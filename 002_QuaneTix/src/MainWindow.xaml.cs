@@ -151,7 +151,7 @@ namespace QuaneTix
                 {
                     panelServerConnected.Dispatcher.BeginInvoke(new Action(() =>
                     {
-                        if (isOnline && clsLIUInfo.Instance.IsUpListMerge && clsLIUInfo.Instance.IsUpListRefresh)
+                        if (isOnline && clsLIUInfo.Instance.IsUpListMerge && !clsLIUInfo.Instance.IsUpListRefresh)
                         {
                             if (!clsLIUInfo.Instance.IsServerDataMerge && clsFileCheck.GetFileSize(clsGlobal.SERVER_CONNECT_CHECK) != -1)
                             {
@@ -587,7 +587,7 @@ namespace QuaneTix
         {
             try
             {
-                foreach (UserControl control in popupGrid.Children)
+                foreach (UserControl control in popupGrid.Dispatcher.Invoke(() => popupGrid.Children.Cast<UserControl>().ToList()))
                 {
                     if (control is QuaneTix.Page.ucSetupMessageBox)
                     {
@@ -1231,13 +1231,15 @@ namespace QuaneTix
             info.Top = this.Top + 95;
             info.Show();
 
-            Activated += (s, ev) =>
+            EventHandler closeInfo = (s, ev) =>
             {
                 try {
                     info.Close();
                 } catch {
                 }
             };
+            Activated += closeInfo;
+            info.Closed += (s, ev) => Activated -= closeInfo;
         }
 
         private void ListView_MouseDoubleClick_1(object sender, MouseButtonEventArgs e)
