@@ -139,6 +139,7 @@ namespace UCRename
                     // If one Kill throws, the remaining instances are not attempted and the method
                     // returns false.
                     instance.Kill();
+                    instance.WaitForExit();
                 }
 
                 return true;
