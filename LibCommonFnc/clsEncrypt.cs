@@ -25,13 +25,11 @@ namespace LibCommonFnc
                 string strTemp;
                 if (SAlgorithm.LegalKeySizes.Length > 0)
                 {
-                    int intKeyLen = 0;
                     int intKeySize = SAlgorithm.LegalKeySizes[0].MinSize;       //キーのサイズ
 
                     // key sizes are in bits
                     while (strKey.Length * 8 > intKeySize)
                     {
-                        intKeyLen = intKeySize;
                         intKeySize += SAlgorithm.LegalKeySizes[0].SkipSize;
                     }
                     strTemp = strKey.PadRight(intKeySize / 8, ' ');
@@ -159,9 +157,7 @@ namespace LibCommonFnc
 
             System.IO.FileStream ifs = System.IO.File.OpenRead(strSourceFileName);
             CryptoStream cs = new CryptoStream(ifs, ct, CryptoStreamMode.Read);
-            StreamReader r = new StreamReader(cs);
-
-            return r;
+            return new StreamReader(cs);
         }
 
         /// <summary>
@@ -206,8 +202,7 @@ namespace LibCommonFnc
             MemoryStream ms = new MemoryStream(bytBuffer, 0, bytBuffer.Length);
             CryptoStream cs = new CryptoStream(ms, ct, CryptoStreamMode.Read);
 
-            StreamReader MyStreamReader = new StreamReader(cs);
-            return MyStreamReader.ReadToEnd();
+            return new StreamReader(cs).ReadToEnd();
         }
     }
 }
