@@ -17,7 +17,7 @@ namespace UCRename
         private static void ReName_Autoupdate()
         {
             string[] s_GetCommandLineArgs = Environment.GetCommandLineArgs();
-            string s_AtuoType = string.Empty;
+            string s_AutoType = string.Empty;
 
             if (s_GetCommandLineArgs.Length > 1)
             {
@@ -29,7 +29,7 @@ namespace UCRename
                     || s_GetCommandLineArgs[1].ToUpperInvariant().Trim() == "TRAYREQUIRED"
                     || s_GetCommandLineArgs[1].ToUpperInvariant().Trim() == "AUTOMATIC"))
                 {
-                    s_AtuoType = s_GetCommandLineArgs[1].ToUpperInvariant().Trim();
+                    s_AutoType = s_GetCommandLineArgs[1].ToUpperInvariant().Trim();
 
                     // Any failure in the wait or the swap is swallowed, so the chosen application
                     // below is still launched.
@@ -85,7 +85,7 @@ namespace UCRename
                             Process iProcess = new Process();
 
                             iProcess.StartInfo.FileName = Application.StartupPath + "\\UCAlarm.exe";
-                            iProcess.StartInfo.Arguments = s_AtuoType;
+                            iProcess.StartInfo.Arguments = s_AutoType;
                             iProcess.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
                             iProcess.Start();
 
@@ -99,7 +99,7 @@ namespace UCRename
                             Process iProcess = new Process();
 
                             iProcess.StartInfo.FileName = Application.StartupPath + "\\QuaneTix.exe";
-                            iProcess.StartInfo.Arguments = s_AtuoType;
+                            iProcess.StartInfo.Arguments = s_AutoType;
                             iProcess.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
                             iProcess.Start();
 
