@@ -139,8 +139,6 @@ namespace LibGlobal
         /// </remarks>
         private void ThreadFlushProc(object state)
         {
-            FileInfo fi = new FileInfo(fileName);
-
             while (run)
             {
                 // AutoResetEvent: several Set calls between waits merge into one wake-up, and that

@@ -151,7 +151,7 @@ namespace LibGlobal
                 if (strPATH_POOLBACKUP == string.Empty)
                 {
                     strPATH_POOLBACKUP = PATH_INSTALL + "\\DB\\BACKUP";
-                    CreateFoler(strPATH_POOLBACKUP);
+                    CreateFolder(strPATH_POOLBACKUP);
                 }
 
                 return strPATH_POOLBACKUP;
@@ -289,7 +289,7 @@ namespace LibGlobal
                 {
                     strPATH_DATA = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "\\SELSALIO Software\\SELSALIO Update Center";
 
-                    CreateFoler(strPATH_DATA);
+                    CreateFolder(strPATH_DATA);
                 }
 
                 return strPATH_DATA;
@@ -306,7 +306,7 @@ namespace LibGlobal
                 if (strPATH_DATA_USER == string.Empty)
                 {
                     strPATH_DATA_USER = PATH_INSTALL + "\\Users\\" + USER_ID;
-                    CreateFoler(strPATH_DATA_USER);
+                    CreateFolder(strPATH_DATA_USER);
                 }
 
                 return strPATH_DATA_USER;
@@ -320,7 +320,7 @@ namespace LibGlobal
                 if (strPATH_DATA_DOWNLOAD == string.Empty)
                 {
                     strPATH_DATA_DOWNLOAD = PATH_DATA + "\\Download";
-                    CreateFoler(strPATH_DATA_DOWNLOAD);
+                    CreateFolder(strPATH_DATA_DOWNLOAD);
                 }
 
                 return strPATH_DATA_DOWNLOAD;
@@ -393,7 +393,7 @@ namespace LibGlobal
         /// is taken as the root and never created, so "C:\A\B" checks "C:\A" and then "C:\A\B".
         /// Errors are swallowed, so callers cannot tell whether the folder exists.
         /// </summary>
-        static void CreateFoler(string strPath)
+        static void CreateFolder(string strPath)
         {
             try
             {
@@ -2144,7 +2144,7 @@ namespace LibGlobal
 
                             // No battery was found, but the catalogue lists this SSID or model
                             // under NT, so the machine is still treated as a notebook.
-                            if (isNotebookWithoutBettery())
+                            if (isNotebookWithoutBattery())
                             {
                                 strCOMPUTER_TYPE = "N";
                             }
@@ -2456,7 +2456,6 @@ namespace LibGlobal
             System.Xml.Linq.XAttribute attr;
 
             System.Collections.Generic.IEnumerable<System.Xml.Linq.XElement> items3, items4;
-            System.Xml.Linq.XElement item4;
 
             int startpoint = 0;
             int sstartpoint = 0;
@@ -2506,7 +2505,7 @@ namespace LibGlobal
                         // that into "liu".
                         SERVER_NAME = serverName;
 
-                        result = item.Attribute("NAME").Value.ToString();
+                        result = item.Attribute("NAME").Value;
                         return result;
                     }
                 }
@@ -2544,11 +2543,9 @@ namespace LibGlobal
                                 items3 = from item2 in items.Descendants("APPLYMODEL")
                                          select item2;
 
-                                foreach (System.Xml.Linq.XElement item2 in items3)
+                                foreach (System.Xml.Linq.XElement applyModel in items3)
                                 {
-                                    item4 = item2;
-
-                                    if (IsModelEmpty(item4.Value, model))
+                                    if (IsModelEmpty(applyModel.Value, model))
                                     {
                                         #region 스토어 모델이 젤먼저 체크되도록
                                         // The server is set before the store check, so both
@@ -2556,23 +2553,23 @@ namespace LibGlobal
                                         SERVER_NAME = serverName;
 
                                         //MSSTORE_MODEL
-                                        if (item4.Attribute("MS_SPECI") != null)
+                                        if (applyModel.Attribute("MS_SPECI") != null)
                                         {
                                             // MS_SPECI "1" together with IsMsModel selects
                                             // MSSTORE_MODEL instead of SUBNAME. This check has to
                                             // stay ahead of the SUBNAME return.
-                                            if (item4.Attribute("MS_SPECI").Value == "1")
+                                            if (applyModel.Attribute("MS_SPECI").Value == "1")
                                             {
                                                 //MS 모델의 경우 HW 데이타가 "MS-XXXX" 로 변경되기 때문에 스토어 모델체크는 여기서
                                                 if (IsMsModel())
                                                 {
-                                                    result = item4.Attribute("MSSTORE_MODEL").Value.ToString();
+                                                    result = applyModel.Attribute("MSSTORE_MODEL").Value;
                                                     return result;
                                                 }
                                             }
                                         }
 
-                                        result = item4.Attribute("SUBNAME").Value.ToString();
+                                        result = applyModel.Attribute("SUBNAME").Value;
                                         return result;
                                         #endregion
 
@@ -2581,14 +2578,14 @@ namespace LibGlobal
 
                                 // No APPLYMODEL matched the model, so the LIST's own NAME is used.
                                 SERVER_NAME = serverName;
-                                result = item.Attribute("NAME").Value.ToString();
+                                result = item.Attribute("NAME").Value;
                                 return result;
 
                             }
                             else
                             {
                                 SERVER_NAME = serverName;
-                                result = item.Attribute("NAME").Value.ToString();
+                                result = item.Attribute("NAME").Value;
                                 return result;
                             }
                         }
@@ -2600,19 +2597,17 @@ namespace LibGlobal
                         items3 = from item2 in xml.Descendants("NT").Descendants("LIST").Descendants("APPLYMODEL")
                                  select item2;
 
-                        foreach (System.Xml.Linq.XElement item2 in items3)
+                        foreach (System.Xml.Linq.XElement applyModel in items3)
                         {
-                            item4 = item2;
-
-                            if (IsModelEmpty(item4.Value, model))
+                            if (IsModelEmpty(applyModel.Value, model))
                             {
-                                attr = item4.Parent.Attribute("SERVER");
+                                attr = applyModel.Parent.Attribute("SERVER");
                                 if (attr != null)
                                 {
                                     SERVER_NAME = attr.Value;
                                 }
 
-                                result = item4.Attribute("SUBNAME").Value.ToString();
+                                result = applyModel.Attribute("SUBNAME").Value;
                                 return result;
                             }
                         }
@@ -2640,7 +2635,7 @@ namespace LibGlobal
                                     SERVER_NAME = attr.Value;
                                 }
 
-                                    result = item.Attribute("SUBNAME").Value.ToString();
+                                    result = item.Attribute("SUBNAME").Value;
                                     return result;
                             }
                         }
@@ -2676,7 +2671,7 @@ namespace LibGlobal
                                 SERVER_NAME = attr.Value;
                             }
 
-                            result = item.Attribute("SUBNAME").Value.ToString();
+                            result = item.Attribute("SUBNAME").Value;
                             return result;
                         }
                     }
@@ -3096,7 +3091,6 @@ namespace LibGlobal
             System.Xml.Linq.XAttribute attr;
 
             System.Collections.Generic.IEnumerable<System.Xml.Linq.XElement> items3, items4;
-            System.Xml.Linq.XElement item4;
 
             string subsys_no;
 
@@ -3125,13 +3119,11 @@ namespace LibGlobal
                             items3 = from item2 in items.Descendants("APPLYMODEL")
                                      select item2;
 
-                            foreach (System.Xml.Linq.XElement item2 in items3)
+                            foreach (System.Xml.Linq.XElement applyModel in items3)
                             {
-                                item4 = item2;
-
-                                if (IsModelEmpty(item4.Value, model))
+                                if (IsModelEmpty(applyModel.Value, model))
                                 {
-                                    attr = item4.Attribute("SYSTYPE");
+                                    attr = applyModel.Attribute("SYSTYPE");
                                     if (attr != null)
                                     {
                                         if (attr.Value.ToUpper().Trim() == "AIO")
@@ -3171,13 +3163,11 @@ namespace LibGlobal
                      items3 = from item2 in xml.Descendants("NT").Descendants("LIST").Descendants("APPLYMODEL")
                                  select item2;
 
-                        foreach (System.Xml.Linq.XElement item2 in items3)
+                        foreach (System.Xml.Linq.XElement applyModel in items3)
                         {
-                            item4 = item2;
-
-                            if (IsModelEmpty(item4.Value, model))
+                            if (IsModelEmpty(applyModel.Value, model))
                             {
-                                attr = item4.Attribute("SYSTYPE");
+                                attr = applyModel.Attribute("SYSTYPE");
                                 if (attr != null)
                                 {
                                     if (attr.Value.ToUpper().Trim() == "AIO")
@@ -3225,7 +3215,7 @@ namespace LibGlobal
         /// matching any NT APPLYMODEL. A LIST that contains the SSID only as a substring gives
         /// false without trying the model.
         /// </summary>
-        private static bool isNotebookWithoutBettery()
+        private static bool isNotebookWithoutBattery()
         {
             string enkey, model;
 
@@ -3236,7 +3226,6 @@ namespace LibGlobal
             System.Xml.Linq.XElement item;
 
             System.Collections.Generic.IEnumerable<System.Xml.Linq.XElement> items3, items4;
-            System.Xml.Linq.XElement item4;
 
             string subsys_no;
 
@@ -3283,11 +3272,9 @@ namespace LibGlobal
                     items3 = from item2 in xml.Descendants("NT").Descendants("LIST").Descendants("APPLYMODEL")
                              select item2;
 
-                    foreach (System.Xml.Linq.XElement item2 in items3)
+                    foreach (System.Xml.Linq.XElement applyModel in items3)
                     {
-                        item4 = item2;
-
-                        if (IsModelEmpty(item4.Value, model))
+                        if (IsModelEmpty(applyModel.Value, model))
                         {
                             return true;
                         }
