@@ -80,14 +80,14 @@ namespace LibBeforeConCheck
                 int i;
                 string costr, strstr, valuestr, orgstr;
                 var j = 0;
-                var operater = "";
+                var nextJoinedBy = "";
                 var joinedBy = "";
 
                 // All "&&" segments are split off before any "||" is looked for. Each segment is
                 // checked on its own. The loop ends after the last segment, or after 1000 rounds.
                 do
                 {
-                    joinedBy = operater;
+                    joinedBy = nextJoinedBy;
                     try
                     {
                         // 변수 값을 가져오고 조건문 하나씩 잘라냄
@@ -139,7 +139,7 @@ namespace LibBeforeConCheck
                             }
 
                             curvalue = CheckConditionDetailed(costr, strstr, valuestr, orgstr, install_check);
-                            operater = "&&";
+                            nextJoinedBy = "&&";
                         }
                         else if (Strings.InStr(1, install_con.ToUpperInvariant().Trim(), "||") > 0)
                         {
@@ -181,7 +181,7 @@ namespace LibBeforeConCheck
                             }
 
                             curvalue = CheckConditionDetailed(costr, strstr, valuestr, orgstr, install_check);
-                            operater = "||";
+                            nextJoinedBy = "||";
                         }
                         else
                         {
@@ -298,21 +298,21 @@ namespace LibBeforeConCheck
         /// </summary>
         public clsEnum.Setup CheckHWKey(string install_con, string install_str, string install_value)
         {
-            string hw_str, str1;
+            string hw_str, hw_list;
             int hw_key;
             if (install_str.Contains("^!^"))
             {
                 hw_key = Strings.InStr(1, install_str, "^!^");
                 hw_str = Strings.Left(install_str, hw_key - 1);
-                str1 = Strings.Right(install_str, install_str.Length - hw_key - 2);
+                hw_list = Strings.Right(install_str, install_str.Length - hw_key - 2);
             }
             else
             {
                 hw_str = "";
-                str1 = install_str;
+                hw_list = install_str;
             }
 
-            string[] temp1 = str1.Split(',');
+            string[] temp1 = hw_list.Split(',');
             string[] temp2;
             if (temp1.Length > 0)
             {
@@ -927,9 +927,9 @@ namespace LibBeforeConCheck
         /// <summary>
         /// check version field.
         /// </summary>
-        /// <param name="cond2">vsersion</param>
+        /// <param name="cond2">version</param>
         /// <param name="cond4">value | version1 | version2</param>
-        /// <param name="op_cond">operater</param>
+        /// <param name="op_cond">operator</param>
         /// <returns></returns>
         private bool GetVersionField(string cond2, string cond4, string op_cond)
         {

@@ -21,7 +21,7 @@ namespace LibBeforeConCheck
         [DllImport("kernel32.dll", SetLastError = true)]
         public static extern bool Wow64RevertWow64FsRedirection(IntPtr ptr);
 
-        #region "Conditon check"
+        #region "Condition check"
         public bool CheckBefore(string before_con, string before_str, string before_value)
         {
             return CheckBefore(before_con, before_str, before_value, "");
@@ -727,20 +727,20 @@ namespace LibBeforeConCheck
                 strPath = strValue[0].Replace("%windir%".ToUpperInvariant(), System.Environment.GetFolderPath(System.Environment.SpecialFolder.Windows));
             }
 
-            var value1 = "";
+            var foundValue = "";
 
             if (File.Exists(strPath + ((strValue.Length == 3) ? strValue[1] : "")))
             {
                 System.Diagnostics.FileVersionInfo oFileVersionInfo = System.Diagnostics.FileVersionInfo.GetVersionInfo(strPath + strValue[1]);
-                value1 = oFileVersionInfo.FileVersion;
+                foundValue = oFileVersionInfo.FileVersion;
 
             }
             else if (strValue[0].Equals("%REG%"))
             {
-                value1 = strPath;
+                foundValue = strPath;
             }
 
-            return CheckedSpecial(strValue[2], value1, opCode);
+            return CheckedSpecial(strValue[2], foundValue, opCode);
         }
 
         /// <summary>
