@@ -104,7 +104,7 @@ namespace LibUpdateList
                             // The count record uses the caller's orgItem data, not the values
                             // stored in the file. Title, class, version, type and priority are
                             // copied into a clsStruct.UP_ITEM.
-                            LibDownInstall.clsCountiing cn = new LibDownInstall.clsCountiing();
+                            LibDownInstall.clsCounting cn = new LibDownInstall.clsCounting();
 
                             clsStruct.UP_ITEM item = new clsStruct.UP_ITEM();
                             item.Title = orgItem.User_UpDate.up_reasontitle;
@@ -112,7 +112,7 @@ namespace LibUpdateList
                             item.InstallVersion = orgItem.User_UpDate.up_typever;
                             item.Type = clsConverter.UPTypeConverter(orgItem.User_UpDate.up_type);
                             item.Priority = clsConverter.UPPriorityConverter(orgItem.User_UpDate.up_priority);
-                            cn.AddInstallCountingXML(LibDownInstall.clsCountiing.CNT_TYPE.INSTALL, item);
+                            cn.AddInstallCountingXML(LibDownInstall.clsCounting.CNT_TYPE.INSTALL, item);
                         }
                     }
                     #endregion
@@ -152,7 +152,7 @@ namespace LibUpdateList
                         if (setup == clsEnum.Setup.INSTALLED ||
                             setup == clsEnum.Setup.INSTALL_STARTED)
                         {
-                            LibDownInstall.clsCountiing cn = new LibDownInstall.clsCountiing();
+                            LibDownInstall.clsCounting cn = new LibDownInstall.clsCounting();
 
                             clsStruct.UP_ITEM item = new clsStruct.UP_ITEM();
                             item.Title = orgItem.User_UpDate.up_reasontitle;
@@ -160,7 +160,7 @@ namespace LibUpdateList
                             item.InstallVersion = orgItem.User_UpDate.up_typever;
                             item.Type = clsConverter.UPTypeConverter(orgItem.User_UpDate.up_type);
                             item.Priority = clsConverter.UPPriorityConverter(orgItem.User_UpDate.up_priority);
-                            cn.AddInstallCountingXML(LibDownInstall.clsCountiing.CNT_TYPE.INSTALL, item);
+                            cn.AddInstallCountingXML(LibDownInstall.clsCounting.CNT_TYPE.INSTALL, item);
                         }
                     }
                     #endregion
@@ -400,7 +400,7 @@ namespace LibUpdateList
                 if (orgItem.setup == clsEnum.Setup.INSTALLED ||
                     orgItem.setup == clsEnum.Setup.INSTALL_STARTED)
                 {
-                    LibDownInstall.clsCountiing cn = new LibDownInstall.clsCountiing();
+                    LibDownInstall.clsCounting cn = new LibDownInstall.clsCounting();
 
                     clsStruct.UP_ITEM item2 = new clsStruct.UP_ITEM();
                     item2.Title = orgItem.User_UpDate.up_reasontitle;
@@ -408,7 +408,7 @@ namespace LibUpdateList
                     item2.InstallVersion = orgItem.User_UpDate.up_typever;
                     item2.Type = clsConverter.UPTypeConverter(orgItem.User_UpDate.up_type);
                     item2.Priority = clsConverter.UPPriorityConverter(orgItem.User_UpDate.up_priority);
-                    cn.AddInstallCountingXML(LibDownInstall.clsCountiing.CNT_TYPE.INSTALL, item2);
+                    cn.AddInstallCountingXML(LibDownInstall.clsCounting.CNT_TYPE.INSTALL, item2);
                 }
 
                 newAttribute = xmlDoc.CreateAttribute("hide");

@@ -339,8 +339,8 @@ namespace UCAlarm
 
                 try
                 {
-                    var countiing = new clsCountiing();
-                    countiing.AddNoticeCountingXML(NOTICE_UP_ITEM);
+                    var counting = new clsCounting();
+                    counting.AddNoticeCountingXML(NOTICE_UP_ITEM);
                 }
                 catch (Exception) { }
             }
@@ -638,7 +638,7 @@ namespace UCAlarm
 
                     clsGlobal.isStopDown = false;
                     dtDownStart = DateTime.Now;
-                    cDown.DowonloadStart(iList);
+                    cDown.DownloadStart(iList);
                 }
             }
             else

@@ -48,7 +48,7 @@ namespace UpdateCenter.Tests
             var download = new clsDownload();
             download.ProgressChanged += (s, e) => Interlocked.Increment(ref count);
             download.RunWorkerCompleted += (s, e, cancel, downLoadError) => { error = e.Error != null || cancel || downLoadError; done.Set(); };
-            download.DowonloadStart(items);
+            download.DownloadStart(items);
             Assert.True(done.WaitOne(60000));
             // Without a dispatcher the worker's posts reach the thread pool in any order: the last progress may follow the end.
             SpinWait.SpinUntil(() => Volatile.Read(ref count) > 0, 5000);
@@ -154,16 +154,16 @@ namespace UpdateCenter.Tests
             download.RunWorkerCompleted += (s, e, cancel, error) => { cancelled = cancel; done.Set(); };
             try
             {
-                download.DowonloadStart(new List<clsStruct.UP_ITEM> { item });
+                download.DownloadStart(new List<clsStruct.UP_ITEM> { item });
                 Assert.True(asked.WaitOne(30000));
                 Thread.Sleep(500);                  // the download waits for the body
                 clsGlobal.isStopDown = paused;
-                if (!paused) download.DowonloadClose();
+                if (!paused) download.DownloadClose();
                 send.Set();
                 if (paused)
                 {
                     Thread.Sleep(1000);             // the download stops on the pause
-                    download.DowonloadClose();
+                    download.DownloadClose();
                 }
                 Assert.True(done.WaitOne(30000));
                 Assert.True(cancelled);

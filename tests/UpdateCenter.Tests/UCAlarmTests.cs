@@ -81,7 +81,7 @@ namespace UpdateCenter.Tests
                 var done = new ManualResetEvent(false);
                 var download = new clsDownload();
                 download.RunWorkerCompleted += (s, e, cancel, error) => done.Set();
-                download.DowonloadStart(items);
+                download.DownloadStart(items);
                 Assert.True(done.WaitOne(60000));
                 Assert.Equal(package, File.ReadAllText(Path.Combine(downloads, "AUTO", "package.exe")));
                 Env.Run("chmod", "+x " + Path.Combine(downloads, "AUTO", "package.exe"));   // Linux keeps no exec bit on a download

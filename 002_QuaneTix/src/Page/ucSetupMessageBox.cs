@@ -37,7 +37,7 @@ namespace QuaneTix.Page
             if (downloads.Count == 0)
                 installStart();
             else
-                download.DowonloadStart(downloads);
+                download.DownloadStart(downloads);
         }
     }
 }

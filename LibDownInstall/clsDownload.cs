@@ -22,7 +22,7 @@ namespace LibDownInstall
 
 
         public delegate void EventHandlerProgressChanged(object sender, ProgressChangedEventArgs e);
-        public delegate void EventHandlerFileDownloadCountChnaged(object sender, int currentIndex, int TotalCount);
+        public delegate void EventHandlerFileDownloadCountChanged(object sender, int currentIndex, int TotalCount);
         public delegate void EventHandlerRunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e, bool cancellationPending,bool downLoadError);
         public delegate void EventHandlerFileDownLoadChanged(double totalfilesize, double filesize, int fileindex);
         public delegate void EventHandlerFileDownLoadError(Exception e);
@@ -32,12 +32,12 @@ namespace LibDownInstall
             public string FileName;
             public string FileServerURI;
             public string FileLocalPath;
-            public double FilelLength;
+            public double FileLength;
         }
 
         private BackgroundWorker BGWDownload;
         public event EventHandlerProgressChanged ProgressChanged;
-        public event EventHandlerFileDownloadCountChnaged DownloadCountChanged;
+        public event EventHandlerFileDownloadCountChanged DownloadCountChanged;
         public event EventHandlerRunWorkerCompleted RunWorkerCompleted;
         public event EventHandlerFileDownLoadChanged FileDownLoadChanged;
         public event EventHandlerFileDownLoadError FileDownLoadError;
@@ -57,11 +57,11 @@ namespace LibDownInstall
         }
 
        
-        public void DowonloadStart(List<clsStruct.UP_ITEM> DownloadList)
+        public void DownloadStart(List<clsStruct.UP_ITEM> DownloadList)
         {
             if (DownloadList.Count == 0)
                 return;
-            clsFileLogger.Instance.Log(clsEnum.LogLevel.Trace, "DowonloadStart");
+            clsFileLogger.Instance.Log(clsEnum.LogLevel.Trace, "DownloadStart");
 
             FileList = DownloadList;
 
@@ -71,7 +71,7 @@ namespace LibDownInstall
                 BGWDownload.RunWorkerAsync();
         }
 
-        public void DowonloadClose()
+        public void DownloadClose()
         {
             CancellationPending = true;
             if (BGWDownload != null)
@@ -104,7 +104,7 @@ namespace LibDownInstall
             try
             {
                 RunWorkerCompleted(sender, e, CancellationPending, DownLoadError);
-                DowonloadClose();
+                DownloadClose();
             }
             catch
             { }
@@ -135,7 +135,7 @@ namespace LibDownInstall
 
             int stopcnt = 0;
 
-            clsCountiing clsCounting = new clsCountiing();
+            clsCounting counting = new clsCounting();
 
 
 
@@ -242,7 +242,7 @@ namespace LibDownInstall
                             catch
                             { }
 
-                            clsCounting.AddInstallCountingXML(clsCountiing.CNT_TYPE.Download, item);
+                            counting.AddInstallCountingXML(clsCounting.CNT_TYPE.Download, item);
 
                             continue;
                         }
@@ -415,7 +415,7 @@ namespace LibDownInstall
                     clsFileLogger.Instance.Log(clsEnum.LogLevel.Trace, "File Download END=== " + DownloadList[i].ID);
 
                     //취합파일에 추가
-                    clsCounting.AddInstallCountingXML(clsCountiing.CNT_TYPE.Download, item);
+                    counting.AddInstallCountingXML(clsCounting.CNT_TYPE.Download, item);
 
                 }
                 catch (Exception e)

@@ -9,7 +9,7 @@ using System.Management;
 
 namespace LibDownInstall
 {
-    public class clsCountiing
+    public class clsCounting
     {
         // 언어코드 Major Code
         const short LANG_ARABIC = 0x01;

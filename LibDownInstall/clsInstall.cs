@@ -54,8 +54,8 @@ namespace LibDownInstall
         public delegate void EventHandlerInstallChanged(double totalfilesize, double filesize, int fileindex);
         public event EventHandlerInstallChanged InstallChanged;
 
-        public delegate void EventHandlerFileInstallCountChnaged(object sender, clsStruct.UP_ITEM currentSetupItem, int currentIndex, int TotalCount);
-        public event EventHandlerFileInstallCountChnaged InstallCountChanged;
+        public delegate void EventHandlerFileInstallCountChanged(object sender, clsStruct.UP_ITEM currentSetupItem, int currentIndex, int TotalCount);
+        public event EventHandlerFileInstallCountChanged InstallCountChanged;
 
         public delegate void EventHandlerInstallError(Exception e);
         public event EventHandlerInstallError InstallError;
@@ -239,11 +239,11 @@ namespace LibDownInstall
 
                 string InstallDIR;
 
-                string InstallPAMATER;
+                string InstallPARAMETER;
 
-                string InstallSilentPARAMATER;
+                string InstallSilentPARAMETER;
 
-                string InstallSilentUpdatePARAMATER;
+                string InstallSilentUpdatePARAMETER;
 
                 string InstallFindProcess;
 
@@ -261,11 +261,11 @@ namespace LibDownInstall
 
                 InstallDIR = item.InstallDirectory;
 
-                InstallPAMATER = item.InstallParameter;
+                InstallPARAMETER = item.InstallParameter;
 
-                InstallSilentPARAMATER = item.InstallSilentParameter;
+                InstallSilentPARAMETER = item.InstallSilentParameter;
 
-                InstallSilentUpdatePARAMATER = item.InstallSilentUpdateParameter;
+                InstallSilentUpdatePARAMETER = item.InstallSilentUpdateParameter;
 
 
 
@@ -337,14 +337,14 @@ namespace LibDownInstall
                             string ChgInstallParam;
                             if(isSilent == true)
                             {
-                                if(item.Setup == clsEnum.Setup.UPDATED && InstallSilentUpdatePARAMATER != "" && InstallSilentUpdatePARAMATER != "0")
+                                if(item.Setup == clsEnum.Setup.UPDATED && InstallSilentUpdatePARAMETER != "" && InstallSilentUpdatePARAMETER != "0")
                                 {
-                                    ChgInstallParam = InstallSilentUpdatePARAMATER;
+                                    ChgInstallParam = InstallSilentUpdatePARAMETER;
                                 } else {
-                                    ChgInstallParam = InstallSilentPARAMATER;
+                                    ChgInstallParam = InstallSilentPARAMETER;
                                 }
                             } else {
-                                ChgInstallParam = InstallPAMATER;
+                                ChgInstallParam = InstallPARAMETER;
                                 cmd = ShowCommands.SW_SHOWNORMAL;
                             }
 
@@ -361,8 +361,8 @@ namespace LibDownInstall
                             //카운팅 발먼
                             if(item.FileSrc.ToUpper() == "HDD" || item.FileSrc.ToUpper() == "NETWORK")
                             {
-                                clsCountiing countClass = new clsCountiing();
-                                countClass.AddInstallCountingXML(clsCountiing.CNT_TYPE.InstallTry, item);
+                                clsCounting countClass = new clsCounting();
+                                countClass.AddInstallCountingXML(clsCounting.CNT_TYPE.InstallTry, item);
                             }
 
                             while (true)
@@ -403,19 +403,19 @@ namespace LibDownInstall
 
                                 if (isSilent == true)
                                 {
-                                    if (item.Setup == clsEnum.Setup.UPDATED && InstallSilentUpdatePARAMATER != "" && InstallSilentUpdatePARAMATER != "0")
+                                    if (item.Setup == clsEnum.Setup.UPDATED && InstallSilentUpdatePARAMETER != "" && InstallSilentUpdatePARAMETER != "0")
                                     {
-                                        CommandPARAM = "\"" + InstallSETUP + "\" " + InstallSilentUpdatePARAMATER;
+                                        CommandPARAM = "\"" + InstallSETUP + "\" " + InstallSilentUpdatePARAMETER;
                                     }
                                     else
                                     {
-                                        CommandPARAM = "\"" + InstallSETUP + "\" " + InstallSilentPARAMATER;
+                                        CommandPARAM = "\"" + InstallSETUP + "\" " + InstallSilentPARAMETER;
                                     }
                                     processStartInfo.WindowStyle = ProcessWindowStyle.Hidden;
                                 }
                                 else
                                 {
-                                    CommandPARAM = "\"" + InstallSETUP + "\" " + InstallPAMATER;
+                                    CommandPARAM = "\"" + InstallSETUP + "\" " + InstallPARAMETER;
                                     processStartInfo.WindowStyle = ProcessWindowStyle.Normal;
                                 }
                             }
@@ -428,8 +428,8 @@ namespace LibDownInstall
 
                                 processStartInfo.UseShellExecute = false;
 
-                                InstallSilentPARAMATER = "-i -a \"" + InstallSETUP + "\"";
-                                CommandPARAM = InstallSilentPARAMATER;
+                                InstallSilentPARAMETER = "-i -a \"" + InstallSETUP + "\"";
+                                CommandPARAM = InstallSilentPARAMETER;
 
                                 processStartInfo.WindowStyle = ProcessWindowStyle.Hidden;
                             }
@@ -441,19 +441,19 @@ namespace LibDownInstall
 
                                 if (isSilent == true)
                                 {
-                                    if (item.Setup == clsEnum.Setup.UPDATED && InstallSilentUpdatePARAMATER != "" && InstallSilentUpdatePARAMATER != "0")
+                                    if (item.Setup == clsEnum.Setup.UPDATED && InstallSilentUpdatePARAMETER != "" && InstallSilentUpdatePARAMETER != "0")
                                     {
-                                        CommandPARAM = InstallSilentUpdatePARAMATER;
+                                        CommandPARAM = InstallSilentUpdatePARAMETER;
                                     }
                                     else
                                     {
-                                        CommandPARAM = InstallSilentPARAMATER;
+                                        CommandPARAM = InstallSilentPARAMETER;
                                     }
                                     processStartInfo.WindowStyle = ProcessWindowStyle.Hidden;
                                 }
                                 else
                                 {
-                                    CommandPARAM = InstallPAMATER;
+                                    CommandPARAM = InstallPARAMETER;
                                     processStartInfo.WindowStyle = ProcessWindowStyle.Normal;
                                 }
                             }
@@ -465,19 +465,19 @@ namespace LibDownInstall
 
                                 if (isSilent == true)
                                 {
-                                    if (item.Setup == clsEnum.Setup.UPDATED && InstallSilentUpdatePARAMATER != "" && InstallSilentUpdatePARAMATER != "0")
+                                    if (item.Setup == clsEnum.Setup.UPDATED && InstallSilentUpdatePARAMETER != "" && InstallSilentUpdatePARAMETER != "0")
                                     {
-                                        CommandPARAM = InstallSilentUpdatePARAMATER;
+                                        CommandPARAM = InstallSilentUpdatePARAMETER;
                                     }
                                     else
                                     {
-                                        CommandPARAM = InstallSilentPARAMATER;
+                                        CommandPARAM = InstallSilentPARAMETER;
                                     }
                                     processStartInfo.WindowStyle = ProcessWindowStyle.Hidden;
                                 }
                                 else
                                 {
-                                    CommandPARAM = InstallPAMATER;
+                                    CommandPARAM = InstallPARAMETER;
                                     processStartInfo.WindowStyle = ProcessWindowStyle.Normal;
                                 }
                             }
@@ -514,8 +514,8 @@ namespace LibDownInstall
                             //카운팅 발먼
                             if (item.FileSrc.ToUpper() == "HDD" || item.FileSrc.ToUpper() == "NETWORK")
                             {
-                                clsCountiing countClass = new clsCountiing();
-                                countClass.AddInstallCountingXML(clsCountiing.CNT_TYPE.InstallTry, item);
+                                clsCounting countClass = new clsCounting();
+                                countClass.AddInstallCountingXML(clsCounting.CNT_TYPE.InstallTry, item);
                             }
 
 
@@ -659,9 +659,9 @@ namespace LibDownInstall
                                 while (true)
                                 {
                                     bool sts = false;
-                                    Process[] prcsses = Process.GetProcesses();
+                                    Process[] processes = Process.GetProcesses();
 
-                                    foreach (Process pc in prcsses)
+                                    foreach (Process pc in processes)
                                     {
                                         try
                                         {
@@ -716,9 +716,9 @@ namespace LibDownInstall
 
                             if (Directory.Exists(OutFolderPath))
                             {
-                                string[] FolderArry = Directory.GetDirectories(OutFolderPath);
+                                string[] FolderArray = Directory.GetDirectories(OutFolderPath);
 
-                                foreach (string dirPath in FolderArry)
+                                foreach (string dirPath in FolderArray)
                                 {
                                     try
                                     {
@@ -732,11 +732,11 @@ namespace LibDownInstall
 
 
 
-                                string[] fileArry = Directory.GetFiles(OutFolderPath);
+                                string[] fileArray = Directory.GetFiles(OutFolderPath);
 
                                 string findFileName = Path.GetFileName(InstallZIPPath);
 
-                                foreach (string fileName in fileArry)
+                                foreach (string fileName in fileArray)
                                 {
                                     try
                                     {
