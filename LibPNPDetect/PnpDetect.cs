@@ -251,20 +251,20 @@ namespace LibPNPDetect
             public string PROVIDER;
         }
 
-        private List<DeviceItemList> DevicetList = new List<DeviceItemList>();
-        private List<DeviceItemList> ChipsetDevicetList = new List<DeviceItemList>();
+        private List<DeviceItemList> DeviceList = new List<DeviceItemList>();
+        private List<DeviceItemList> ChipsetDeviceList = new List<DeviceItemList>();
         private List<DeviceItemList> ProcessorDeviceList = new List<DeviceItemList>();
         private List<DeviceItemList> VideoDeviceList = new List<DeviceItemList>();
         private List<DeviceItemList> SoundDeviceList = new List<DeviceItemList>();
-        private List<DeviceItemList> UsbDevicetList = new List<DeviceItemList>();
-        private List<DeviceItemList> TpadDevicetList = new List<DeviceItemList>();
-        private List<DeviceItemList> IdeDevicetList = new List<DeviceItemList>();
-        private List<DeviceItemList> RstDevicetList = new List<DeviceItemList>();
-        private List<DeviceItemList> AgpDevicetList = new List<DeviceItemList>();
-        private List<DeviceItemList> DriverDevicetList = new List<DeviceItemList>();
-        private List<DeviceItemList> EtcDevicetList = new List<DeviceItemList>();
-        private List<DeviceItemList> TempDevicetList = new List<DeviceItemList>();
-        private List<DeviceItemList> VCPDevicetList = new List<DeviceItemList>();
+        private List<DeviceItemList> UsbDeviceList = new List<DeviceItemList>();
+        private List<DeviceItemList> TpadDeviceList = new List<DeviceItemList>();
+        private List<DeviceItemList> IdeDeviceList = new List<DeviceItemList>();
+        private List<DeviceItemList> RstDeviceList = new List<DeviceItemList>();
+        private List<DeviceItemList> AgpDeviceList = new List<DeviceItemList>();
+        private List<DeviceItemList> DriverDeviceList = new List<DeviceItemList>();
+        private List<DeviceItemList> EtcDeviceList = new List<DeviceItemList>();
+        private List<DeviceItemList> TempDeviceList = new List<DeviceItemList>();
+        private List<DeviceItemList> VCPDeviceList = new List<DeviceItemList>();
         private List<string> MacAfeeList = new List<string>();
 
         private List<string> HardwareidList = new List<string>();
@@ -408,20 +408,20 @@ namespace LibPNPDetect
             HW_List_File = LibGlobal.clsGlobal.PATH_INSTALL + "\\INFO\\hw_list.ini";
 
             HW_DB_XMLDoc.Load(HW_DB_File);
-            DevicetList.Clear();
-            ChipsetDevicetList.Clear();
+            DeviceList.Clear();
+            ChipsetDeviceList.Clear();
             ProcessorDeviceList.Clear();
             VideoDeviceList.Clear();
             SoundDeviceList.Clear();
-            UsbDevicetList.Clear();
-            TpadDevicetList.Clear();
-            IdeDevicetList.Clear();
-            AgpDevicetList.Clear();
-            DriverDevicetList.Clear();
-            EtcDevicetList.Clear();
-            TempDevicetList.Clear();
-            RstDevicetList.Clear();
-            VCPDevicetList.Clear();
+            UsbDeviceList.Clear();
+            TpadDeviceList.Clear();
+            IdeDeviceList.Clear();
+            AgpDeviceList.Clear();
+            DriverDeviceList.Clear();
+            EtcDeviceList.Clear();
+            TempDeviceList.Clear();
+            RstDeviceList.Clear();
+            VCPDeviceList.Clear();
             HardwareidList.Clear();
             HwIdXmlList.Clear();
             TempItemList.Clear();
@@ -841,7 +841,7 @@ namespace LibPNPDetect
 
                 string DeviceKey = string.Empty;
                 HardwareidList.Clear();
-                DevicetList.Clear();
+                DeviceList.Clear();
                 for (int i = 0; ; i++)
                 {
                     bool check = false;
@@ -1151,7 +1151,7 @@ namespace LibPNPDetect
                         devicelist.ACTIVESERVICE = slogTxt;
 
                         // デバイスリストに登録
-                        DevicetList.Add(devicelist);
+                        DeviceList.Add(devicelist);
 
                         // 13 is CR_NO_SUCH_DEVNODE, meaning the device is not present; this is
                         // expected because the enumeration uses DIGCF_ALLCLASSES without
@@ -1182,7 +1182,7 @@ namespace LibPNPDetect
                             switch (devicelist.CLASS.ToUpperInvariant())
                             {
                                 case "CHIPSET":
-                                    ChipsetDevicetList.Add(devicelist);
+                                    ChipsetDeviceList.Add(devicelist);
                                     HwIdXmlList.Add(devicelist.HARDWAREID);
                                     break;
                                 case "PROCESSOR":
@@ -1198,27 +1198,27 @@ namespace LibPNPDetect
                                     HwIdXmlList.Add(devicelist.HARDWAREID);
                                     break;
                                 case "IDE":
-                                    IdeDevicetList.Add(devicelist);
+                                    IdeDeviceList.Add(devicelist);
                                     HwIdXmlList.Add(devicelist.HARDWAREID);
                                     break;
                                 case "RST":
-                                    RstDevicetList.Add(devicelist);
+                                    RstDeviceList.Add(devicelist);
                                     HwIdXmlList.Add(devicelist.HARDWAREID);
                                     break;
                                 case "AGP":
-                                    AgpDevicetList.Add(devicelist);
+                                    AgpDeviceList.Add(devicelist);
                                     HwIdXmlList.Add(devicelist.HARDWAREID);
                                     break;
                                 case "USB":
-                                    UsbDevicetList.Add(devicelist);
+                                    UsbDeviceList.Add(devicelist);
                                     HwIdXmlList.Add(devicelist.HARDWAREID);
                                     break;
                                 case "TPAD":
-                                    TpadDevicetList.Add(devicelist);
+                                    TpadDeviceList.Add(devicelist);
                                     HwIdXmlList.Add(devicelist.HARDWAREID);
                                     break;
                                 case "DRIVER":
-                                    DriverDevicetList.Add(devicelist);
+                                    DriverDeviceList.Add(devicelist);
                                     HwIdXmlList.Add(devicelist.HARDWAREID);
                                     break;
                                 // A group name that has no list of its own, such as one coming
@@ -1229,7 +1229,7 @@ namespace LibPNPDetect
                                 default:
                                     if (GetHWTypeNode(HardwareId) != string.Empty)
                                     {
-                                        EtcDevicetList.Add(devicelist);
+                                        EtcDeviceList.Add(devicelist);
                                         HwIdXmlList.Add(devicelist.HARDWAREID);
                                     }
                                     else
@@ -1239,7 +1239,7 @@ namespace LibPNPDetect
                                             case "NET":
                                                 sxXML = "LAN";
                                                 devicelist.CLASS = sxXML;
-                                                DriverDevicetList.Add(devicelist);
+                                                DriverDeviceList.Add(devicelist);
                                                 HwIdXmlList.Add(devicelist.HARDWAREID);
                                                 break;
                                             case "DISPLAY":
@@ -1257,20 +1257,20 @@ namespace LibPNPDetect
                                             case "MODEM":
                                                 sxXML = "MODEM";
                                                 devicelist.CLASS = sxXML;
-                                                EtcDevicetList.Add(devicelist);
+                                                EtcDeviceList.Add(devicelist);
                                                 HwIdXmlList.Add(devicelist.HARDWAREID);
                                                 break;
                                             case "MOUSE":
                                                 sxXML = "TPAD";
                                                 devicelist.CLASS = sxXML;
-                                                TpadDevicetList.Add(devicelist);
+                                                TpadDeviceList.Add(devicelist);
                                                 HwIdXmlList.Add(devicelist.HARDWAREID);
                                                 break;
                                             case "MASS IDE DEVICE":
                                             case "HDC":
                                                 sxXML = "IDE";
                                                 devicelist.CLASS = sxXML;
-                                                IdeDevicetList.Add(devicelist);
+                                                IdeDeviceList.Add(devicelist);
                                                 HwIdXmlList.Add(devicelist.HARDWAREID);
                                                 break;
                                             case "TV CARD":
@@ -1279,26 +1279,26 @@ namespace LibPNPDetect
                                             case "CHIPSET AGP DEVICE":
                                                 sxXML = "AGP";
                                                 devicelist.CLASS = sxXML;
-                                                AgpDevicetList.Add(devicelist);
+                                                AgpDeviceList.Add(devicelist);
                                                 HwIdXmlList.Add(devicelist.HARDWAREID);
                                                 break;
                                             case "USBVIDEO":
                                             case "IMAGE":
                                                 sxXML = "WEBCAM";
                                                 devicelist.CLASS = sxXML;
-                                                EtcDevicetList.Add(devicelist);
+                                                EtcDeviceList.Add(devicelist);
                                                 HwIdXmlList.Add(devicelist.HARDWAREID);
                                                 break;
                                             case "MEMORY":
                                                 sxXML = "TMEMORY";
                                                 devicelist.CLASS = sxXML;
-                                                EtcDevicetList.Add(devicelist);
+                                                EtcDeviceList.Add(devicelist);
                                                 HwIdXmlList.Add(devicelist.HARDWAREID);
                                                 break;
                                             case "CDROM":
                                                 sxXML = "CDROM";
                                                 devicelist.CLASS = sxXML;
-                                                EtcDevicetList.Add(devicelist);
+                                                EtcDeviceList.Add(devicelist);
                                                 HwIdXmlList.Add(devicelist.HARDWAREID);
                                                 break;
                                             case "PCMCIA":
@@ -1314,7 +1314,7 @@ namespace LibPNPDetect
                                             case "UNKNOWN":
                                                 sxXML = "DRIVER";
                                                 devicelist.CLASS = sxXML;
-                                                DriverDevicetList.Add(devicelist);
+                                                DriverDeviceList.Add(devicelist);
                                                 HwIdXmlList.Add(devicelist.HARDWAREID);
                                                 break;
                                             default:
@@ -1349,17 +1349,17 @@ namespace LibPNPDetect
                 // The call order fixes the element order in the XML file: groups first, then the
                 // model-database entries, then the fixed feature nodes. RST and AGP are written by
                 // SetIdeDeviceAdd, which has no provider filtering.
-                SetChipsetDeviceAdd("CHIPSET", ChipsetDevicetList);
+                SetChipsetDeviceAdd("CHIPSET", ChipsetDeviceList);
                 SetProcessorDeviceAdd("PROCESSOR", ProcessorDeviceList);
                 SetVideoDeviceAdd("VIDEO", VideoDeviceList);
                 SetSoundDeviceAdd("SOUND", SoundDeviceList);
-                SetUsbDeviceAdd("USB", UsbDevicetList);
-                SetTpadDeviceAdd("TPAD", TpadDevicetList);
-                SetIdeDeviceAdd("IDE", IdeDevicetList);
-                SetIdeDeviceAdd("RST", RstDevicetList);
-                SetIdeDeviceAdd("AGP", AgpDevicetList);
-                SetEtcDriverDeviceAdd("ETC", EtcDevicetList);
-                SetDriverDeviceAdd("DRIVER", DriverDevicetList);
+                SetUsbDeviceAdd("USB", UsbDeviceList);
+                SetTpadDeviceAdd("TPAD", TpadDeviceList);
+                SetIdeDeviceAdd("IDE", IdeDeviceList);
+                SetIdeDeviceAdd("RST", RstDeviceList);
+                SetIdeDeviceAdd("AGP", AgpDeviceList);
+                SetEtcDriverDeviceAdd("ETC", EtcDeviceList);
+                SetDriverDeviceAdd("DRIVER", DriverDeviceList);
                 SetXMLDeviceAdd();
                 // NAV実行中判定
                 SetNAV();
@@ -1393,7 +1393,7 @@ namespace LibPNPDetect
             string DevNo = "99";
             for (int i = 0; i < devicelist.Count; i++)
             {
-                DeviceItemList dev = (DeviceItemList)devicelist[i];
+                DeviceItemList dev = devicelist[i];
                 // int.Parse throws if STATUS is not numeric. The exception escapes up to the catch
                 // in GetDeviceList, which stops all remaining output.
                 if (int.Parse(dev.STATUS) >= 0)
@@ -1480,7 +1480,7 @@ namespace LibPNPDetect
             string DevNo = "99";
             for (int i = 0; i < devicelist.Count; i++)
             {
-                DeviceItemList dev = (DeviceItemList)devicelist[i];
+                DeviceItemList dev = devicelist[i];
 
                 // 同じ番号を持つデバイスの最も優先度の高いものを登録
                 if (dev.BUSNO != string.Empty && dev.DEVNO != string.Empty)
@@ -1525,7 +1525,7 @@ namespace LibPNPDetect
             string DevNo = "99";
             for (int i = 0; i < devicelist.Count; i++)
             {
-                DeviceItemList dev = (DeviceItemList)devicelist[i];
+                DeviceItemList dev = devicelist[i];
                 // 同じ番号を持つデバイスの最も優先度の高いものを登録
                 if (dev.BUSNO != string.Empty && dev.DEVNO != string.Empty)
                 {
@@ -1568,7 +1568,7 @@ namespace LibPNPDetect
             string DevNo = "99";
             for (int i = 0; i < devicelist.Count; i++)
             {
-                DeviceItemList dev = (DeviceItemList)devicelist[i];
+                DeviceItemList dev = devicelist[i];
                 // Sound IDs without VEN_ are dropped unless they contain "USB\", in which case
                 // they are written under DRIVER instead of SOUND.
                 if (!dev.HARDWAREID.ToUpperInvariant().Contains("VEN_"))
@@ -1625,7 +1625,7 @@ namespace LibPNPDetect
             string DevNo = "99";
             for (int i = 0; i < devicelist.Count; i++)
             {
-                DeviceItemList dev = (DeviceItemList)devicelist[i];
+                DeviceItemList dev = devicelist[i];
 
                 // For status codes of 0 or below, Microsoft-provided USB devices need an
                 // hw_list.ini entry, and other providers' root hubs and PCI-based controllers are
@@ -1695,7 +1695,7 @@ namespace LibPNPDetect
             string DevNo = "99";
             for (int i = 0; i < devicelist.Count; i++)
             {
-                DeviceItemList dev = (DeviceItemList)devicelist[i];
+                DeviceItemList dev = devicelist[i];
 
                 // Non-ACPI pointing devices with a Microsoft provider are skipped when their
                 // status code is 0 or below.
@@ -1750,7 +1750,7 @@ namespace LibPNPDetect
             string DevNo = "99";
             for (int i = 0; i < devicelist.Count; i++)
             {
-                DeviceItemList dev = (DeviceItemList)devicelist[i];
+                DeviceItemList dev = devicelist[i];
 
                 // 同じ番号を持つデバイスの最も優先度の高いものを登録
                 if (dev.BUSNO != string.Empty && dev.DEVNO != string.Empty)
@@ -1795,7 +1795,7 @@ namespace LibPNPDetect
             string DevNo = "99";
             for (int i = 0; i < devicelist.Count; i++)
             {
-                DeviceItemList dev = (DeviceItemList)devicelist[i];
+                DeviceItemList dev = devicelist[i];
 
                 // 同じ番号を持つデバイスの最も優先度の高いものを登録
                 if (dev.BUSNO != string.Empty && dev.DEVNO != string.Empty)
@@ -1841,7 +1841,7 @@ namespace LibPNPDetect
             string DevNo = "99";
             for (int i = 0; i < devicelist.Count; i++)
             {
-                DeviceItemList dev = (DeviceItemList)devicelist[i];
+                DeviceItemList dev = devicelist[i];
 
                 // When the status code is 0 or below, only ACPI\, USB\, SD\ and SCSI\ IDs are
                 // written; a positive code is written whatever its prefix.
@@ -1912,7 +1912,7 @@ namespace LibPNPDetect
             string DevNo = "99";
             for (int i = 0; i < devicelist.Count; i++)
             {
-                DeviceItemList dev = (DeviceItemList)devicelist[i];
+                DeviceItemList dev = devicelist[i];
 
                 // 同じ番号を持つデバイスの最も優先度の高いものを登録
                 if (dev.BUSNO != string.Empty && dev.DEVNO != string.Empty)
@@ -2021,7 +2021,7 @@ namespace LibPNPDetect
                 {
                     for (int i = 0; i < xmldeviceitemlist.Count; i++)
                     {
-                        DeviceItemList dev = (DeviceItemList)xmldeviceitemlist[i];
+                        DeviceItemList dev = xmldeviceitemlist[i];
                         DeviceNodeAdd(
                             dev.CLASS,
                             dev.STATUS,
@@ -2471,7 +2471,7 @@ namespace LibPNPDetect
         /// </summary>
         private void SetLGNS()
         {
-            foreach (DeviceItemList a in EtcDevicetList)
+            foreach (DeviceItemList a in EtcDeviceList)
             {
                 if (a.CLASS == "WLAN")
                 {
