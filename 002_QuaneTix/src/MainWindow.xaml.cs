@@ -1103,7 +1103,7 @@ namespace QuaneTix
             try
             {
                 clsFileLogger.Instance.Log(clsEnum.LogLevel.DEBUG, "GetItemCount");
-                List<clsEnum.UpListItem> list = clsUpListXml.Instace.GetItems();
+                List<clsEnum.UpListItem> list = clsUpListXml.Instance.GetItems();
                 var process = from item in list
                               where (item.setup == clsEnum.Setup.New || item.setup == clsEnum.Setup.Ignore) &&
                                     (item.User_UpDate.up_priority == clsEnum.UPPriority.A || item.User_UpDate.up_priority == clsEnum.UPPriority.B) &&

@@ -31,7 +31,7 @@ namespace UCAlarm
         public static void Fill(string argument)
         {
             StartOnWeekSchedule = argument.Trim().ToUpperInvariant() == "TRAYREQUIRED";
-            List<clsEnum.UpListItem> waiting = clsUpListXml.Instace.GetItems()
+            List<clsEnum.UpListItem> waiting = clsUpListXml.Instance.GetItems()
                 .Where(item => (item.setup == clsEnum.Setup.New || item.setup == clsEnum.Setup.Ignore) && item.setupsrc == "1").ToList();
 
             // An automatic item whose automatic runs never ended waits for the user instead; one that Hidelist.xml
@@ -39,7 +39,7 @@ namespace UCAlarm
             InstallAutomaticItemList = waiting.Where(item => item.User_UpDate.up_priority == clsEnum.UPPriority.Automatic
                 && item.User_UpDate.up_type != clsEnum.UPType.Notice && item.hide == clsEnum.Hide.SHOW
                 && !clsRunAutomaticItem.IsHideAutoUpdateItem(item.id)).ToList();
-            NoticeList = clsUpListXml.Instace.GetItems().Where(item => item.User_UpDate.up_type == clsEnum.UPType.Notice
+            NoticeList = clsUpListXml.Instance.GetItems().Where(item => item.User_UpDate.up_type == clsEnum.UPType.Notice
                 && item.hide == clsEnum.Hide.SHOW && clsRegistry.GetNotice(item.id) != "1").ToList();
             List<clsEnum.UpListItem> updates = waiting.Where(item => item.User_UpDate.up_type != clsEnum.UPType.Notice).ToList();
 

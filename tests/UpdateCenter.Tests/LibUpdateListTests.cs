@@ -146,16 +146,16 @@ namespace UpdateCenter.Tests
         public void UpListItemsAreStoredFoundAndRemovedAsThemselves()
         {
             File.Delete(clsGlobal.FILE_UPLIST);
-            clsUpListXml.Instace.CreateXmlFile();
+            clsUpListXml.Instance.CreateXmlFile();
             clsEnum.UpListItem first = Item("1", @"PCI\VEN_1"), second = Item("2", @"PCI\VEN_2");
             second.User_UpDate.up_reasondesc = "before";
             second.User_UpDate.up_reasondesc_up = "after";
-            clsUpListXml.Instace.AddItem(first);
-            clsUpListXml.Instace.AddItem(second);
-            Assert.Equal("2", clsUpListXml.Instace.GetItem("X", @"PCI\VEN_2").id);
-            Assert.Equal("after", clsUpListXml.Instace.GetItems().Single(i => i.id == "2").User_UpDate.up_reasondesc_up);
-            clsUpListXml.Instace.RemoveItem(second);
-            Assert.Equal(new[] { "1" }, clsUpListXml.Instace.GetItems().Select(i => i.id));
+            clsUpListXml.Instance.AddItem(first);
+            clsUpListXml.Instance.AddItem(second);
+            Assert.Equal("2", clsUpListXml.Instance.GetItem("X", @"PCI\VEN_2").id);
+            Assert.Equal("after", clsUpListXml.Instance.GetItems().Single(i => i.id == "2").User_UpDate.up_reasondesc_up);
+            clsUpListXml.Instance.RemoveItem(second);
+            Assert.Equal(new[] { "1" }, clsUpListXml.Instance.GetItems().Select(i => i.id));
         }
 
         [Fact]
@@ -167,7 +167,7 @@ namespace UpdateCenter.Tests
             new clsUpDateList().UpdateState();
             Assert.Equal("2", (string)Listed("WLAN").Attribute("setup"));
 
-            List<clsEnum.UpListItem> items = clsUpListXml.Instace.GetItems();
+            List<clsEnum.UpListItem> items = clsUpListXml.Instance.GetItems();
             clsEnum.UpListItem wlan = items.Single(i => i.User_UpDate.up_typemodel == "WLAN");
             Assert.Equal(clsEnum.Setup.PASS, wlan.setup);
             Assert.Equal(clsEnum.UPType.Driver, wlan.User_UpDate.up_type);

@@ -61,9 +61,9 @@ namespace UpdateCenter.Tests
         public void TheNoticeListHoldsTheNoticesOfTheList()
         {
             File.Delete(clsGlobal.FILE_UPLIST);
-            clsUpListXml.Instace.CreateXmlFile();
-            clsUpListXml.Instace.AddItem(Item("N1", clsEnum.UPType.Notice, clsEnum.UPPriority.General, clsEnum.Setup.NOTHING));
-            clsUpListXml.Instace.AddItem(Item("D1", clsEnum.UPType.Driver, clsEnum.UPPriority.Critical, clsEnum.Setup.NOTHING));
+            clsUpListXml.Instance.CreateXmlFile();
+            clsUpListXml.Instance.AddItem(Item("N1", clsEnum.UPType.Notice, clsEnum.UPPriority.General, clsEnum.Setup.NOTHING));
+            clsUpListXml.Instance.AddItem(Item("D1", clsEnum.UPType.Driver, clsEnum.UPPriority.Critical, clsEnum.Setup.NOTHING));
             clsNoticeList.Instance.SetList();
             Assert.Equal(new[] { "N1" }, XElement.Load(clsGlobal.FILE_POOL_REQUIREDLIST).Elements("notice").Select(n => (string)n.Attribute("id")));
         }
@@ -72,10 +72,10 @@ namespace UpdateCenter.Tests
         public void TheSetupListShowsTheListOfItsType()
         {
             File.Delete(clsGlobal.FILE_UPLIST);
-            clsUpListXml.Instace.CreateXmlFile();
-            clsUpListXml.Instace.AddItem(Item("REQ", clsEnum.UPType.Driver, clsEnum.UPPriority.Critical, clsEnum.Setup.NOTHING));
-            clsUpListXml.Instace.AddItem(Item("OPT", clsEnum.UPType.Software, clsEnum.UPPriority.General, clsEnum.Setup.UPGRADE_PASS));
-            clsUpListXml.Instace.AddItem(Item("DONE", clsEnum.UPType.Software, clsEnum.UPPriority.Critical, clsEnum.Setup.INSTALL_STARTED));
+            clsUpListXml.Instance.CreateXmlFile();
+            clsUpListXml.Instance.AddItem(Item("REQ", clsEnum.UPType.Driver, clsEnum.UPPriority.Critical, clsEnum.Setup.NOTHING));
+            clsUpListXml.Instance.AddItem(Item("OPT", clsEnum.UPType.Software, clsEnum.UPPriority.General, clsEnum.Setup.UPGRADE_PASS));
+            clsUpListXml.Instance.AddItem(Item("DONE", clsEnum.UPType.Software, clsEnum.UPPriority.Critical, clsEnum.Setup.INSTALL_STARTED));
             clsLIUInfo.Instance.ListType = clsEnum.ItemListType.Required;
             Assert.Equal(new[] { "REQ" }, clsLIUInfo.Instance.ListItems().Select(i => i.id));
             clsLIUInfo.Instance.ListType = clsEnum.ItemListType.All;

@@ -21,7 +21,7 @@ namespace UpdateCenter.Tests
             Directory.CreateDirectory(clsGlobal.PATH_DATA_USER);
             File.Delete(clsGlobal.FILE_AUTOUPDATE);
             File.Delete(clsGlobal.FILE_UPLIST);
-            clsUpListXml.Instace.CreateXmlFile();
+            clsUpListXml.Instance.CreateXmlFile();
         }
 
         [Fact]
@@ -36,7 +36,7 @@ namespace UpdateCenter.Tests
                 QuaneTixTests.Item("DONE", clsEnum.UPType.Software, clsEnum.UPPriority.Critical, clsEnum.Setup.PASS),
                 QuaneTixTests.Item("NEWS", clsEnum.UPType.Notice, clsEnum.UPPriority.General, clsEnum.Setup.NOTHING),
                 QuaneTixTests.Item("READ", clsEnum.UPType.Notice, clsEnum.UPPriority.General, clsEnum.Setup.NOTHING) })
-                clsUpListXml.Instace.AddItem(item);
+                clsUpListXml.Instance.AddItem(item);
             clsRegistry.SetNotice("READ", "1");
 
             clsInfo.Fill("AUTOMATIC");
@@ -69,7 +69,7 @@ namespace UpdateCenter.Tests
             auto.User_UpDate.up_setupinf = "setup.exe";
             auto.User_UpDate.up_silent_par = "/quiet";
             auto.User_UpDate.up_filesize = package.Length.ToString();
-            clsUpListXml.Instace.AddItem(auto);
+            clsUpListXml.Instance.AddItem(auto);
             clsInfo.Fill("AUTOMATIC");
 
             using (new Env.Server(root))

@@ -28,7 +28,7 @@ namespace QuaneTix.Page
         public void Refresh()
         {
             items.Children.Clear();
-            foreach (clsEnum.UpListItem item in clsUpListXml.Instace.GetItems())
+            foreach (clsEnum.UpListItem item in clsUpListXml.Instance.GetItems())
             {
                 CheckBox hide = new CheckBox { Content = "Hide " + item.User_UpDate.up_reasontitle, IsChecked = item.hide == clsEnum.Hide.HIDE, Margin = new Thickness(20, 2, 20, 0) };
                 clsEnum.UpListItem shown = item;

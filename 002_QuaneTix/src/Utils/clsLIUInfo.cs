@@ -48,7 +48,7 @@ namespace QuaneTix.Utils
         /// </summary>
         public List<clsEnum.UpListItem> ListItems()
         {
-            return clsUpListXml.Instace.GetItems(ListType);
+            return clsUpListXml.Instance.GetItems(ListType);
         }
     }
 }

@@ -15,7 +15,7 @@ namespace QuaneTix.Utils
 
         public void SetList()
         {
-            new XElement("root", clsUpListXml.Instace.GetItems()
+            new XElement("root", clsUpListXml.Instance.GetItems()
                 .Where(item => item.User_UpDate.up_type == clsEnum.UPType.Notice && item.hide == clsEnum.Hide.SHOW)
                 .Select(item => new XElement("notice", new XAttribute("id", item.id), new XAttribute("title", item.User_UpDate.up_reasontitle ?? ""))))
                 .Save(clsGlobal.FILE_POOL_REQUIREDLIST);

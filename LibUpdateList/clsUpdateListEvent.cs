@@ -9,5 +9,5 @@ namespace LibUpdateList
     /// <summary>
     /// Callback for reporting update-list progress as a double.
     /// </summary>
-    public delegate void UPListProgressEventArge(double status);
+    public delegate void UPListProgressEventHandler(double status);
 }

@@ -32,9 +32,9 @@ namespace LibUpdateList
             clsPoolXml poolXml = clsPoolXml.Instance;
 
             // The update-list file must exist before items are read from it or added to it.
-            if (!clsUpListXml.Instace.IsXmlExists)
+            if (!clsUpListXml.Instance.IsXmlExists)
             {
-                clsUpListXml.Instace.CreateXmlFile();
+                clsUpListXml.Instance.CreateXmlFile();
             }
 
             List<clsEnum.SWListItem> Driver_List = clsSWListXml.Instance.GetSetupList(clsGlobal.COMPUTER_PROJECTNAME, clsEnum.PoolType.Driver);
@@ -94,7 +94,7 @@ namespace LibUpdateList
                                     // A copy under the Windows folder replaces the pool entry only
                                     // when the pool version is lower. If both versions are equal,
                                     // the pool entry is kept.
-                                    clsEnum.PoolData windowsPool = WindwsPathCheck(clsEnum.PoolType.Driver, poolItem, Item.NAME);
+                                    clsEnum.PoolData windowsPool = WindowsPathCheck(clsEnum.PoolType.Driver, poolItem, Item.NAME);
 
                                     if(windowsPool.Name == null || windowsPool.Name =="")
                                     {
@@ -147,9 +147,9 @@ namespace LibUpdateList
             {
                 clsPoolXml poolXml = clsPoolXml.Instance;
 
-                if (!clsUpListXml.Instace.IsXmlExists)
+                if (!clsUpListXml.Instance.IsXmlExists)
                 {
-                    clsUpListXml.Instace.CreateXmlFile();
+                    clsUpListXml.Instance.CreateXmlFile();
                 }
 
                 List<clsEnum.SWListItem> SW_RIGHT_LIST = clsSWListXml.Instance.GetSetupList(clsGlobal.COMPUTER_PROJECTNAME, clsEnum.PoolType.Soft);
@@ -173,7 +173,7 @@ namespace LibUpdateList
 
                         if (CheckItemAdded(Item, clsEnum.PoolType.Soft, pool_item))
                         {
-                            clsEnum.PoolData windowsPool = WindwsPathCheck(clsEnum.PoolType.Soft, pool_item, Item.NAME);
+                            clsEnum.PoolData windowsPool = WindowsPathCheck(clsEnum.PoolType.Soft, pool_item, Item.NAME);
 
                             if (windowsPool.Name == null || windowsPool.Name == "")
                             {
@@ -212,17 +212,17 @@ namespace LibUpdateList
         {
             clsPoolXml poolXml = clsPoolXml.Instance;
 
-            if (!clsUpListXml.Instace.IsXmlExists)
+            if (!clsUpListXml.Instance.IsXmlExists)
             {
-                clsUpListXml.Instace.CreateXmlFile();
+                clsUpListXml.Instance.CreateXmlFile();
             }
 
-            List<clsEnum.SWListItem> Windws_List = clsSWListXml.Instance.GetSetupList(clsGlobal.COMPUTER_PROJECTNAME, clsEnum.PoolType.Windows);
+            List<clsEnum.SWListItem> Windows_List = clsSWListXml.Instance.GetSetupList(clsGlobal.COMPUTER_PROJECTNAME, clsEnum.PoolType.Windows);
 
 
 
             clsEnum.PoolData pool_item = new clsEnum.PoolData();
-            foreach (clsEnum.SWListItem Item in Windws_List)
+            foreach (clsEnum.SWListItem Item in Windows_List)
             {
                 List<clsEnum.PoolData> pool_items = poolXml.GetPoolDataItemList(clsEnum.PoolType.Windows, clsGlobal.COMPUTER_PROJECTNAME, Item.NAME, "");
 
@@ -237,7 +237,7 @@ namespace LibUpdateList
 
                     if (CheckItemAdded(Item, clsEnum.PoolType.Windows, pool_item))
                     {
-                        clsEnum.PoolData windowsPool = WindwsPathCheck(clsEnum.PoolType.Windows, pool_item, Item.NAME);
+                        clsEnum.PoolData windowsPool = WindowsPathCheck(clsEnum.PoolType.Windows, pool_item, Item.NAME);
 
                         if (windowsPool.Name == null || windowsPool.Name == "")
                         {
@@ -265,9 +265,9 @@ namespace LibUpdateList
         {
             clsPoolXml poolXml = clsPoolXml.Instance;
 
-            if (!clsUpListXml.Instace.IsXmlExists)
+            if (!clsUpListXml.Instance.IsXmlExists)
             {
-                clsUpListXml.Instace.CreateXmlFile();
+                clsUpListXml.Instance.CreateXmlFile();
             }
 
             List<clsEnum.SWListItem> Notice_List = clsSWListXml.Instance.GetSetupList(clsGlobal.COMPUTER_PROJECTNAME, clsEnum.PoolType.Notice);
@@ -307,9 +307,9 @@ namespace LibUpdateList
 
 
             //혹시 모를경우를 대비하여 다시 한번더 꼭식성 파일을 생성
-            if (!clsUpListXml.Instace.IsXmlExists)
+            if (!clsUpListXml.Instance.IsXmlExists)
             {
-                clsUpListXml.Instace.CreateXmlFile();
+                clsUpListXml.Instance.CreateXmlFile();
             }
 
             // Nothing to add; this also avoids creating the network COM object needlessly.
@@ -350,19 +350,19 @@ namespace LibUpdateList
                 // IsDownloadFile expects.
                 string saveDownfile = Item.up_listid + "\\" + Item.up_filename;
                 bool isUpdateItem = false;
-                string realHwdidKeywork = "";
+                string realHwidKeyword = "";
 
                 if (Item.up_type == clsEnum.UPType.Driver)
                 {
                     // The first key in up_typevds that is present on this PC becomes
-                    // realHwdidKeywork. Non-driver items keep an empty key.
+                    // realHwidKeyword. Non-driver items keep an empty key.
                     string[] vdsArr = Item.up_typevds.Split(',');
                     foreach (string hwidKey in vdsArr)
                     {
                         if (clsDriverXml.Instance.CheckHWKEY(hwidKey))
                         {
                             isUpdateItem = true;
-                            realHwdidKeywork = hwidKey;
+                            realHwidKeyword = hwidKey;
                             break;
                         }
                     }
@@ -378,7 +378,7 @@ namespace LibUpdateList
                 {
                     if (CheckServerItemAdded(Item, ConverterType(Item.up_type)))
                     {
-                        AddUpDataItem(Item, realHwdidKeywork, ConverterType(Item.up_type));
+                        AddUpDataItem(Item, realHwidKeyword, ConverterType(Item.up_type));
                     }
                 }
                 else
@@ -394,7 +394,7 @@ namespace LibUpdateList
                         {
                             if (CheckServerItemAdded(Item, ConverterType(Item.up_type)))
                             {
-                                AddUpDataItem(Item, realHwdidKeywork, ConverterType(Item.up_type));
+                                AddUpDataItem(Item, realHwidKeyword, ConverterType(Item.up_type));
                             }
                         }
                         else
@@ -403,7 +403,7 @@ namespace LibUpdateList
                             {
                                 if (CheckServerItemAdded(Item, ConverterType(Item.up_type)))
                                 {
-                                    AddUpDataItem(Item, realHwdidKeywork, ConverterType(Item.up_type));
+                                    AddUpDataItem(Item, realHwidKeyword, ConverterType(Item.up_type));
                                 }
                             }
                         }
@@ -947,7 +947,7 @@ namespace LibUpdateList
         /// </summary>
         public void AddUpDataItem(clsEnum.SWListItem swListItem, clsEnum.PoolData poolItem, clsEnum.PoolType type)
         {
-            List<clsEnum.UpListItem> addedItems = clsUpListXml.Instace.GetItems(swListItem.NAME);
+            List<clsEnum.UpListItem> addedItems = clsUpListXml.Instance.GetItems(swListItem.NAME);
 
             foreach (clsEnum.UpListItem addedItem in addedItems)
             {
@@ -958,7 +958,7 @@ namespace LibUpdateList
                     //기존에 동일 항목이 업데이트 버전이 높은 경우 삭제하고 새로 추가
                     clsFileLogger.Instance.Log(clsEnum.LogLevel.INFO, "VerString_Check RETURN == -1  ::::: " + "TYPE == " + swListItem.NAME);
 
-                    clsUpListXml.Instace.RemoveItem(addedItem);
+                    clsUpListXml.Instance.RemoveItem(addedItem);
                     continue;
                 }
                 else if (clsUtils.VerString_Check(addedItem.User_UpDate.up_typever, poolItem.Ver) == 0)
@@ -996,7 +996,7 @@ namespace LibUpdateList
 
             if (!File.Exists(clsGlobal.FILE_UPLIST))
             {
-                clsUpListXml.Instace.CreateXmlFile();
+                clsUpListXml.Instance.CreateXmlFile();
             }
 
 
@@ -1008,7 +1008,7 @@ namespace LibUpdateList
             item.User_UpDate.up_realHwid = realHwid;
 
 
-            List<clsEnum.UpListItem> addedItems = clsUpListXml.Instace.GetItems(serItem.up_typemodel);
+            List<clsEnum.UpListItem> addedItems = clsUpListXml.Instance.GetItems(serItem.up_typemodel);
 
             clsEnum.UpListItem tempItem = new clsEnum.UpListItem();
 
@@ -1039,10 +1039,10 @@ namespace LibUpdateList
                     item.Pool.disable = tempItem.Pool.disable;
                     item.Pool.over = tempItem.Pool.over;
                     item.seq = tempItem.seq;
-                    clsUpListXml.Instace.RemoveItem(tempItem);
+                    clsUpListXml.Instance.RemoveItem(tempItem);
 
-                    int valueChekc = clsUtils.VerString_Check(tempItem.User_UpDate.up_typever, item.User_UpDate.up_typever);
-                    clsFileLogger.Instance.Log(clsEnum.LogLevel.INFO, "Server Item Version  : " + valueChekc);
+                    int valueCheck = clsUtils.VerString_Check(tempItem.User_UpDate.up_typever, item.User_UpDate.up_typever);
+                    clsFileLogger.Instance.Log(clsEnum.LogLevel.INFO, "Server Item Version  : " + valueCheck);
 
                     break;
                 }
@@ -1055,18 +1055,18 @@ namespace LibUpdateList
                     // so its setup and source fields are recomputed.
                     item = tempItem;
                     item.User_UpDate.up_priority = priority;
-                    clsUpListXml.Instace.RemoveItem(tempItem);
+                    clsUpListXml.Instance.RemoveItem(tempItem);
 
-                    int valueChekc = clsUtils.VerString_Check(tempItem.User_UpDate.up_typever, item.User_UpDate.up_typever);
-                    clsFileLogger.Instance.Log(clsEnum.LogLevel.INFO, "Server Item Version Checked : " + valueChekc);
+                    int valueCheck = clsUtils.VerString_Check(tempItem.User_UpDate.up_typever, item.User_UpDate.up_typever);
+                    clsFileLogger.Instance.Log(clsEnum.LogLevel.INFO, "Server Item Version Checked : " + valueCheck);
                     break;
                 }
                 else
                 {
                     if (tempItem.id != null && clsUtils.VerString_Check(tempItem.User_UpDate.up_typever, item.User_UpDate.up_typever) != -1)
                     {
-                        int valueChekc = clsUtils.VerString_Check(tempItem.User_UpDate.up_typever, item.User_UpDate.up_typever);
-                        clsFileLogger.Instance.Log(clsEnum.LogLevel.INFO, "Server Item Version Checked : " + valueChekc);
+                        int valueCheck = clsUtils.VerString_Check(tempItem.User_UpDate.up_typever, item.User_UpDate.up_typever);
+                        clsFileLogger.Instance.Log(clsEnum.LogLevel.INFO, "Server Item Version Checked : " + valueCheck);
                         return;
 
                     }
@@ -1501,7 +1501,7 @@ namespace LibUpdateList
                 }
             }
 
-            clsUpListXml.Instace.AddItem(item);
+            clsUpListXml.Instance.AddItem(item);
 
 
             return true;
@@ -1681,7 +1681,7 @@ namespace LibUpdateList
                 item.id = item.User_UpDate.up_date + "_"
                     + parCheck + "_" + item.User_UpDate.up_typemodel;
 
-                clsUpListXml.Instace.AddItem(item);
+                clsUpListXml.Instance.AddItem(item);
 
                 return true;
             }
@@ -1708,7 +1708,7 @@ namespace LibUpdateList
 
                 clsDriverXml.Instance.Refresh();
 
-                List<clsEnum.UpListItem> item_list = clsUpListXml.Instace.GetItems();
+                List<clsEnum.UpListItem> item_list = clsUpListXml.Instance.GetItems();
                 var beforeList = from item in item_list
                                 select item;
 
@@ -1751,8 +1751,8 @@ namespace LibUpdateList
                         // ? 미확인 OR 업데이트 필요없음 OR 업데이트 필요함 (확정)
                         if (item.User_UpDate.up_install_con.ToUpper() == "REG")
                         {
-                            string[] itemParan = item.User_UpDate.up_install_str.Split(',');
-                            switch (itemParan[0].ToUpper())
+                            string[] itemParam = item.User_UpDate.up_install_str.Split(',');
+                            switch (itemParam[0].ToUpper())
                             {
                                 case ("DRIVERVERSION"):
                                     setup = clsInstallCheck.Instance.CheckInstall(
@@ -1810,7 +1810,7 @@ namespace LibUpdateList
                             , item.User_UpDate.up_install_check);
                         }
 
-                        clsUpListXml.Instace.CountiingUpdate(item, setup);
+                        clsUpListXml.Instance.CountingUpdate(item, setup);
 
                     }
                     catch(Exception)
@@ -1838,7 +1838,7 @@ namespace LibUpdateList
 
                 clsDriverXml.Instance.Refresh();
 
-                List<clsEnum.UpListItem> item_list = clsUpListXml.Instace.GetItems();
+                List<clsEnum.UpListItem> item_list = clsUpListXml.Instance.GetItems();
 
                 clsEnum.UpListItem item;
 
@@ -1943,7 +1943,7 @@ namespace LibUpdateList
 
                     // The source state is saved before the install state, so it is kept even if
                     // the install check later throws.
-                    clsUpListXml.Instace.ChangeSetupSrcState(cloneItem, item.setupsrc, item.filesrc, item.download);
+                    clsUpListXml.Instance.ChangeSetupSrcState(cloneItem, item.setupsrc, item.filesrc, item.download);
 
                     clsEnum.PoolData poolItem = clsPoolXml.Instance.GetPoolDataItem(clsEnum.PoolType.Driver, clsGlobal.COMPUTER_PROJECTNAME, cloneItem.User_UpDate.up_typemodel, cloneItem.User_UpDate.up_typevds);
 
@@ -1975,8 +1975,8 @@ namespace LibUpdateList
                     // ? 미확인 OR 업데이트 필요없음 OR 업데이트 필요함 (확정)
                     if (cloneItem.User_UpDate.up_install_con.ToUpper() == "REG")
                     {
-                        string[] itemParan = cloneItem.User_UpDate.up_install_str.Split(',');
-                        switch (itemParan[0].ToUpper())
+                        string[] itemParam = cloneItem.User_UpDate.up_install_str.Split(',');
+                        switch (itemParam[0].ToUpper())
                         {
                             case ("DRIVERVERSION"):
                                 setup = clsInstallCheck.Instance.CheckInstall(
@@ -2033,7 +2033,7 @@ namespace LibUpdateList
                         , cloneItem.User_UpDate.up_install_value
                         , cloneItem.User_UpDate.up_install_check);
                     }
-                    clsUpListXml.Instace.ChangeSetupState(cloneItem, setup);
+                    clsUpListXml.Instance.ChangeSetupState(cloneItem, setup);
 
                     //변경된 비교 조건으로 
                     bool result = true;
@@ -2045,7 +2045,7 @@ namespace LibUpdateList
                         if (!clsDriverXml.Instance.IsDriverType(cloneItem.User_UpDate.up_typemodel))
                         {
                             result = false;
-                            clsUpListXml.Instace.RemoveItem(cloneItem);
+                            clsUpListXml.Instance.RemoveItem(cloneItem);
                         }
 
                     }
@@ -2054,7 +2054,7 @@ namespace LibUpdateList
                         result = BeforeChecked(cloneItem.User_UpDate.up_before_con, cloneItem.User_UpDate.up_before_str, cloneItem.User_UpDate.up_before_value, cloneItem.User_UpDate, ConverterType(cloneItem.User_UpDate.up_type));
                         if (!result)
                         {
-                            clsUpListXml.Instace.RemoveItem(cloneItem);
+                            clsUpListXml.Instance.RemoveItem(cloneItem);
                         }
                     }
 
@@ -2127,7 +2127,7 @@ namespace LibUpdateList
         /// the first entry there whose HwIdList prefix-matches the given key, or an empty PoolData
         /// when there is none. Callers treat a null or empty Name as "nothing found".
         /// </summary>
-        private clsEnum.PoolData WindwsPathCheck(clsEnum.PoolType type, clsEnum.PoolData pool, string hwid)
+        private clsEnum.PoolData WindowsPathCheck(clsEnum.PoolType type, clsEnum.PoolData pool, string hwid)
         {
             // If FilePath has no backslash, inPath is -1 and Substring throws.
             int inPath = pool.FilePath.LastIndexOf("\\");

@@ -67,16 +67,16 @@ namespace LibUpdateList
                 // subHwid is trimmed; strHwid is compared untrimmed.
                 if (subHwid.Trim().Length > strHwid.Length)
                 {
-                    string str = subHwid.Trim().Substring(0, strHwid.Length);
-                    if (strHwid == str)
+                    string subPrefix = subHwid.Trim().Substring(0, strHwid.Length);
+                    if (strHwid == subPrefix)
                     {
                         return true;
                     }
                 }
                 else if (subHwid.Trim().Length < strHwid.Length)
                 {
-                    string str2 = strHwid.Trim().Substring(0, subHwid.Trim().Length);
-                    if (subHwid.Trim() == str2)
+                    string strPrefix = strHwid.Trim().Substring(0, subHwid.Trim().Length);
+                    if (subHwid.Trim() == strPrefix)
                     {
                         return true;
                     }
@@ -94,10 +94,8 @@ namespace LibUpdateList
 
         private bool CheckStringToList(string value, string[] list)
         {
-            string[] strArray = list;
-            for (int i = 0; i < strArray.Length; i++)
+            foreach (string str in list)
             {
-                string str = strArray[i];
                 if (str.Equals(value))
                 {
                     return true;
@@ -117,21 +115,16 @@ namespace LibUpdateList
                 this.driverItems = new List<clsEnum.PoolData>();
                 // GetPoolList returns null when the catalog file is missing, which gives an empty
                 // list.
-                IEnumerable<XElement> enumerable = from element in this.GetPoolList(clsEnum.PoolType.DRIVER) ?? Enumerable.Empty<XElement>()
-                    select element;
-                foreach (XElement element2 in enumerable)
+                foreach (XElement list in this.GetPoolList(clsEnum.PoolType.DRIVER) ?? Enumerable.Empty<XElement>())
                 {
-                    XElement item = element2;
-                    foreach (XElement element3 in from element in item.Descendants(GetStrType(clsEnum.PoolType.DRIVER))
-                        select element)
+                    foreach (XElement entry in list.Descendants(GetStrType(clsEnum.PoolType.DRIVER)))
                     {
-                        XElement element4 = element3;
-                        clsEnum.PoolData poolData = this.GetPoolData(element4);
+                        clsEnum.PoolData poolData = this.GetPoolData(entry);
                         if ((poolData.Name != null) && (poolData.Name != ""))
                         {
                             // A LIST without a SYSNAME attribute throws here and stops the whole
                             // build.
-                            poolData.SYSNAME = item.Attribute("SYSNAME").Value;
+                            poolData.SYSNAME = list.Attribute("SYSNAME").Value;
                             this.driverItems.Add(poolData);
                         }
                     }
@@ -140,20 +133,15 @@ namespace LibUpdateList
             if (clsEnum.PoolType.SOFTWARE == type)
             {
                 this.softwareItems = new List<clsEnum.PoolData>();
-                IEnumerable<XElement> enumerable2 = from element in this.GetPoolList(clsEnum.PoolType.SOFTWARE) ?? Enumerable.Empty<XElement>()
-                    select element;
-                foreach (XElement element5 in enumerable2)
+                foreach (XElement list in this.GetPoolList(clsEnum.PoolType.SOFTWARE) ?? Enumerable.Empty<XElement>())
                 {
-                    XElement element7 = element5;
-                    foreach (XElement element8 in from element in element7.Descendants(GetStrType(clsEnum.PoolType.SOFTWARE))
-                        select element)
+                    foreach (XElement entry in list.Descendants(GetStrType(clsEnum.PoolType.SOFTWARE)))
                     {
-                        XElement element9 = element8;
-                        clsEnum.PoolData data2 = this.GetPoolData(element9);
-                        if ((data2.Name != null) && (data2.Name != ""))
+                        clsEnum.PoolData poolData = this.GetPoolData(entry);
+                        if ((poolData.Name != null) && (poolData.Name != ""))
                         {
-                            data2.SYSNAME = element7.Attribute("SYSNAME").Value;
-                            this.softwareItems.Add(data2);
+                            poolData.SYSNAME = list.Attribute("SYSNAME").Value;
+                            this.softwareItems.Add(poolData);
                         }
                     }
                 }
@@ -161,20 +149,15 @@ namespace LibUpdateList
             if (clsEnum.PoolType.UPDATE == type)
             {
                 this.updateItems = new List<clsEnum.PoolData>();
-                IEnumerable<XElement> enumerable3 = from element in this.GetPoolList(clsEnum.PoolType.UPDATE) ?? Enumerable.Empty<XElement>()
-                    select element;
-                foreach (XElement element10 in enumerable3)
+                foreach (XElement list in this.GetPoolList(clsEnum.PoolType.UPDATE) ?? Enumerable.Empty<XElement>())
                 {
-                    XElement element12 = element10;
-                    foreach (XElement element13 in from element in element12.Descendants(GetStrType(clsEnum.PoolType.UPDATE))
-                        select element)
+                    foreach (XElement entry in list.Descendants(GetStrType(clsEnum.PoolType.UPDATE)))
                     {
-                        XElement element14 = element13;
-                        clsEnum.PoolData data3 = this.GetPoolData(element14);
-                        if ((data3.Name != null) && (data3.Name != ""))
+                        clsEnum.PoolData poolData = this.GetPoolData(entry);
+                        if ((poolData.Name != null) && (poolData.Name != ""))
                         {
-                            data3.SYSNAME = element12.Attribute("SYSNAME").Value;
-                            this.updateItems.Add(data3);
+                            poolData.SYSNAME = list.Attribute("SYSNAME").Value;
+                            this.updateItems.Add(poolData);
                         }
                     }
                 }
@@ -226,39 +209,39 @@ namespace LibUpdateList
                     return new clsEnum.PoolData();
                 }
                 string name = "";
-                string[] strArray = clsGlobal.OS.Split(new char[] { '-' });
+                string[] osParts = clsGlobal.OS.Split(new char[] { '-' });
                 // OS code is split on '-' and only parts 0 and 2 are read, e.g. "W10-x-64" selects
                 // OS_W1064; a code with fewer than three parts throws here and the catch returns
                 // an empty PoolData.
-                if ((strArray[0] == "W10") && (strArray[2] == "64"))
+                if ((osParts[0] == "W10") && (osParts[2] == "64"))
                 {
                     name = "OS_W1064";
                 }
-                else if ((strArray[0] == "W10") && (strArray[2] == "32"))
+                else if ((osParts[0] == "W10") && (osParts[2] == "32"))
                 {
                     name = "OS_W10";
                 }
-                else if ((strArray[0] == "W8") && (strArray[2] == "64"))
+                else if ((osParts[0] == "W8") && (osParts[2] == "64"))
                 {
                     name = "OS_W864";
                 }
-                else if ((strArray[0] == "W8") && (strArray[2] == "32"))
+                else if ((osParts[0] == "W8") && (osParts[2] == "32"))
                 {
                     name = "OS_W8";
                 }
-                else if ((strArray[0] == "W81") && (strArray[2] == "64"))
+                else if ((osParts[0] == "W81") && (osParts[2] == "64"))
                 {
                     name = "OS_W8164";
                 }
-                else if ((strArray[0] == "W81") && (strArray[2] == "32"))
+                else if ((osParts[0] == "W81") && (osParts[2] == "32"))
                 {
                     name = "OS_W81";
                 }
-                else if ((strArray[0] == "W7") && (strArray[2] == "64"))
+                else if ((osParts[0] == "W7") && (osParts[2] == "64"))
                 {
                     name = "OS_W764";
                 }
-                else if ((strArray[0] == "W7") && (strArray[2] == "32"))
+                else if ((osParts[0] == "W7") && (osParts[2] == "32"))
                 {
                     name = "OS_W7";
                 }
@@ -268,15 +251,14 @@ namespace LibUpdateList
                 {
                     return new clsEnum.PoolData();
                 }
-                XElement element = item.Element(name);
                 List<string> list = new List<string>();
                 // Every DETECT under DETECTS becomes a hardware ID for driver matching; an entry
                 // without a DETECTS element throws and is logged, not returned.
-                foreach (XElement element2 in item.Element("DETECTS").Descendants("DETECT"))
+                foreach (XElement detect in item.Element("DETECTS").Descendants("DETECT"))
                 {
-                    list.Add(element2.Value);
+                    list.Add(detect.Value);
                 }
-                XElement element3 = item.Element(name);
+                XElement osElement = item.Element(name);
                 // Detect keeps only the first DETECT value, which is what software and update
                 // lookups compare against typeName; HwIdList keeps all of them.
                 return new clsEnum.PoolData
@@ -285,24 +267,24 @@ namespace LibUpdateList
                     DESC = this.GetInnerText(item.Element("DESC")),
                     Type = this.GetInnerText(item.Element("TYPE")),
                     Detect = item.Element("DETECTS").Element("DETECT").Value,
-                    Setup_Type = this.GetInnerText(element3.Element("SETUP_TYPE")),
-                    SetupInf = this.GetInnerText(element3.Element("SETUP")),
-                    Find = this.GetValue(element3.Element("SETUP"), "FIND"),
-                    Model_Name = this.GetInnerText(element3.Element("MODEL_NAME")),
-                    SetupName = this.GetInnerText(element3.Element("SETUP_MODEL")),
-                    Silent = this.GetValue(element3.Element("SETUP"), "SILENT"),
-                    Silent_Par = this.GetValue(element3.Element("SETUP"), "SILENT_PAR"),
-                    Time_Len = (this.GetValue(element3.Element("SETUP"), "TIME_LEN") == "") ? "0" : this.GetValue(element3.Element("SETUP"), "TIME_LEN"),
-                    Silent_UpPar = this.GetValue(element3.Element("SETUP"), "SILENT_UPPAR"),
-                    Seq = (this.GetValue(element3.Element("SETUP"), "SEQ") == "") ? "99" : this.GetValue(element3.Element("SETUP"), "SEQ"),
-                    FilePath = this.GetInnerText(element3.Element("SETUP")),
-                    Setup_Par = this.GetValue(element3.Element("SETUP"), "PAR"),
-                    ReBoot = clsConverter.UPRebootConverter(this.GetValue(element3.Element("SETUP"), "REBOOT")),
-                    Ver = this.GetInnerText(element3.Element("VER")),
-                    Install_Con = this.GetValue(element3.Element("INSTALL_SW"), "CON"),
-                    Install_Str = this.GetValue(element3.Element("INSTALL_SW"), "STR"),
-                    Install_Value = this.GetValue(element3.Element("INSTALL_SW"), "VALUE"),
-                    Install_Check = this.GetValue(element3.Element("INSTALL_SW"), "INSTALL_CHECK"),
+                    Setup_Type = this.GetInnerText(osElement.Element("SETUP_TYPE")),
+                    SetupInf = this.GetInnerText(osElement.Element("SETUP")),
+                    Find = this.GetValue(osElement.Element("SETUP"), "FIND"),
+                    Model_Name = this.GetInnerText(osElement.Element("MODEL_NAME")),
+                    SetupName = this.GetInnerText(osElement.Element("SETUP_MODEL")),
+                    Silent = this.GetValue(osElement.Element("SETUP"), "SILENT"),
+                    Silent_Par = this.GetValue(osElement.Element("SETUP"), "SILENT_PAR"),
+                    Time_Len = (this.GetValue(osElement.Element("SETUP"), "TIME_LEN") == "") ? "0" : this.GetValue(osElement.Element("SETUP"), "TIME_LEN"),
+                    Silent_UpPar = this.GetValue(osElement.Element("SETUP"), "SILENT_UPPAR"),
+                    Seq = (this.GetValue(osElement.Element("SETUP"), "SEQ") == "") ? "99" : this.GetValue(osElement.Element("SETUP"), "SEQ"),
+                    FilePath = this.GetInnerText(osElement.Element("SETUP")),
+                    Setup_Par = this.GetValue(osElement.Element("SETUP"), "PAR"),
+                    ReBoot = clsConverter.UPRebootConverter(this.GetValue(osElement.Element("SETUP"), "REBOOT")),
+                    Ver = this.GetInnerText(osElement.Element("VER")),
+                    Install_Con = this.GetValue(osElement.Element("INSTALL_SW"), "CON"),
+                    Install_Str = this.GetValue(osElement.Element("INSTALL_SW"), "STR"),
+                    Install_Value = this.GetValue(osElement.Element("INSTALL_SW"), "VALUE"),
+                    Install_Check = this.GetValue(osElement.Element("INSTALL_SW"), "INSTALL_CHECK"),
                     HwIdList = list
                 };
             }
@@ -330,33 +312,31 @@ namespace LibUpdateList
         private List<XElement> GetSelectedItem(clsEnum.PoolType poolType, string modelName, string typeName)
         {
             string str = this.GetStrType(poolType);
-            IEnumerable<XElement> list2 = this.GetPoolList(poolType);
+            IEnumerable<XElement> poolLists = this.GetPoolList(poolType);
             List<XElement> list = new List<XElement>();
-            XElement item = null;
-            if (list2 == null)
+            if (poolLists == null)
             {
                 return list;
             }
             // Only LIST elements whose comma-separated SYSNAME contains modelName are searched.
-            foreach (XElement element2 in list2.Where(element => this.CheckStringToList(modelName, element.Attribute("SYSNAME").Value.Split(new char[] { ',' }))))
+            foreach (XElement poolList in poolLists.Where(element => this.CheckStringToList(modelName, element.Attribute("SYSNAME").Value.Split(new char[] { ',' }))))
             {
-                IEnumerable<XElement> enumerable;
+                IEnumerable<XElement> entries;
                 if (poolType == clsEnum.PoolType.DRIVER)
                 {
-                    enumerable = from element in element2.Descendants(str)
+                    entries = from element in poolList.Descendants(str)
                         where element.Element("TYPE").Value == typeName
                         select element;
                 }
                 else
                 {
-                    enumerable = from element in element2.Descendants(str)
+                    entries = from element in poolList.Descendants(str)
                         where element.Element("NAME").Value == typeName
                         select element;
                 }
-                foreach (XElement element3 in enumerable)
+                foreach (XElement entry in entries)
                 {
-                    item = element3;
-                    list.Add(item);
+                    list.Add(entry);
                 }
             }
             return list;
@@ -373,20 +353,14 @@ namespace LibUpdateList
             if (clsEnum.PoolType.DRIVER == type)
             {
                 this.driverItems = null;
-                IEnumerable<XElement> enumerable = from element in this.GetPoolList(clsEnum.PoolType.DRIVER) ?? Enumerable.Empty<XElement>()
-                    select element;
-                foreach (XElement element2 in enumerable)
+                foreach (XElement list in this.GetPoolList(clsEnum.PoolType.DRIVER) ?? Enumerable.Empty<XElement>())
                 {
-                    XElement item = element2;
-                    IEnumerable<XElement> enumerable2 = from element in item.Descendants(this.GetStrType(clsEnum.PoolType.DRIVER))
-                        select element;
-                    foreach (XElement element4 in enumerable2)
+                    foreach (XElement entry in list.Descendants(this.GetStrType(clsEnum.PoolType.DRIVER)))
                     {
-                        XElement element5 = element4;
-                        clsEnum.PoolData data = this.GetPoolData(element5);
+                        clsEnum.PoolData data = this.GetPoolData(entry);
                         if ((data.Name != null) && (data.Name != ""))
                         {
-                            data.SYSNAME = item.Attribute("SYSNAME").Value;
+                            data.SYSNAME = list.Attribute("SYSNAME").Value;
                             source.Add(data);
                         }
                     }
@@ -395,21 +369,15 @@ namespace LibUpdateList
             if (clsEnum.PoolType.SOFTWARE == type)
             {
                 this.softwareItems = null;
-                IEnumerable<XElement> enumerable3 = from element in this.GetPoolList(clsEnum.PoolType.SOFTWARE) ?? Enumerable.Empty<XElement>()
-                    select element;
-                foreach (XElement element6 in enumerable3)
+                foreach (XElement list in this.GetPoolList(clsEnum.PoolType.SOFTWARE) ?? Enumerable.Empty<XElement>())
                 {
-                    XElement element7 = element6;
-                    IEnumerable<XElement> enumerable4 = from element in element7.Descendants(this.GetStrType(clsEnum.PoolType.SOFTWARE))
-                        select element;
-                    foreach (XElement element8 in enumerable4)
+                    foreach (XElement entry in list.Descendants(this.GetStrType(clsEnum.PoolType.SOFTWARE)))
                     {
-                        XElement element9 = element8;
-                        clsEnum.PoolData data2 = this.GetPoolData(element9);
-                        if ((data2.Name != null) && (data2.Name != ""))
+                        clsEnum.PoolData data = this.GetPoolData(entry);
+                        if ((data.Name != null) && (data.Name != ""))
                         {
-                            data2.SYSNAME = element7.Attribute("SYSNAME").Value;
-                            source.Add(data2);
+                            data.SYSNAME = list.Attribute("SYSNAME").Value;
+                            source.Add(data);
                         }
                     }
                 }
@@ -417,21 +385,15 @@ namespace LibUpdateList
             if (clsEnum.PoolType.UPDATE == type)
             {
                 this.updateItems = null;
-                IEnumerable<XElement> enumerable5 = from element in this.GetPoolList(clsEnum.PoolType.UPDATE) ?? Enumerable.Empty<XElement>()
-                    select element;
-                foreach (XElement element10 in enumerable5)
+                foreach (XElement list in this.GetPoolList(clsEnum.PoolType.UPDATE) ?? Enumerable.Empty<XElement>())
                 {
-                    XElement element11 = element10;
-                    IEnumerable<XElement> enumerable6 = from element in element11.Descendants(this.GetStrType(clsEnum.PoolType.UPDATE))
-                        select element;
-                    foreach (XElement element12 in enumerable6)
+                    foreach (XElement entry in list.Descendants(this.GetStrType(clsEnum.PoolType.UPDATE)))
                     {
-                        XElement element13 = element12;
-                        clsEnum.PoolData data3 = this.GetPoolData(element13);
-                        if ((data3.Name != null) && (data3.Name != ""))
+                        clsEnum.PoolData data = this.GetPoolData(entry);
+                        if ((data.Name != null) && (data.Name != ""))
                         {
-                            data3.SYSNAME = element11.Attribute("SYSNAME").Value;
-                            source.Add(data3);
+                            data.SYSNAME = list.Attribute("SYSNAME").Value;
+                            source.Add(data);
                         }
                     }
                 }
@@ -484,21 +446,20 @@ namespace LibUpdateList
                 {
                     this.CreatePoolList(clsEnum.PoolType.DRIVER);
                 }
-                IEnumerable<clsEnum.PoolData> enumerable = from element in this.driverItems
+                IEnumerable<clsEnum.PoolData> drivers = from element in this.driverItems
                     where this.CheckStringToList(modelName, element.SYSNAME.Split(new char[] { ',' })) && (element.Type == typeName)
                     select element;
                 // The first driver whose hardware IDs prefix-match any comma-separated entry of
                 // typevds is returned, so catalog order decides between several fits.
-                foreach (clsEnum.PoolData data in enumerable)
+                foreach (clsEnum.PoolData driverItem in drivers)
                 {
-                    clsEnum.PoolData driverItem = data;
                     try
                     {
-                        foreach (string str in driverItem.HwIdList)
+                        foreach (string hwId in driverItem.HwIdList)
                         {
-                            foreach (string str2 in typevds.Split(new char[] { ',' }).ToList<string>())
+                            foreach (string requestedId in typevds.Split(new char[] { ',' }))
                             {
-                                if (this.CheckHWKEY(str, str2))
+                                if (this.CheckHWKEY(hwId, requestedId))
                                 {
                                     return driverItem;
                                 }
@@ -520,12 +481,11 @@ namespace LibUpdateList
                 {
                     this.CreatePoolList(clsEnum.PoolType.SOFTWARE);
                 }
-                IEnumerable<clsEnum.PoolData> enumerable3 = from element in this.softwareItems
+                IEnumerable<clsEnum.PoolData> software = from element in this.softwareItems
                     where this.CheckStringToList(modelName, element.SYSNAME.Split(new char[] { ',' })) && (element.Detect == typeName)
                     select element;
-                foreach (clsEnum.PoolData data2 in enumerable3)
+                foreach (clsEnum.PoolData softwareItem in software)
                 {
-                    clsEnum.PoolData softwareItem = data2;
                     return softwareItem;
                 }
             }
@@ -535,12 +495,11 @@ namespace LibUpdateList
                 {
                     this.CreatePoolList(clsEnum.PoolType.UPDATE);
                 }
-                IEnumerable<clsEnum.PoolData> enumerable4 = from element in this.updateItems
+                IEnumerable<clsEnum.PoolData> updates = from element in this.updateItems
                     where this.CheckStringToList(modelName, element.SYSNAME.Split(new char[] { ',' })) && (element.Detect == typeName)
                     select element;
-                foreach (clsEnum.PoolData data3 in enumerable4)
+                foreach (clsEnum.PoolData updateItem in updates)
                 {
-                    clsEnum.PoolData updateItem = data3;
                     return updateItem;
                 }
             }
@@ -550,9 +509,8 @@ namespace LibUpdateList
 
         private List<clsEnum.PoolData> GetSelectedItemList(clsEnum.PoolType poolType, string modelName, string typeName, string typevds)
         {
-            IEnumerable<clsEnum.PoolData> first;
-            List<clsEnum.PoolData> list2;
-            clsEnum.PoolData item;
+            IEnumerable<clsEnum.PoolData> matches;
+            List<clsEnum.PoolData> list;
             typevds = typevds.Replace(@"\\", @"\");
             if (poolType == clsEnum.PoolType.DRIVER)
             {
@@ -560,21 +518,20 @@ namespace LibUpdateList
                 {
                     this.CreatePoolList(clsEnum.PoolType.DRIVER);
                 }
-                first = from element in this.driverItems
+                matches = from element in this.driverItems
                     where this.CheckStringToList(modelName, element.SYSNAME.Split(new char[] { ',' })) && (element.Type == typeName)
                     select element;
-                list2 = new List<clsEnum.PoolData>();
-                foreach (clsEnum.PoolData data2 in first)
+                list = new List<clsEnum.PoolData>();
+                foreach (clsEnum.PoolData item in matches)
                 {
-                    item = data2;
                     try
                     {
-                        foreach (string str2 in from hw in item.HwIdList
+                        foreach (string hwId in from hw in item.HwIdList
                             where typevds.Split(new char[] { ',' }).Any(id => this.CheckHWKEY(hw, id))
                             select hw)
                         {
-                            clsFileLogger.Instance.Log(clsEnum.LogLevel.DEBUG, "GetSelectedItem testetsetststst : " + item.Type);
-                            list2.Add(item);
+                            clsFileLogger.Instance.Log(clsEnum.LogLevel.DEBUG, "GetSelectedItemList match : " + item.Type);
+                            list.Add(item);
                             break;
                         }
                     }
@@ -583,7 +540,7 @@ namespace LibUpdateList
                         clsFileLogger.Instance.Log(clsEnum.LogLevel.ERROR, "GetSelectedItem Exception : " + exception);
                     }
                 }
-                return list2;
+                return list;
             }
             if (poolType == clsEnum.PoolType.SOFTWARE)
             {
@@ -591,16 +548,15 @@ namespace LibUpdateList
                 {
                     this.CreatePoolList(clsEnum.PoolType.SOFTWARE);
                 }
-                first = from element in this.softwareItems
+                matches = from element in this.softwareItems
                     where this.CheckStringToList(modelName, element.SYSNAME.Split(new char[] { ',' })) && (element.Detect == typeName)
                     select element;
-                list2 = new List<clsEnum.PoolData>();
-                foreach (clsEnum.PoolData data3 in first)
+                list = new List<clsEnum.PoolData>();
+                foreach (clsEnum.PoolData item in matches)
                 {
-                    item = data3;
-                    list2.Add(item);
+                    list.Add(item);
                 }
-                return list2;
+                return list;
             }
             if (poolType == clsEnum.PoolType.UPDATE)
             {
@@ -608,16 +564,15 @@ namespace LibUpdateList
                 {
                     this.CreatePoolList(clsEnum.PoolType.UPDATE);
                 }
-                first = from element in this.updateItems
+                matches = from element in this.updateItems
                     where this.CheckStringToList(modelName, element.SYSNAME.Split(new char[] { ',' })) && (element.Detect == typeName)
                     select element;
-                list2 = new List<clsEnum.PoolData>();
-                foreach (clsEnum.PoolData data4 in first)
+                list = new List<clsEnum.PoolData>();
+                foreach (clsEnum.PoolData item in matches)
                 {
-                    item = data4;
-                    list2.Add(item);
+                    list.Add(item);
                 }
-                return list2;
+                return list;
             }
             return new List<clsEnum.PoolData>();
         }
@@ -637,7 +592,7 @@ namespace LibUpdateList
                         {
                             return this.driverPoolVersion;
                         }
-                        this.driverPoolVersion = this.DriverPoolXml.Element("DRIVER_LIST").Element("CD").Attribute("VER").Value.ToString();
+                        this.driverPoolVersion = this.DriverPoolXml.Element("DRIVER_LIST").Element("CD").Attribute("VER").Value;
                         return this.driverPoolVersion;
 
                     case clsEnum.PoolType.SOFTWARE:
@@ -645,7 +600,7 @@ namespace LibUpdateList
                         {
                             return this.softwarePoolVersion;
                         }
-                        this.softwarePoolVersion = this.SoftwarePoolXml.Element("SOFTWARE_LIST").Element("CD").Attribute("VER").Value.ToString();
+                        this.softwarePoolVersion = this.SoftwarePoolXml.Element("SOFTWARE_LIST").Element("CD").Attribute("VER").Value;
                         return this.softwarePoolVersion;
 
                     case clsEnum.PoolType.UPDATE:
@@ -653,7 +608,7 @@ namespace LibUpdateList
                         {
                             return this.updatePoolVersion;
                         }
-                        this.updatePoolVersion = this.UpdatePoolXml.Element("UPDATE_LIST").Element("CD").Attribute("VER").Value.ToString();
+                        this.updatePoolVersion = this.UpdatePoolXml.Element("UPDATE_LIST").Element("CD").Attribute("VER").Value;
                         return this.updatePoolVersion;
                 }
             }
@@ -665,8 +620,7 @@ namespace LibUpdateList
 
         /// <summary>
         /// The element sequence is cached per type; once set it is returned even if the file has
-        /// since been removed, and Refresh does not clear it, so a reload still queries the old
-        /// document.
+        /// since been removed, until Refresh clears it.
         /// </summary>
         private IEnumerable<XElement> GetPoolList(clsEnum.PoolType type)
         {
@@ -740,9 +694,7 @@ namespace LibUpdateList
                         {
                             return null;
                         }
-                        XDocument document = XDocument.Load(filePath);
-                        IEnumerable<XElement> enumerable = document.Element("DRIVER_LIST").Descendants("LIST");
-                        return enumerable;
+                        return XDocument.Load(filePath).Element("DRIVER_LIST").Descendants("LIST");
                     }
                     break;
 
@@ -753,9 +705,7 @@ namespace LibUpdateList
                         {
                             return null;
                         }
-                        XDocument document2 = XDocument.Load(filePath);
-                        IEnumerable<XElement> enumerable2 = document2.Element("SOFTWARE_LIST").Descendants("LIST");
-                        return enumerable2;
+                        return XDocument.Load(filePath).Element("SOFTWARE_LIST").Descendants("LIST");
                     }
                     break;
 
@@ -766,9 +716,7 @@ namespace LibUpdateList
                         {
                             return null;
                         }
-                        XDocument document3 = XDocument.Load(filePath);
-                        IEnumerable<XElement> enumerable3 = document3.Element("UPDATE_LIST").Descendants("LIST");
-                        return enumerable3;
+                        return XDocument.Load(filePath).Element("UPDATE_LIST").Descendants("LIST");
                     }
                     break;
             }

@@ -20,11 +20,11 @@ namespace LibUpdateList
         /// This is the single shared instance. Creating it makes sure the file exists, so the other
         /// methods can load it straight away.
         /// </summary>
-        public static clsUpListXml Instace = new clsUpListXml();
+        public static clsUpListXml Instance = new clsUpListXml();
 
         #region Singleton..
         /// <summary>
-        /// The constructor is private, so Instace is the only object. It creates an empty list file
+        /// The constructor is private, so Instance is the only object. It creates an empty list file
         /// when none exists yet.
         /// </summary>
         private clsUpListXml()
@@ -73,7 +73,7 @@ namespace LibUpdateList
         /// whose id matches orgItem.id. For INSTALLED or INSTALL_STARTED it also adds one
         /// install-count record per matching item. The file is saved even when no item matched.
         /// </summary>
-        public void CountiingUpdate(clsEnum.UpListItem orgItem, clsEnum.Setup setup)
+        public void CountingUpdate(clsEnum.UpListItem orgItem, clsEnum.Setup setup)
         {
             // The lock is taken on the path string object itself. Every method that uses this lock
             // is serialized with the others, so one load-edit-save cannot interleave with another
@@ -402,13 +402,13 @@ namespace LibUpdateList
                 {
                     LibDownInstall.clsCounting cn = new LibDownInstall.clsCounting();
 
-                    clsStruct.UP_ITEM item2 = new clsStruct.UP_ITEM();
-                    item2.Title = orgItem.User_UpDate.up_reasontitle;
-                    item2.ClassID = orgItem.User_UpDate.up_class;
-                    item2.InstallVersion = orgItem.User_UpDate.up_typever;
-                    item2.Type = clsConverter.UPTypeConverter(orgItem.User_UpDate.up_type);
-                    item2.Priority = clsConverter.UPPriorityConverter(orgItem.User_UpDate.up_priority);
-                    cn.AddInstallCountingXML(LibDownInstall.clsCounting.CNT_TYPE.INSTALL, item2);
+                    clsStruct.UP_ITEM countItem = new clsStruct.UP_ITEM();
+                    countItem.Title = orgItem.User_UpDate.up_reasontitle;
+                    countItem.ClassID = orgItem.User_UpDate.up_class;
+                    countItem.InstallVersion = orgItem.User_UpDate.up_typever;
+                    countItem.Type = clsConverter.UPTypeConverter(orgItem.User_UpDate.up_type);
+                    countItem.Priority = clsConverter.UPPriorityConverter(orgItem.User_UpDate.up_priority);
+                    cn.AddInstallCountingXML(LibDownInstall.clsCounting.CNT_TYPE.INSTALL, countItem);
                 }
 
                 newAttribute = xmlDoc.CreateAttribute("hide");
@@ -804,7 +804,7 @@ namespace LibUpdateList
                 case clsEnum.ItemListType.Select://WAIT 상태인 드라이버
                     // Select takes items that are not set up or are only version-checked, have
                     // Optional, Recommend or Suggend priority, and have setupsrc exactly "1".
-                    q = Instace.GetItems().Where(item => (item.setup == clsEnum.Setup.NOT_SETUP ||
+                    q = Instance.GetItems().Where(item => (item.setup == clsEnum.Setup.NOT_SETUP ||
                                                         item.setup == clsEnum.Setup.VERSION_CHECKED) &&
                                                         (item.User_UpDate.up_priority == clsEnum.UPPriority.Optional ||
                                              item.User_UpDate.up_priority == clsEnum.UPPriority.Recommend
@@ -818,7 +818,7 @@ namespace LibUpdateList
                 case clsEnum.ItemListType.Setup:
                     // Setup takes the same states as Select but leaves out Suggend, so only
                     // Optional and Recommend items qualify.
-                    q = Instace.GetItems().Where(item => (item.setup == clsEnum.Setup.NOT_SETUP ||
+                    q = Instance.GetItems().Where(item => (item.setup == clsEnum.Setup.NOT_SETUP ||
                                                         item.setup == clsEnum.Setup.VERSION_CHECKED) &&
                                                         (item.User_UpDate.up_priority == clsEnum.UPPriority.Optional ||
                                              item.User_UpDate.up_priority == clsEnum.UPPriority.Recommend) &&
@@ -831,7 +831,7 @@ namespace LibUpdateList
                 case clsEnum.ItemListType.Download:
                     // Download ignores priority in the query, and then drops Suggend items in the
                     // loop below. Items of any other priority are kept.
-                    q = Instace.GetItems().Where(item => (item.setup == clsEnum.Setup.NOT_SETUP ||
+                    q = Instance.GetItems().Where(item => (item.setup == clsEnum.Setup.NOT_SETUP ||
                                                         item.setup == clsEnum.Setup.VERSION_CHECKED) &&
                                              item.setupsrc == "1");
                     foreach (var item in q)
@@ -843,7 +843,7 @@ namespace LibUpdateList
                 case clsEnum.ItemListType.Tray:
                     // Tray takes only items whose install has started or finished, with no
                     // priority or source condition.
-                    q = Instace.GetItems().Where(item => item.setup == clsEnum.Setup.INSTALL_STARTED ||
+                    q = Instance.GetItems().Where(item => item.setup == clsEnum.Setup.INSTALL_STARTED ||
                                                         item.setup == clsEnum.Setup.INSTALLED);
                     foreach (var item in q)
                     {
@@ -852,7 +852,7 @@ namespace LibUpdateList
                     break;
                 case clsEnum.ItemListType.TrayCountDown: //Tray List맨처음 Reason Title을 변경
                     // TrayCountDown uses the same condition as Setup.
-                    q = Instace.GetItems().Where(item => (item.setup == clsEnum.Setup.NOT_SETUP ||
+                    q = Instance.GetItems().Where(item => (item.setup == clsEnum.Setup.NOT_SETUP ||
                                                         item.setup == clsEnum.Setup.VERSION_CHECKED) &&
                                                         (item.User_UpDate.up_priority == clsEnum.UPPriority.Optional ||
                                              item.User_UpDate.up_priority == clsEnum.UPPriority.Recommend) &&
@@ -864,7 +864,7 @@ namespace LibUpdateList
                     break;
                 case clsEnum.ItemListType.Update://WAIT 상태인 드라이버
                 // Update takes every waiting item with setupsrc "1", whatever its priority.
-                q = Instace.GetItems().Where(item => (item.setup == clsEnum.Setup.NOT_SETUP ||
+                q = Instance.GetItems().Where(item => (item.setup == clsEnum.Setup.NOT_SETUP ||
                                                     item.setup == clsEnum.Setup.VERSION_CHECKED) &&
                                          item.setupsrc == "1");
                     foreach (var item in q)
@@ -874,7 +874,7 @@ namespace LibUpdateList
                     break;
                 case clsEnum.ItemListType.PNP:
                     // PNP takes every Application item, whatever its state or source.
-                    q = Instace.GetItems().Where(item => item.User_UpDate.up_type == clsEnum.UPType.Application);
+                    q = Instance.GetItems().Where(item => item.User_UpDate.up_type == clsEnum.UPType.Application);
                     foreach (var item in q)
                     {
                         list.Add(item);

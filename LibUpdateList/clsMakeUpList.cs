@@ -22,7 +22,7 @@ namespace LibUpdateList
     public class clsMakeUpList
     {
 
-        public event UPListProgressEventArge Progress;
+        public event UPListProgressEventHandler Progress;
 
         public void makeUpList(bool setAutoUpdateItem)
         {
@@ -185,8 +185,6 @@ namespace LibUpdateList
                     elemList = xmlDoc.SelectNodes("//user_update");
                     foreach (XmlNode elem in elemList)
                     {
-                        var chanhe = elem.Attributes.GetNamedItem("up_install_str").Value;
-                        var before = elem.Attributes.GetNamedItem("up_before_str").Value;
                         if (elem.Attributes.GetNamedItem("up_install_str").Value.ToUpper().Contains("{LISTID}"))
                         {
                             change = true;
