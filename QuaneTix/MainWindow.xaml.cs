@@ -229,7 +229,7 @@ namespace QuaneTix
                 if (clsUpdateCenterCD.Instance.VersionCheck(clsUpdateCenterCD.Instance.CDPath))
                 {
                     PoolFileBackup();
-                    CopyCDRoomPoolFile(clsUpdateCenterCD.Instance.CDPath);
+                    CopyCDRomPoolFile(clsUpdateCenterCD.Instance.CDPath);
                 }
             }
             clsUpdateCenterCD.Instance.StartCdromCheck();
@@ -372,8 +372,8 @@ namespace QuaneTix
                 if (clsLIUInfo.Instance.IsUpListRefreshStart) return;
                 clsFileLogger.Instance.Log(clsEnum.LogLevel.DEBUG, "AddedUpdateCenterCD PoolFileBackup : TRUE");
                 PoolFileBackup();
-                clsFileLogger.Instance.Log(clsEnum.LogLevel.DEBUG, "AddedUpdateCenterCD CopyCDRoomPoolFile : TRUE");
-                CopyCDRoomPoolFile(path);
+                clsFileLogger.Instance.Log(clsEnum.LogLevel.DEBUG, "AddedUpdateCenterCD CopyCDRomPoolFile : TRUE");
+                CopyCDRomPoolFile(path);
                 clsFileLogger.Instance.Log(clsEnum.LogLevel.DEBUG, "AddedUpdateCenterCD Reset : TRUE");
 
                 clsPoolXml.Instance.Reset();
@@ -521,20 +521,20 @@ namespace QuaneTix
             clsFileLogger.Instance.Log(clsEnum.LogLevel.DEBUG, "PoolFileRollBack Completed");
         }
 
-        public void CopyCDRoomPoolFile(string cdRoomPath)
+        public void CopyCDRomPoolFile(string cdRomPath)
         {
-            clsFileLogger.Instance.Log(clsEnum.LogLevel.DEBUG, "CopyCDRoomPoolFile : " + cdRoomPath);
-            clsGlobal.PATH_SETUP = cdRoomPath;
+            clsFileLogger.Instance.Log(clsEnum.LogLevel.DEBUG, "CopyCDRomPoolFile : " + cdRomPath);
+            clsGlobal.PATH_SETUP = cdRomPath;
 
             string path;
 
             if (clsGlobal.LANGUAGE_SYSTEM_CODE.ToUpper() == "KOR")
             {
-                path = string.Format("{0}\\SETUP\\POOL\\KOR\\", cdRoomPath);
+                path = string.Format("{0}\\SETUP\\POOL\\KOR\\", cdRomPath);
             }
             else
             {
-                path = string.Format("{0}\\SETUP\\POOL\\ENG\\", cdRoomPath);
+                path = string.Format("{0}\\SETUP\\POOL\\ENG\\", cdRomPath);
             }
 
             if (File.Exists(string.Format("{0}DRIVERPOOL.XML", path)))
@@ -557,16 +557,16 @@ namespace QuaneTix
                 fileInfo.Attributes = FileAttributes.Normal;
                 File.Copy(string.Format("{0}UPDATEPOOL.XML", path), clsGlobal.FILE_POOL_UPDATE, true);
             }
-            clsFileLogger.Instance.Log(clsEnum.LogLevel.DEBUG, "CopyCDRoomPoolFile Completed");
+            clsFileLogger.Instance.Log(clsEnum.LogLevel.DEBUG, "CopyCDRomPoolFile Completed");
         }
 
         private void SetupFolderWatcher()
         {
-            clsFileLogger.Instance.Log(clsEnum.LogLevel.DEBUG, "SetupFilderWatcher");
+            clsFileLogger.Instance.Log(clsEnum.LogLevel.DEBUG, "SetupFolderWatcher");
 
             if (!Directory.Exists(clsGlobal.PATH_SETUP)) return;
             string path = clsGlobal.PATH_SETUP;
-            clsFileLogger.Instance.Log(clsEnum.LogLevel.DEBUG, "SetupFilderWatcher PATH : " + clsGlobal.PATH_SETUP);
+            clsFileLogger.Instance.Log(clsEnum.LogLevel.DEBUG, "SetupFolderWatcher PATH : " + clsGlobal.PATH_SETUP);
 
             FileSystemWatcher watcher = new FileSystemWatcher();
             watcher.Path = path;
@@ -1092,9 +1092,9 @@ namespace QuaneTix
             Environment.Exit(0);
         }
 
-        private void bt_Minmized_Click_1(object sender, RoutedEventArgs e)
+        private void bt_Minimized_Click_1(object sender, RoutedEventArgs e)
         {
-            clsFileLogger.Instance.Log(clsEnum.LogLevel.DEBUG, "MAIN Minmized BUTTON CLICK");
+            clsFileLogger.Instance.Log(clsEnum.LogLevel.DEBUG, "MAIN Minimized BUTTON CLICK");
             this.WindowState = WindowState.Minimized;
         }
 
@@ -1111,13 +1111,13 @@ namespace QuaneTix
                                     && item.setupsrc == "1"
                               select item;
 
-                var processHideAutomicItem = from item in list where (item.setup == clsEnum.Setup.New || item.setup == clsEnum.Setup.Ignore) && (item.User_UpDate.up_priority == clsEnum.UPPriority.M &&
+                var processHideAutomaticItem = from item in list where (item.setup == clsEnum.Setup.New || item.setup == clsEnum.Setup.Ignore) && (item.User_UpDate.up_priority == clsEnum.UPPriority.M &&
                     item.setupsrc == "1" &&
                     clsRunAutomaticItem.IsHideAutoUpdateItem(item.id))
                                              select item;
 
                 clsFileLogger.Instance.Log(clsEnum.LogLevel.DEBUG, "GetItemCount clsLIUInfo.Instance.RequiredCount : " + process.Count());
-                clsLIUInfo.Instance.RequiredCount = process.Count() + processHideAutomicItem.Count();
+                clsLIUInfo.Instance.RequiredCount = process.Count() + processHideAutomaticItem.Count();
 
                 process = from item in list
                           where (item.setup == clsEnum.Setup.New || item.setup == clsEnum.Setup.Ignore) &&
@@ -1125,14 +1125,14 @@ namespace QuaneTix
                                     item.User_UpDate.up_priority != clsEnum.UPPriority.M
                                     && item.setupsrc == "1"  && item.User_UpDate.up_type == clsEnum.UPType.DRIVER
                           select item;
-                processHideAutomicItem = from item in list
+                processHideAutomaticItem = from item in list
                                          where (item.setup == clsEnum.Setup.New || item.setup == clsEnum.Setup.Ignore) && (item.User_UpDate.up_priority == clsEnum.UPPriority.M &&
                                                                                  item.setupsrc == "1" &&
                                                                                  clsRunAutomaticItem.IsHideAutoUpdateItem(item.id) && item.User_UpDate.up_type == clsEnum.UPType.DRIVER)
                                          select item;
 
                 clsFileLogger.Instance.Log(clsEnum.LogLevel.DEBUG, "GetItemCount clsLIUInfo.Instance.RequiredDriverCount : " + process.Count());
-                clsLIUInfo.Instance.RequiredDriverCount = process.Count() + processHideAutomicItem.Count();
+                clsLIUInfo.Instance.RequiredDriverCount = process.Count() + processHideAutomaticItem.Count();
 
                 process = from item in list
                           where (item.setup == clsEnum.Setup.New || item.setup == clsEnum.Setup.Ignore) &&
@@ -1140,7 +1140,7 @@ namespace QuaneTix
                                    item.User_UpDate.up_priority != clsEnum.UPPriority.M
                                    && item.setupsrc == "1" && item.User_UpDate.up_type == clsEnum.UPType.SOFTWARE
                           select item;
-                processHideAutomicItem = from item in list
+                processHideAutomaticItem = from item in list
                                          where (item.setup == clsEnum.Setup.New || item.setup == clsEnum.Setup.Ignore) && (item.User_UpDate.up_priority == clsEnum.UPPriority.M &&
                                                                                  item.setupsrc == "1" &&
                                          clsRunAutomaticItem.IsHideAutoUpdateItem(item.id)
@@ -1148,7 +1148,7 @@ namespace QuaneTix
                                          select item;
 
                 clsFileLogger.Instance.Log(clsEnum.LogLevel.DEBUG, "GetItemCount clsLIUInfo.Instance.RequiredSoftwareCount : " + process.Count());
-                clsLIUInfo.Instance.RequiredSoftwareCount = process.Count() + processHideAutomicItem.Count();
+                clsLIUInfo.Instance.RequiredSoftwareCount = process.Count() + processHideAutomaticItem.Count();
 
                 process = from item in list
                           where (item.setup == clsEnum.Setup.New || item.setup == clsEnum.Setup.Ignore) &&
@@ -1302,8 +1302,8 @@ namespace QuaneTix
                 int devType = Marshal.ReadInt32(lParam, 4);
                 if (devType == DBT_DEVTYP_VOLUME)
                 {
-                    string DirveName = clsUsbDriver.Instance.DriverAdded();
-                    if(clsUsbDriver.Instance.IsUpdateCenterDriver(DirveName))
+                    string DriveName = clsUsbDrive.Instance.DriveAdded();
+                    if(clsUsbDrive.Instance.IsUpdateCenterDrive(DriveName))
                     {
                     }
                 }
@@ -1316,7 +1316,7 @@ namespace QuaneTix
                 int devType = Marshal.ReadInt32(lParam, 4);
                 if (devType == DBT_DEVTYP_VOLUME)
                 {
-                    string DirveName = clsUsbDriver.Instance.DriverRemoved();
+                    clsUsbDrive.Instance.DriveRemoved();
                 }
             }
             return IntPtr.Zero;

@@ -8,9 +8,9 @@ namespace QuaneTix.Utils
     /// <summary>
     /// The volumes that come and go (WM_DEVICECHANGE): each call compares the drives with the last ones seen.
     /// </summary>
-    public class clsUsbDriver
+    public class clsUsbDrive
     {
-        public static clsUsbDriver Instance = new clsUsbDriver();
+        public static clsUsbDrive Instance = new clsUsbDrive();
 
         private List<string> drives = Drives();
 
@@ -22,7 +22,7 @@ namespace QuaneTix.Utils
         /// <summary>
         /// The root of the volume that arrived, or "".
         /// </summary>
-        public string DriverAdded()
+        public string DriveAdded()
         {
             List<string> now = Drives();
             string added = now.Except(drives).FirstOrDefault() ?? "";
@@ -33,7 +33,7 @@ namespace QuaneTix.Utils
         /// <summary>
         /// The root of the volume that left, or "".
         /// </summary>
-        public string DriverRemoved()
+        public string DriveRemoved()
         {
             List<string> now = Drives();
             string removed = drives.Except(now).FirstOrDefault() ?? "";
@@ -41,7 +41,7 @@ namespace QuaneTix.Utils
             return removed;
         }
 
-        public bool IsUpdateCenterDriver(string root)
+        public bool IsUpdateCenterDrive(string root)
         {
             return root != "" && clsUpdateCenterCD.Instance.IsUpdateCenterDisc(root);
         }
