@@ -22,7 +22,7 @@ namespace UCAlarm
 {
     public partial class MainWindow
     {
-        double iScreenHight = 0;
+        double iScreenHeight = 0;
         double iScreenWidth = 0;
         private ResourceDictionary resourceDir;
         private string NoticeURL;
@@ -38,7 +38,7 @@ namespace UCAlarm
         public MainWindow()
         {
             InitializeComponent();
-            iScreenHight = SystemParameters.WorkArea.Height;
+            iScreenHeight = SystemParameters.WorkArea.Height;
             iScreenWidth = SystemParameters.WorkArea.Width;
 
             resourceDir = new ResourceDictionary();
@@ -77,7 +77,7 @@ namespace UCAlarm
             clsUtil.hiddenAltTab(wndHelper);
 
             Left = iScreenWidth - Width;
-            Top = iScreenHight - Height + 10;
+            Top = iScreenHeight - Height + 10;
 
             SystemEvents.DisplaySettingsChanged += SystemEvents_DisplaySettingsChanged;
             SystemEvents.DisplaySettingsChanging += SystemEvents_DisplaySettingsChanging;
@@ -366,7 +366,7 @@ namespace UCAlarm
 
         private void Button_Click_1(object sender, RoutedEventArgs e)
         {
-            ExcuteMain();
+            ExecuteMain();
         }
 
         private void Button_Click_2(object sender, RoutedEventArgs e)
@@ -448,7 +448,7 @@ namespace UCAlarm
 
         private void Rectangle_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            ExcuteMain();
+            ExecuteMain();
         }
 
         private void InstallCancelBTN_MouseLeave(object sender, MouseEventArgs e)
@@ -502,7 +502,7 @@ namespace UCAlarm
             BeginStoryboard(stb);
         }
 
-        private void ExcuteMain()
+        private void ExecuteMain()
         {
             Process processQuaneTix = new Process();
             processQuaneTix.StartInfo.FileName = System.Windows.Forms.Application.StartupPath + "\\QuaneTix.exe";
@@ -562,7 +562,6 @@ namespace UCAlarm
         DateTime _datetime_StartTime = DateTime.Now;
         DateTime _datetime_EndTime;
         long _long_Tmp = 0;
-        long _long_TmpJinHeng = 0;
 
         private void AutomaticItemInstall()
         {
@@ -726,7 +725,6 @@ namespace UCAlarm
             {
                 _datetime_StartTime = DateTime.Now;
                 _long_Tmp = 0;
-                _long_TmpJinHeng = 0;
             }
         }
 
@@ -746,10 +744,7 @@ namespace UCAlarm
 
                 _long_Tmp = ((long)ts.TotalSeconds) + 1;
 
-                _long_TmpJinHeng = _long_Tmp;
-
-
-                _long_Tmp = (long)((1d / ((double)e.UserState / TotalFileSize)) * ((double)_long_Tmp) - ((double)_long_Tmp));
+                _long_Tmp = (long)((1d / ((double)e.UserState / TotalFileSize)) * _long_Tmp - _long_Tmp);
                 string strHour = (_long_Tmp / (60 * 60)).ToString("00");
                 string strMin = (_long_Tmp / 60 % 60).ToString("00");
                 string strSec = (_long_Tmp % 3600 % 60).ToString("00");
@@ -775,7 +770,7 @@ namespace UCAlarm
 
         private string getSize(double pDrvSize, int pi)
         {
-            int jishu = 0;
+            int unitIndex = 0;
             double RP = pDrvSize;
             string DrvSizeStr = "Byte";
             string result = "";
@@ -783,14 +778,14 @@ namespace UCAlarm
             while (RP > 1024)
             {
                 RP = RP / 1024.0;
-                jishu++;
+                unitIndex++;
             }
-            if (jishu == 1) DrvSizeStr = "KB";
-            else if (jishu == 2) DrvSizeStr = "MB";
-            else if (jishu == 3) DrvSizeStr = "GB";
-            else if (jishu == 4) DrvSizeStr = "TB";
+            if (unitIndex == 1) DrvSizeStr = "KB";
+            else if (unitIndex == 2) DrvSizeStr = "MB";
+            else if (unitIndex == 3) DrvSizeStr = "GB";
+            else if (unitIndex == 4) DrvSizeStr = "TB";
 
-            if (jishu != 0)
+            if (unitIndex != 0)
                 if (pi == 1)
                     result = string.Format("{0:F1}{1}", RP, DrvSizeStr); //소수점이하 1자리
                 else if (pi == 2)
@@ -869,11 +864,11 @@ namespace UCAlarm
         {
             try
             {
-                iScreenHight = SystemParameters.WorkArea.Height;
+                iScreenHeight = SystemParameters.WorkArea.Height;
                 iScreenWidth = SystemParameters.WorkArea.Width;
 
                 Left = iScreenWidth - Width;
-                Top = iScreenHight - Height;
+                Top = iScreenHeight - Height;
             }
             catch (Exception) { }
         }
@@ -882,11 +877,11 @@ namespace UCAlarm
         {
             try
             {
-                iScreenHight = SystemParameters.WorkArea.Height;
+                iScreenHeight = SystemParameters.WorkArea.Height;
                 iScreenWidth = SystemParameters.WorkArea.Width;
 
                 Left = iScreenWidth - Width;
-                Top = iScreenHight - Height;
+                Top = iScreenHeight - Height;
             }
             catch (Exception) { }
         }
