@@ -56,23 +56,23 @@ namespace BrateZa
         //if Length is Short, Width Basis / Width * value
         public static int GetWidth()
         {
-            float calHeight = (float)width * (float)baseHeight / (float)baseWidth;
+            float calHeight = (float)width * baseHeight / baseWidth;
             float calWidth = 0;
 
             if (calHeight > height)
-                calWidth = (float)height * (float)baseWidth / (float)baseHeight;
+                calWidth = (float)height * baseWidth / baseHeight;
             else
-                calWidth = (float)width;
+                calWidth = width;
 
             return (int)(calWidth);
         }
 
         public static int GetHeight()
         {
-            float calHeight = (float)width * (float)baseHeight / (float)baseWidth;
+            float calHeight = (float)width * baseHeight / baseWidth;
 
             if (calHeight > height)
-                calHeight = (float)height;
+                calHeight = height;
 
             return (int)(calHeight);
         }
@@ -81,7 +81,7 @@ namespace BrateZa
         {
             int retValue = 0;
 
-            float calRatio = (float)GetWidth() / (float)baseWidth;
+            float calRatio = (float)GetWidth() / baseWidth;
 
             retValue = (int)(value * calRatio);
 
@@ -92,7 +92,7 @@ namespace BrateZa
         {
             int retValue = 0;
 
-            float calRatio = (float)GetHeight() / (float)baseHeight;
+            float calRatio = (float)GetHeight() / baseHeight;
 
             retValue = (int)(value * calRatio);
 
@@ -101,36 +101,32 @@ namespace BrateZa
 
         private static int GetCommonDivisor(int val1, int val2)
         {
-            long num1 = Math.Abs(val1);
-            long num2 = Math.Abs(val2);
+            long larger = Math.Abs(val1);
+            long smaller = Math.Abs(val2);
 
-            if (num1 < num2)
+            if (larger < smaller)
             {
-                num1 = Math.Abs(val2);
-                num2 = Math.Abs(val1);
+                larger = Math.Abs(val2);
+                smaller = Math.Abs(val1);
             }
 
-            if (num2 == 0)
+            if (smaller == 0)
             {
                 return (0);
             }
             else
             {
-                long num3 = num1 / num2;
-                long num4 = num1 % num2;
+                long remainder = larger % smaller;
 
-                while (num4 != 0)
+                while (remainder != 0)
                 {
-                    num1 = num2;
-                    num2 = num4;
+                    larger = smaller;
+                    smaller = remainder;
 
-                    num3 = num1 / num2;
-                    num4 = num1 % num2;
+                    remainder = larger % smaller;
                 }
 
-                long Divisor = num2;
-
-                return ((int)(Divisor));
+                return ((int)(smaller));
             }
         }
 
@@ -179,8 +175,8 @@ namespace BrateZa
         {
             int retValue = 0;
 
-            float calRatio_Width = (float)width / (float)baseWidth;
-            float calRatio_Height = (float)height / (float)baseHeight;
+            float calRatio_Width = (float)width / baseWidth;
+            float calRatio_Height = (float)height / baseHeight;
 
             if (calRatio_Width > calRatio_Height)
                 retValue = (int)(pixel * calRatio_Height);

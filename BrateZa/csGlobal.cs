@@ -53,7 +53,7 @@ namespace BrateZa
                 if (strPATH_POOLBACKUP == string.Empty)
                 {
                     strPATH_POOLBACKUP = PATH_INSTALL + "\\DB\\BACKUP";
-                    CreateFoler(strPATH_POOLBACKUP);
+                    CreateFolder(strPATH_POOLBACKUP);
                 }
                 return strPATH_POOLBACKUP;
             }
@@ -120,7 +120,7 @@ namespace BrateZa
                 if (strPATH_DATA == string.Empty)
                 {
                     strPATH_DATA = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "\\ObveRel\\QuaneTix";
-                    CreateFoler(strPATH_DATA);
+                    CreateFolder(strPATH_DATA);
                 }
                 return strPATH_DATA;
             }
@@ -133,7 +133,7 @@ namespace BrateZa
                 if (strPATH_DATA_USER == string.Empty)
                 {
                     strPATH_DATA_USER = PATH_INSTALL + "\\Users\\" + USER_ID;
-                    CreateFoler(strPATH_DATA_USER);
+                    CreateFolder(strPATH_DATA_USER);
                 }
                 return strPATH_DATA_USER;
             }
@@ -146,7 +146,7 @@ namespace BrateZa
                 if (strPATH_DATA_DOWNLOAD == string.Empty)
                 {
                     strPATH_DATA_DOWNLOAD = PATH_DATA + "\\Download";
-                    CreateFoler(strPATH_DATA_DOWNLOAD);
+                    CreateFolder(strPATH_DATA_DOWNLOAD);
                 }
                 return strPATH_DATA_DOWNLOAD;
             }
@@ -198,7 +198,7 @@ namespace BrateZa
             catch (Exception ex) { return ""; }
         }
 
-        private static void CreateFoler(string strPath)
+        private static void CreateFolder(string strPath)
         {
             try
             {
@@ -1410,7 +1410,7 @@ namespace BrateZa
 
         public static string getOSPlatform()
         {
-            //Get OS Name informaion
+            //Get OS Name information
             string os = ""; //return Windows OS name(Windows XP)
             string strVersion = ""; 
             int intMajorVersion; //Major version of OS 
@@ -1586,7 +1586,7 @@ namespace BrateZa
                             strValue = System.IO.File.ReadAllText(strPath).Trim();
 
                             LibCommonFnc.clsEncrypt csStr = new LibCommonFnc.clsEncrypt();
-                            strSite = ((LibCommonFnc.clsEncrypt)csStr).DecryptString(ENCRYPT_KEY, strValue);
+                            strSite = csStr.DecryptString(ENCRYPT_KEY, strValue);
                         }
                         catch (Exception e)
                         {
@@ -1649,13 +1649,13 @@ namespace BrateZa
 
         public static bool AIO_SYSTEM = false;
 
-        public static string COMPUTER_TYPE  //Computer type.  D |N | T , defult is D
+        public static string COMPUTER_TYPE  //Computer type.  D |N | T , default is D
         {
             get
             {
                 if (strCOMPUTER_TYPE == string.Empty)
                 {
-                    //All Versions of code In Windows Management Instrumention Model   
+                    //All Versions of code In Windows Management Instrumentation Model   
                     //정보없음(0)|Unknown (0)
                     //데스크탑(1)|Desktop (1)
                     //모바일(2)|Mobile (2)
@@ -1734,7 +1734,7 @@ namespace BrateZa
                         {
                             /***********************PC군 모델 중 AOI 모델은 노트북와 Desktop 이 동시에 제공되고 있음. 아래와 같이 수정 함***********/
                             AIO_SYSTEM = isAIO();
-                            if (isNotebookWithoutBettery())
+                            if (isNotebookWithoutBattery())
                             {
                                 strCOMPUTER_TYPE = "N";  //Computer Model information XML(Model.xml)이 Outdate되었을 경우 Desktop으로 인식할 수 있음 해당 탭화면을 다할수 있도록 타입을 N으로 돌림
                             }
@@ -1953,7 +1953,7 @@ namespace BrateZa
 
             strPathModel = FILE_MODEL;
 
-            fs = File.OpenRead(strPathModel); //decrpted file with code***
+            fs = File.OpenRead(strPathModel); //decrypted file with code***
 
 
             xmlDoc = XElement.Load(fs);
@@ -1970,7 +1970,7 @@ namespace BrateZa
                     foreach (var item1 in list)
                     {
                         XElement node = item1;  //get ALL name
-                        if (node.Attribute("SERVER") != null)  //each product categoty apply the  LIU server
+                        if (node.Attribute("SERVER") != null)  //each product category apply the  LIU server
                         {
                             strServerNameValue = node.Attribute("SERVER").Value;
                         }
@@ -1991,7 +1991,7 @@ namespace BrateZa
                         foreach (var item1 in list1)
                         {
                             XElement node = item1;
-                            if (node.Attribute("SERVER") != null)  //each product categoty apply the  LIU server
+                            if (node.Attribute("SERVER") != null)  //each product category apply the  LIU server
                             {
                                 strServerNameValue = node.Attribute("SERVER").Value;
                             }
@@ -2024,7 +2024,7 @@ namespace BrateZa
 
                                 SERVER_NAME = strServerNameValue;      //setting  global LIU server
                                 strProtectModel = node.Attribute("NAME").Value.ToString();
-                                return strProtectModel;  //retrun
+                                return strProtectModel;  //return
                                 
                             }
                             else
@@ -2469,7 +2469,7 @@ namespace BrateZa
             strSSID = COMPUTER_SSID;
 
 
-            fs = File.OpenRead(FILE_MODEL); //decrpted file with code***
+            fs = File.OpenRead(FILE_MODEL); //decrypted file with code***
 
 
             XElement xmlDoc;
@@ -2574,7 +2574,7 @@ namespace BrateZa
             return false;
         }
 
-        private static bool isNotebookWithoutBettery()
+        private static bool isNotebookWithoutBattery()
         {
 
             //COMPUTER_TYPE = "D" 인 경우 만 해당 
@@ -2592,7 +2592,7 @@ namespace BrateZa
             strSSID = COMPUTER_SSID;
 
 
-            fs = File.OpenRead(FILE_MODEL); //decrpted file with code***
+            fs = File.OpenRead(FILE_MODEL); //decrypted file with code***
 
 
             XElement xmlDoc;

@@ -262,7 +262,7 @@ namespace BrateZa
                         }
 
 
-                        Log.WritingMessage("Runing program kill", "end");
+                        Log.WritingMessage("Running program kill", "end");
 
                         //실제 다운될 경로
                         User_Down_Path = csGlobal.PATH_DATA + "\\Module";
@@ -435,11 +435,11 @@ namespace BrateZa
                         }
                         catch (Exception e)
                         {
-                            RoolBack_file();
+                            RollBack_file();
                             BGWUpdate.ReportProgress(100, 7);
 
 
-                            Log.WritingMessage("덮어쓰기 Error", "file_copy Eorror");
+                            Log.WritingMessage("덮어쓰기 Error", "file_copy Error");
 
                             return;
                         }
@@ -472,9 +472,9 @@ namespace BrateZa
                             BGWUpdate.ReportProgress(97, 5);
 
                             //버젼을 변경해준다.
-                            Log.WritingMessage("Verion setting(ini)", csInfo.UpdateVersion);
+                            Log.WritingMessage("Version setting(ini)", csInfo.UpdateVersion);
                             csRegistry.SET_RegKeyValue("HKEY_USERS\\.DEFAULT\\Software\\GALRALIO\\SELSALIO Update Center\\Parameters\\Version", csInfo.UpdateVersion);
-                            Log.WritingMessage("Verion setting(reg)", csInfo.UpdateVersion);
+                            Log.WritingMessage("Version setting(reg)", csInfo.UpdateVersion);
 
                             //uninstall에 버젼을 변경해준다.
                             bool is_bool = false;
@@ -537,9 +537,9 @@ namespace BrateZa
 
 
                         //버젼을 변경해준다.
-                        Log.WritingMessage("Verion setting(ini)", csInfo.UpdateVersion);
+                        Log.WritingMessage("Version setting(ini)", csInfo.UpdateVersion);
                         csRegistry.SET_RegKeyValue("HKEY_USERS\\.DEFAULT\\Software\\GALRALIO\\SELSALIO Update Center\\Parameters\\Version", csInfo.UpdateVersion);
-                        Log.WritingMessage("Verion setting(reg)", csInfo.UpdateVersion);
+                        Log.WritingMessage("Version setting(reg)", csInfo.UpdateVersion);
 
                         BGWUpdate.ReportProgress(95, 5);
                         //uninstall에 버젼을 변경해준다.
@@ -565,7 +565,7 @@ namespace BrateZa
 
 
 
-        public void RoolBack_file()
+        public void RollBack_file()
         {
             try
             {

@@ -13,7 +13,7 @@ namespace BrateZa
             return clsUtils.VerString_Check(current, updated);
         }
 
-        public static int VerStirng_Check(string server, string client)
+        public static int VerString_Check(string server, string client)
         {
             return clsUtils.VerString_Check(server, client);
         }

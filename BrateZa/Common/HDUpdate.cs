@@ -61,7 +61,7 @@ namespace BrateZa.Common
                                             {
                                                 if (MTV_Support == "1")
                                                 {
-                                                    if (csVerCompare.VerStirng_Check(ReadValue("INFO", "MTV", csGlobal.PATH_INSTALL + "\\Users\\HDVer.ini"), MTV_Version) > 0)
+                                                    if (csVerCompare.VerString_Check(ReadValue("INFO", "MTV", csGlobal.PATH_INSTALL + "\\Users\\HDVer.ini"), MTV_Version) > 0)
                                                     {
                                                         UpFlag = true;
                                                     }
@@ -72,7 +72,7 @@ namespace BrateZa.Common
                                             {
                                                 if (HomeDrive_Support == "1")
                                                 {
-                                                    if (csVerCompare.VerStirng_Check(ReadValue("INFO", "HomeDrive", csGlobal.PATH_INSTALL + "\\Users\\HDVer.ini"), HomeDrive_Version) > 0)
+                                                    if (csVerCompare.VerString_Check(ReadValue("INFO", "HomeDrive", csGlobal.PATH_INSTALL + "\\Users\\HDVer.ini"), HomeDrive_Version) > 0)
                                                     {
                                                         UpFlag = true;
                                                     }
