@@ -214,9 +214,9 @@ namespace BrateZa
             }
             else
             {
-                if (strModel != node.Attributes.GetNamedItem("model").Value.ToString()
-                    || strOS != node.Attributes.GetNamedItem("os").Value.ToString()
-                    || strOSBit != node.Attributes.GetNamedItem("bit").Value.ToString())
+                if (strModel != node.Attributes.GetNamedItem("model").Value
+                    || strOS != node.Attributes.GetNamedItem("os").Value
+                    || strOSBit != node.Attributes.GetNamedItem("bit").Value)
                 {
                     // if system information is changed, reset info data
                     node.InnerText = "0";

@@ -580,7 +580,7 @@ namespace BrateZa
                 }
                 regKey = regKeyBase.OpenSubKey(strAuthPath, false);
 
-                switch (strType.ToString())
+                switch (strType)
                 {
                     case "NAME":
                         {
@@ -602,7 +602,7 @@ namespace BrateZa
             }
             catch (System.Exception ce)
             {
-                switch (strType.ToString())
+                switch (strType)
             {
                 case "NAME":
                     {
@@ -1975,7 +1975,7 @@ namespace BrateZa
                             strServerNameValue = node.Attribute("SERVER").Value;
                         }
                         SERVER_NAME = strServerNameValue;      //setting  global LIU server
-                        strProtectModel = node.Attribute("NAME").Value.ToString();
+                        strProtectModel = node.Attribute("NAME").Value;
                         return strProtectModel;
                     }
                 }
@@ -2012,25 +2012,25 @@ namespace BrateZa
                                             {
                                                 if (IsMsModel())
                                                 {
-                                                    strProtectModel = node2.Attribute("MSSTORE_MODEL").Value.ToString();
+                                                    strProtectModel = node2.Attribute("MSSTORE_MODEL").Value;
                                                     return strProtectModel;
                                                 }
                                             }
                                         }
-                                        strProtectModel = node2.Attribute("SUBNAME").Value.ToString();
+                                        strProtectModel = node2.Attribute("SUBNAME").Value;
                                         return strProtectModel;
                                     }
                                 }
 
                                 SERVER_NAME = strServerNameValue;      //setting  global LIU server
-                                strProtectModel = node.Attribute("NAME").Value.ToString();
+                                strProtectModel = node.Attribute("NAME").Value;
                                 return strProtectModel;  //return
                                 
                             }
                             else
                             {
                                 SERVER_NAME = strServerNameValue;      //setting  global LIU server
-                                strProtectModel = node.Attribute("NAME").Value.ToString();
+                                strProtectModel = node.Attribute("NAME").Value;
                                 return strProtectModel;
                             }
                         }
@@ -2049,7 +2049,7 @@ namespace BrateZa
                                 {
                                     SERVER_NAME = node.Parent.Attribute("SERVER").Value;  //setting  global LIU server
                                 }
-                                strProtectModel = node.Attribute("SUBNAME").Value.ToString();
+                                strProtectModel = node.Attribute("SUBNAME").Value;
                                 return strProtectModel;
                             }
                         }
@@ -2071,7 +2071,7 @@ namespace BrateZa
                                 {
                                     SERVER_NAME = node.Parent.Attribute("SERVER").Value;  //setting  global LIU server
                                 }
-                                strProtectModel = node.Attribute("SUBNAME").Value.ToString();
+                                strProtectModel = node.Attribute("SUBNAME").Value;
                                 return strProtectModel;
                             }
                         }                     
@@ -2159,7 +2159,7 @@ namespace BrateZa
                             {
                                 SERVER_NAME = node.Attribute("SERVER").Value;  //setting  global LIU server
                             }
-                            strProtectModel = node.Attribute("SUBNAME").Value.ToString();
+                            strProtectModel = node.Attribute("SUBNAME").Value;
                             return strProtectModel;
                         }
                     }

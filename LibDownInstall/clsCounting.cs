@@ -476,7 +476,7 @@ namespace LibDownInstall
                 {
                     // The stored info is rewritten only when model, OS or bitness changes. A
                     // change of UI language alone leaves the old userlanguage value in place.
-                    if (_model != node.Attributes.GetNamedItem("model").Value.ToString() || _os != node.Attributes.GetNamedItem("os").Value.ToString() || _bit != node.Attributes.GetNamedItem("bit").Value.ToString())
+                    if (_model != node.Attributes.GetNamedItem("model").Value || _os != node.Attributes.GetNamedItem("os").Value || _bit != node.Attributes.GetNamedItem("bit").Value)
                     {
                         node.InnerText = "0";
                         node.Attributes.GetNamedItem("model").Value = _model;

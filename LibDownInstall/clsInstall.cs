@@ -863,11 +863,11 @@ namespace LibDownInstall
 
                     if (oldSetupStart != "1")
                     {
-                        xmlNode.Attributes.GetNamedItem("setupstart").Value = strSetupStart.ToString();
+                        xmlNode.Attributes.GetNamedItem("setupstart").Value = strSetupStart;
                     }
                     if (oldSetupEnd != "1")
                     {
-                        xmlNode.Attributes.GetNamedItem("setupend").Value = strSetupEnd.ToString();
+                        xmlNode.Attributes.GetNamedItem("setupend").Value = strSetupEnd;
                     }
                     xmlNode.Attributes.GetNamedItem("count").Value = iCount.ToString();
 
@@ -880,10 +880,10 @@ namespace LibDownInstall
                     att_id.Value = strID;
 
                     XmlAttribute att_nstart = xmlDoc.CreateAttribute("setupstart");
-                    att_nstart.Value = strSetupStart.ToString();
+                    att_nstart.Value = strSetupStart;
 
                     XmlAttribute att_nend = xmlDoc.CreateAttribute("setupend");
-                    att_nend.Value = strSetupEnd.ToString();
+                    att_nend.Value = strSetupEnd;
 
                     XmlAttribute att_count = xmlDoc.CreateAttribute("count");
                     att_count.Value = iCount.ToString();

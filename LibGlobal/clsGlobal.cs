@@ -915,7 +915,7 @@ namespace LibGlobal
 
                 key = baseKey.OpenSubKey(_Key, false);
 
-                switch (strType.ToString())
+                switch (strType)
                 {
                     case "NAME":
                         _value = key.GetValue("LoggedOnSAMUser").ToString();
@@ -940,7 +940,7 @@ namespace LibGlobal
             {
                 // Any failure, including a missing session key, falls back to Environment.UserName
                 // and ID "1000". All such users share Users\1000 in PATH_DATA_USER.
-                switch (strType.ToString())
+                switch (strType)
                 {
                     case "NAME":
                         _result = Environment.UserName;

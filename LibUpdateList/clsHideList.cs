@@ -124,7 +124,7 @@ namespace LibUpdateList
                         {
                             try
                             {
-                                return ss.Attribute("hide").Value.ToString();
+                                return ss.Attribute("hide").Value;
                             }
                             catch
                             {
