@@ -1159,14 +1159,14 @@ namespace LibPNPDetect
                         // name for its ID. Any other absent device is dropped.
                         if (HardwareId.ToUpperInvariant().StartsWith("USB"))
                         {
-                            if (res == 13 && GetDeviceDesc(string.Empty, HardwareId) == string.Empty)
+                            if (res == (int)PNP_ERROR_CODES.CR_NO_SUCH_DEVNODE && GetDeviceDesc(string.Empty, HardwareId) == string.Empty)
                             {
                                 continue;   // 未接続のUSB装置でデバイス名が無い場合は処理しない。
                             }
                         }
                         else
                         {
-                            if (!HardwareId.ToUpperInvariant().StartsWith("USB") && res == 13)
+                            if (!HardwareId.ToUpperInvariant().StartsWith("USB") && res == (int)PNP_ERROR_CODES.CR_NO_SUCH_DEVNODE)
                             {
                                 continue;   // USB機器以外で未接続のものは処理しない。
                             }
@@ -2054,7 +2054,7 @@ namespace LibPNPDetect
             int res = CM_Get_DevNode_Status(ref Status, ref Problem, DevInfoData.devInst, 0);
 
             // 上記で取得した状態にステータスチェック
-            if ((13 == res) || ((int)(PNP_ERROR_CODES.CR_NO_SUCH_DEVINST) == res))
+            if (((int)PNP_ERROR_CODES.CR_NO_SUCH_DEVNODE == res) || ((int)(PNP_ERROR_CODES.CR_NO_SUCH_DEVINST) == res))
             {
                 // AHCI未接続機器チェック
             }
