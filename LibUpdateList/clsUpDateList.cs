@@ -505,9 +505,9 @@ namespace LibUpdateList
 
 
             List<string> hwidList = new List<string>();
-            foreach (var T in item.up_typevds.Split(','))
+            foreach (var hwid in item.up_typevds.Split(','))
             {
-                hwidList.Add(T);
+                hwidList.Add(hwid);
             }
 
             if (up_before_con.ToUpper() == "REG")
@@ -1185,9 +1185,9 @@ namespace LibUpdateList
             switch (type)
             {
                 case clsEnum.PoolType.Driver:
-                    foreach (string T in hwidList)
+                    foreach (string hwid in hwidList)
                     {
-                        result = clsDriverXml.Instance.GetItemType(T);
+                        result = clsDriverXml.Instance.GetItemType(hwid);
 
                         if (!result.Equals(""))
                             return result;
@@ -1221,9 +1221,9 @@ namespace LibUpdateList
             switch (type)
             {
                 case clsEnum.PoolType.Driver:
-                    foreach (string T in hwidList)
+                    foreach (string hwid in hwidList)
                     {
-                        result = clsDriverXml.Instance.GetItemVersion(T);
+                        result = clsDriverXml.Instance.GetItemVersion(hwid);
 
                         if (!result.Equals(""))
                         {
@@ -1254,9 +1254,9 @@ namespace LibUpdateList
             switch (type)
             {
                 case clsEnum.PoolType.Driver:
-                    foreach (string T in hwidList)
+                    foreach (string hwid in hwidList)
                     {
-                        result = clsDriverXml.Instance.GetItemDate(T);
+                        result = clsDriverXml.Instance.GetItemDate(hwid);
 
                         if (!result.Equals(""))
                             return result;
@@ -1525,9 +1525,9 @@ namespace LibUpdateList
 
 
                 List<string> hwidList = new List<string>();
-                foreach (string T in item.User_UpDate.up_typevds.Split(','))
+                foreach (string hwid in item.User_UpDate.up_typevds.Split(','))
                 {
-                    hwidList.Add(T);
+                    hwidList.Add(hwid);
                 }
 
                 item.hide = clsHideList.Instance.GetItemHide(ConverterType(parCheck), hwidList);
@@ -1730,9 +1730,9 @@ namespace LibUpdateList
                         {
                             if (poolItem.HwIdList == null)
                             {
-                                foreach(string T in item.User_UpDate.up_typevds.Split(','))
+                                foreach(string hwid in item.User_UpDate.up_typevds.Split(','))
                                 {
-                                    hwidList.Add(T);
+                                    hwidList.Add(hwid);
                                 }
                                 poolItem.HwIdList = hwidList;
                             }
@@ -1740,9 +1740,9 @@ namespace LibUpdateList
                         else
                         {
                             //다른부분에서 체크된 hwid값을 가져옴
-                            foreach (string T in item.User_UpDate.up_typevds.Split(','))
+                            foreach (string hwid in item.User_UpDate.up_typevds.Split(','))
                             {
-                                hwidList.Add(T);
+                                hwidList.Add(hwid);
                             }
                             poolItem.HwIdList = hwidList;
                         }
@@ -1955,9 +1955,9 @@ namespace LibUpdateList
                     {
                         if (poolItem.HwIdList == null)
                         {
-                            foreach (string T in cloneItem.User_UpDate.up_typevds.Split(','))
+                            foreach (string hwid in cloneItem.User_UpDate.up_typevds.Split(','))
                             {
-                                hwidList.Add(T);
+                                hwidList.Add(hwid);
                             }
                             poolItem.HwIdList = hwidList;
                         }
@@ -1965,9 +1965,9 @@ namespace LibUpdateList
                     }
                     else
                     {
-                        foreach (string T in cloneItem.User_UpDate.up_typevds.Split(','))
+                        foreach (string hwid in cloneItem.User_UpDate.up_typevds.Split(','))
                         {
-                            hwidList.Add(T);
+                            hwidList.Add(hwid);
                         }
                         poolItem.HwIdList = hwidList;
                     }
