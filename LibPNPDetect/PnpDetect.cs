@@ -1324,7 +1324,7 @@ namespace LibPNPDetect
                                     break;
                             }
                         }
-                        // 一時的に取得し、TempDevicetListはクリアする、追加用
+                        // 一時的に取得し、TempDeviceListはクリアする、追加用
                         string[] sTempItems = { 
                                                   devicelist.CLASS
                                                   , devicelist.VER   
