@@ -1967,9 +1967,8 @@ namespace BrateZa
 
                 if (list.Count() >= 1)
                 {
-                    foreach (var item1 in list)
+                    foreach (XElement node in list)
                     {
-                        XElement node = item1;  //get ALL name
                         if (node.Attribute("SERVER") != null)  //each product category apply the  LIU server
                         {
                             strServerNameValue = node.Attribute("SERVER").Value;
@@ -1988,9 +1987,8 @@ namespace BrateZa
 
                     if (list1.Count() >= 1)
                     {
-                        foreach (var item1 in list1)
+                        foreach (XElement node in list1)
                         {
-                            XElement node = item1;
                             if (node.Attribute("SERVER") != null)  //each product category apply the  LIU server
                             {
                                 strServerNameValue = node.Attribute("SERVER").Value;
@@ -2000,9 +1998,8 @@ namespace BrateZa
                                 var itemApplyModel = from item2 in list1.Descendants("APPLYMODEL")
                                              select item2;
 
-                                foreach (var item2 in itemApplyModel)
+                                foreach (XElement node2 in itemApplyModel)
                                 {
-                                    XElement node2 = item2;
                                     if (IsModelEmpty(node2.Value, strMODEL))
                                     {
                                         SERVER_NAME = strServerNameValue;  //setting  global LIU server
@@ -2040,9 +2037,8 @@ namespace BrateZa
                         var itemApplyModel = from item in xmlDoc.Descendants("NT").Descendants("LIST").Descendants("APPLYMODEL")
                                              select item;
 
-                        foreach (var item1 in itemApplyModel)
+                        foreach (XElement node in itemApplyModel)
                         {
-                            XElement node = item1;
                             if (IsModelEmpty(node.Value, strMODEL))
                             {
                                 if (node.Parent.Attribute("SERVER") != null)
@@ -2122,9 +2118,8 @@ namespace BrateZa
 
                             string strTemp2 = strMODEL.Substring(nPos,2);
 
-                            foreach (var item1 in list)
+                            foreach (XElement node in list)
                             {
-                                XElement node = item1;
                                 string [] tempData = node.Value.Split(',');
                                 foreach (var tempInfo in tempData)
                                 {
@@ -2150,9 +2145,8 @@ namespace BrateZa
                     var itemApplyModel = from item in xmlDoc.Descendants("DT").Descendants("APPLYMODEL")
                                          select item;
 
-                    foreach (var item1 in itemApplyModel)
+                    foreach (XElement node in itemApplyModel)
                     {                    
-                        XElement node = item1;
                         if (IsModelEmpty(node.Value, strMODEL))
                         {
                             if (node.Attribute("SERVER") != null)
@@ -2483,17 +2477,15 @@ namespace BrateZa
 
                 if (list1.Count() >= 1)
                 {
-                    foreach (var item1 in list1)
+                    foreach (XElement node in list1)
                     {
-                        XElement node = item1;
                         if (node.Attribute("SUBCHECK").Value == "1")
                         {
                             var itemApplyModel = from item2 in list1.Descendants("APPLYMODEL")
                                          select item2;
 
-                            foreach (var item2 in itemApplyModel)
+                            foreach (XElement node2 in itemApplyModel)
                             {
-                                XElement node2 = item2;
                                 if (IsModelEmpty(node2.Value, strMODEL))
                                 {
                                     if (node2.Attribute("SYSTYPE") != null)
@@ -2531,9 +2523,8 @@ namespace BrateZa
                     var itemApplyModel = from item in xmlDoc.Descendants("NT").Descendants("LIST").Descendants("APPLYMODEL")
                                         select item;
 
-                    foreach (var item1 in itemApplyModel)
+                    foreach (XElement node in itemApplyModel)
                     {
-                        XElement node = item1;
                         if (IsModelEmpty(node.Value, strMODEL))
                         {
                             if (node.Attribute("SYSTYPE") != null)
@@ -2608,11 +2599,11 @@ namespace BrateZa
                            select item;
                 if (list.Count() >= 1)
                 {
-                    foreach (var item1 in list)
+                    foreach (XElement node in list)
                     {
-                        if (item1.Attribute("SSID").Value != "")
+                        if (node.Attribute("SSID").Value != "")
                         {
-                            string[] xnn = item1.Attribute("SSID").Value.Split(',');
+                            string[] xnn = node.Attribute("SSID").Value.Split(',');
 
                             foreach (string verify in xnn)
                             {
@@ -2629,9 +2620,8 @@ namespace BrateZa
                     var itemApplyModel = from item in xmlDoc.Descendants("NT").Descendants("LIST").Descendants("APPLYMODEL")
                                          select item;
 
-                    foreach (var item1 in itemApplyModel)
+                    foreach (XElement node in itemApplyModel)
                     {
-                        XElement node = item1;
                         if (IsModelEmpty(node.Value, strMODEL))
                         {
                             return true;
