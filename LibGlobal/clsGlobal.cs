@@ -2452,7 +2452,6 @@ namespace LibGlobal
             System.Xml.Linq.XElement xml;
 
             System.Collections.Generic.IEnumerable<System.Xml.Linq.XElement> items;
-            System.Xml.Linq.XElement item;
             System.Xml.Linq.XAttribute attr;
 
             System.Collections.Generic.IEnumerable<System.Xml.Linq.XElement> items3, items4;
@@ -2492,10 +2491,8 @@ namespace LibGlobal
                 // such LIST decides server and NAME before any SSID or model lookup.
                 if (items.Count() >= 1)
                 {
-                    foreach (System.Xml.Linq.XElement list in items)
+                    foreach (System.Xml.Linq.XElement item in items)
                     {
-                        item = list;
-
                         attr = item.Attribute("SERVER");
                         if (attr != null)
                         {
@@ -2523,10 +2520,8 @@ namespace LibGlobal
                     if (items.Count() >= 1)
                     {
                         // Every branch inside returns, so only the first matching LIST is used.
-                        foreach (System.Xml.Linq.XElement list in items)
+                        foreach (System.Xml.Linq.XElement item in items)
                         {
-                            item = list;
-
                             attr = item.Attribute("SERVER");
                             if (attr != null)
                             {
@@ -2623,10 +2618,8 @@ namespace LibGlobal
                         items = from list in xml.Descendants("NT").Descendants("LIST").Descendants("APPLYMODEL")
                                  select list;
 
-                        foreach (System.Xml.Linq.XElement item2 in items)
+                        foreach (System.Xml.Linq.XElement item in items)
                         {
-                            item = item2;
-
                             if (IsModelEmpty(item.Value, model))
                             {
                                 attr = item.Parent.Attribute("SERVER");
@@ -2659,10 +2652,8 @@ namespace LibGlobal
                     items4 = from item2 in xml.Descendants("DT").Descendants("APPLYMODEL")
                              select item2;
 
-                    foreach (System.Xml.Linq.XElement item2 in items4)
+                    foreach (System.Xml.Linq.XElement item in items4)
                     {
-                        item = item2;
-
                         if (IsModelEmpty(item.Value, model))
                         {
                             attr = item.Attribute("SERVER");
@@ -2727,10 +2718,8 @@ namespace LibGlobal
                         string two_length = "";
                         two_length = model.Substring(startpoint, 2);
 
-                        foreach (System.Xml.Linq.XElement item2 in items4)
+                        foreach (System.Xml.Linq.XElement item in items4)
                         {
-                            item = item2;
-
                             string[] _model = item.Value.Split(',');
 
                             foreach (string _mdl in _model)
@@ -3087,7 +3076,6 @@ namespace LibGlobal
             System.Xml.Linq.XElement xml;
 
             System.Collections.Generic.IEnumerable<System.Xml.Linq.XElement> items;
-            System.Xml.Linq.XElement item;
             System.Xml.Linq.XAttribute attr;
 
             System.Collections.Generic.IEnumerable<System.Xml.Linq.XElement> items3, items4;
@@ -3110,10 +3098,8 @@ namespace LibGlobal
 
                 if (items.Count() >= 1)
                 {
-                    foreach (System.Xml.Linq.XElement list in items)
+                    foreach (System.Xml.Linq.XElement item in items)
                     {
-                        item = list;
-
                         if (item.Attribute("SUBCHECK").Value == "1")
                         {
                             items3 = from item2 in items.Descendants("APPLYMODEL")
@@ -3187,10 +3173,8 @@ namespace LibGlobal
                     items = from list in xml.Descendants("NT").Descendants("LIST").Descendants("APPLYMODEL")
                              select list;
 
-                    foreach (System.Xml.Linq.XElement item2 in items)
+                    foreach (System.Xml.Linq.XElement item in items)
                     {
-                        item = item2;
-
                         if (IsModelEmpty(item.Value, model))
                         {
                             attr = item.Attribute("SYSTYPE");
@@ -3223,7 +3207,6 @@ namespace LibGlobal
             System.Xml.Linq.XElement xml;
 
             System.Collections.Generic.IEnumerable<System.Xml.Linq.XElement> items;
-            System.Xml.Linq.XElement item;
 
             System.Collections.Generic.IEnumerable<System.Xml.Linq.XElement> items3, items4;
 
@@ -3246,10 +3229,8 @@ namespace LibGlobal
 
                 if (items.Count() >= 1)
                 {
-                    foreach (System.Xml.Linq.XElement list in items)
+                    foreach (System.Xml.Linq.XElement item in items)
                     {
-                        item = list;
-
                         if (item.Attribute("SSID").Value != "")
                         {
                             // The split turns the substring preselect into an exact per-entry
@@ -3288,10 +3269,8 @@ namespace LibGlobal
                     items = from list in xml.Descendants("NT").Descendants("LIST").Descendants("APPLYMODEL")
                              select list;
 
-                    foreach (System.Xml.Linq.XElement item2 in items)
+                    foreach (System.Xml.Linq.XElement item in items)
                     {
-                        item = item2;
-
                         if (IsModelEmpty(item.Value, model))
                         {
                             return true;
