@@ -74,7 +74,7 @@ namespace LibUpdateList
             }
             catch (Exception err)
             {
-                // Any failure, including a rethrow from GetSWListDetecter, is logged and turns
+                // Any failure, including a rethrow from GetSWListDetector, is logged and turns
                 // into an empty list, so callers never get an exception from this method.
                 clsFileLogger.Instance.Log(clsEnum.LogLevel.ERROR, "GetSetupList : " + err.ToString());
                 return new List<clsEnum.SWListItem>();
@@ -125,8 +125,8 @@ namespace LibUpdateList
             // "ALL" reads the DRVLIST element, while a real model name reads DRIVER. The "ALL"
             // LIST's SYSNAME must contain the literal ALL.
             if (modelName == "ALL")
-                return GetSWListDetecter(modelName, "DRVLIST");
-            return GetSWListDetecter(modelName, "DRIVER");
+                return GetSWListDetector(modelName, "DRVLIST");
+            return GetSWListDetector(modelName, "DRIVER");
         }
 
         /// <summary>
@@ -165,8 +165,8 @@ namespace LibUpdateList
         {
             // "ALL" selects the SWLIST element, and any other name selects SOFTWARE.
             if (modelName == "ALL")
-                return GetSWListDetecter(modelName, "SWLIST");
-            return GetSWListDetecter(modelName, "SOFTWARE");
+                return GetSWListDetector(modelName, "SWLIST");
+            return GetSWListDetector(modelName, "SOFTWARE");
         }
 
         /// <summary>
@@ -207,7 +207,7 @@ namespace LibUpdateList
         /// <returns></returns>
         public List<clsEnum.SWListItem> GetUpdateList(string modelName)
         {
-            return GetSWListDetecter(modelName, "UPDATE");
+            return GetSWListDetector(modelName, "UPDATE");
         }
 
         /// <summary>
@@ -246,7 +246,7 @@ namespace LibUpdateList
         /// <returns></returns>
         public List<clsEnum.SWListItem> GetNoticeList(string modelName)
         {
-            return GetSWListDetecter(modelName, "NOTICE");
+            return GetSWListDetector(modelName, "NOTICE");
         }
 
         /// <summary>
@@ -255,7 +255,7 @@ namespace LibUpdateList
         /// <param name="model">모델명</param>
         /// <param name="type">드라이버, 소프트웨어, 업데이트, 공지사항</param>
         /// <returns></returns>
-        private List<clsEnum.SWListItem> GetSWListDetecter(string model, string type)
+        private List<clsEnum.SWListItem> GetSWListDetector(string model, string type)
         {
             try
             {
@@ -325,7 +325,7 @@ namespace LibUpdateList
                                  where item.Attribute("SYSNAME").Value.Split(',').Contains(model)
                                  select item;
                 // Only the first LIST that matches the model is used for defaults, even though
-                // GetSWListDetecter joins every matching LIST.
+                // GetSWListDetector joins every matching LIST.
                 foreach (var targetGroup in targetList) // 모델명에 해당되는 리스트
                     return targetGroup.Element(type).Element("DEFAULT").Value.Split(',');
                 return null;
